@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class PlayNode : MonoBehaviour
+{
+    [SerializeField] private GameObject _node;
+    void Awake()
+    {
+        var _playerProgress = new PlayerProgress();
+        var _saveSystem = new SaveSystem();
+        // Hidden until a new game has been started once.
+        if (!_playerProgress.Data.newGameIsWas)
+        {
+            _node.SetActive(false);
+            gameObject.SetActive(false);
+        }
+    }
+}

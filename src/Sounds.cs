@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class Sounds : MonoBehaviour
+{
+    /// <summary>
+    /// The getter calls GetComponent on every access.
+    /// </summary>
+    private AudioSource _audioSource => GetComponent<AudioSource>();
+
+    public AudioClip[] sounds;
+
+    public void PlaySound(AudioClip audioClip, float volume = 1f, bool loop = false, float p1 = 1f, float p2 = 1f)
+    {
+        _audioSource.clip = audioClip;
+        _audioSource.loop = loop;
+        // Pitch is random between p1 and p2; the defaults give exactly 1.
+        _audioSource.pitch = Random.Range(p1, p2);
+        // PlayOneShot ignores the clip and loop settings, and Stop also cuts one-shot sounds on
+        // this source.
+        _audioSource.PlayOneShot(audioClip, volume);
+    }
+
+    public void StopSound()
+    {
+        _audioSource.Stop();
+    }
+}
