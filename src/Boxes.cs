@@ -83,8 +83,3 @@ public class Shelf : MonoBehaviour
     }
 }
 
-public class DistinctCount
-{
-    public int distinctCount;
-    public List<List<int>> sets;
-}

@@ -32,22 +32,3 @@ public class InteractiveBoxes
     public OutlineAnimation bigBoxOutlineAnimation;
 }
 
-[System.Serializable]
-public class BoxesInventory
-{
-    public int miniBoxCount;
-    public int middleBoxCount;
-    public int bigBoxCount;
-}
-
-/// <summary>
-/// A span between two borders and the boxes assigned to it.
-/// </summary>
-public class BoxesPoint
-{
-    public Vector3 leftBorder;
-    public Vector3 rightBorder;
-    public float length;
-    public List<BoxParameters> boxesParameters = new List<BoxParameters>();
-
-}

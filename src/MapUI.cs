@@ -14,7 +14,7 @@ public class MapUI : MonoBehaviour
     {
         DaySettings daySettings = new DaySettings();
         
-        if(daySettings.Data.currentDayInterval == Day.Morning)
+        if(daySettings.Data.currentDayInterval == DayInterval.start)
         {
             _eventsOnOpen?.Invoke();
         }

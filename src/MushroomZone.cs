@@ -303,6 +303,7 @@ public class MushroomZone : MonoBehaviour, ISavable
     /// </summary>
     private void SaveLogic()
     {
+        _mobOrderDatas.Clear();
         foreach (var mz in _mobZones)
         {
             var mobZoneDatas = new List<MobZoneData>();

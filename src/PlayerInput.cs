@@ -11,9 +11,9 @@ using UnityEngine.InputSystem.DualShock;
 /// </summary>
 public enum PlayerActions
 {
-    StartMoveCamera,
-    MoveHorizontal,
-    MoveVertical,
+    CameraRigHorizontal,
+    NewHorizontal,
+    NewVertical,
 
     Walking,
     Talk,
@@ -287,7 +287,7 @@ public class PlayerInput : MonoBehaviour
     {
         //StartMoveCamera
         float targetX = BikeInput.Main.CameraRigHorizontal.ReadValue<float>();
-        float valueX = (float)AllPlayerActions[(int)PlayerActions.StartMoveCamera];
+        float valueX = (float)AllPlayerActions[(int)PlayerActions.CameraRigHorizontal];
         if (valueX * targetX < 0f)
         {
             valueX = 0f;
@@ -301,12 +301,12 @@ public class PlayerInput : MonoBehaviour
         {
             value = Mathf.MoveTowards(valueX, 0f, 3f * Time.deltaTime);
         }
-        AllPlayerActions[(int)PlayerActions.StartMoveCamera] = value;
+        AllPlayerActions[(int)PlayerActions.CameraRigHorizontal] = value;
 
         //MoveVertical
-        AllPlayerActions[(int)PlayerActions.MoveVertical] = BikeInput.Main.MoveVertical.ReadValue<float>();
+        AllPlayerActions[(int)PlayerActions.NewVertical] = BikeInput.Main.MoveVertical.ReadValue<float>();
         //MoveHorizontal
-        AllPlayerActions[(int)PlayerActions.MoveHorizontal] = BikeInput.Main.MoveHorizontal.ReadValue<float>();
+        AllPlayerActions[(int)PlayerActions.NewHorizontal] = BikeInput.Main.MoveHorizontal.ReadValue<float>();
 
         //Walking
         AllPlayerActions[(int)PlayerActions.Walking] = BikeInput.Main.Walking.ReadValue<Vector2>();

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Plays a short pulse of scale and fade on a press, then runs the action.
 /// </summary>
-public class PressAnimation : MonoBehaviour, IActionOnKeyAnimation
+public partial class PressAnimation : MonoBehaviour, IActionOnKeyAnimation
 {
     [SerializeField] private ActionOnKey _actionOnKey;
     [SerializeField] private Image _actionImage;
@@ -43,8 +43,12 @@ public class PressAnimation : MonoBehaviour, IActionOnKeyAnimation
         _actionImageScale = actionImageScale;
     }
 
+    /// <summary>
+    /// Restarting cancels a running press, so its action never runs.
+    /// </summary>
     public void Animate(Action action)
     {
+        StopAllCoroutines();
         StartCoroutine(PressAnimationCoroutine(action));
     }
 
@@ -68,7 +72,8 @@ public class PressAnimation : MonoBehaviour, IActionOnKeyAnimation
 
             _actionImage.transform.localScale = Vector3.Lerp(_actionImageScale, _pressScale, t);
 
-            elapsedTime += Time.deltaTime;
+            // Unscaled time keeps the press working while timeScale is zero.
+            elapsedTime += Time.unscaledDeltaTime;
 
             yield return null;
         }

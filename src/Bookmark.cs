@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// No members; a serialized field type that nothing calls into.
+/// </summary>
+public class Bookmark : MonoBehaviour
+{
+}
