@@ -155,6 +155,7 @@ namespace UnityEngine
         internal void MarkAsset()
         {
             IsAsset = true;
+            SceneInternal = default; // an asset belongs to no scene: its scene is not valid
             foreach (Transform child in _transform.Children) child.gameObject.MarkAsset();
         }
 

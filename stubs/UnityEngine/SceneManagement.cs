@@ -47,9 +47,11 @@ namespace UnityEngine.SceneManagement
             if (ActiveSceneInternal.name == name) ActiveSceneInternal.buildIndex = BuildList.IndexOf(name);
         }
 
-        // Makes a fresh, empty active scene with this name (the host's first scene).
+        // Forgets the build list and makes a fresh, empty active scene (the host's first scene).
         internal static void ResetScenes()
         {
+            BuildList.Clear();
+            Builders.Clear();
             ActiveSceneInternal = NewScene("Main", 0);
         }
 

@@ -1,0 +1,289 @@
+using System.Reflection;
+using CourierGame.Controllers;
+using FMOD.Studio;
+using UnityEngine;
+using Xunit;
+
+// Jobs 1-5: the bike ride, its upright locks, turning back, its sounds and its camera; then BikeController's rules.
+public class RideTests : SceneTest
+{
+    private const string W = "<Keyboard>/w", S = "<Keyboard>/s", A = "<Keyboard>/a", D = "<Keyboard>/d";
+    private BikeController _bike;
+    private Rigidbody _rb;
+    private WheelCollider _back, _front;
+
+    // The bike of the main map (as in the example): input, body, two wheels, controller.
+    // The ground runs from groundStart to z 200 (none when null).
+    private void MakeBike(float? groundStart = -200f)
+    {
+        Make("PlayerInput").AddComponent<PlayerInput>();
+        if (groundStart is float g)
+        {
+            var ground = Add<BoxCollider>("Ground");
+            ground.transform.position = new Vector3(0f, -0.5f, (g + 200f) / 2f);
+            ground.size = new Vector3(400f, 1f, 200f - g);
+        }
+        GameObject bike = Make("Bike");
+        bike.transform.position = new Vector3(0f, 1f, 0f);
+        _rb = bike.AddComponent<Rigidbody>();
+        Host.Set(_rb, "_mass", 50f);
+        _back = Add<WheelCollider>("BackWheel", bike.transform);
+        _back.transform.localPosition = new Vector3(0f, -0.5f, -0.6f);
+        _front = Add<WheelCollider>("FrontWheel", bike.transform);
+        _front.transform.localPosition = new Vector3(0f, -0.5f, 0.6f);
+        _bike = Set(bike.AddComponent<BikeController>(), ("_rb", _rb), ("_backWheelCollider", _back),
+            ("_frontWheelCollider", _front), ("MotorTorque", 100f), ("_backMaxSpeed", 4f), ("_brakeTorque", 200f),
+            ("_maxRudderRotation", 30f), ("_slowXAngle", 20f));
+        _bike.ForwardMaxSpeed = 10f;
+        _bike.MinRudderRotation = 10f;
+    }
+
+    private BikeAudio MakeAudio()
+    {
+        Transform t = _bike.transform;
+        return Set(Add<BikeAudio>("BikeAudio"), ("_bikeController", _bike), ("_pedalsPosition", t),
+            ("_ratchedPosition", t), ("_asphaltPosition", t), ("_brakePosition", t), ("_minSpeedOffRatched", 0.5f),
+            ("_minSpeedRatched", 1f), ("_maxSpeedRatched", 2f), ("_maxSpeedAsphalt", 6f));
+    }
+
+    private static EventInstance Ev(object o, string field)
+        => (EventInstance)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+
+    private static bool Paused(object o, string field)
+    {
+        Ev(o, field).getPaused(out bool paused);
+        return paused;
+    }
+
+    private float Yaw => Mathf.DeltaAngle(0f, _bike.transform.eulerAngles.y);
+
+    [Fact]
+    public void RideThrottleThenBrakeThenReverse()
+    {
+        Build(() => MakeBike());
+        Host.Press(W);
+        Frames(60);
+        Assert.Equal(100f, _back.motorTorque);
+        float forward = _rb.linearVelocity.z;
+        Assert.True(forward > 2f && _bike.transform.position.z > 0.5f, $"v {forward}");
+
+        Host.Release(W);
+        Host.Press(S);
+        Frames(3);
+        Assert.Equal(200f, _back.brakeTorque);
+        Assert.Equal(200f, _front.brakeTorque);
+        Assert.True(_rb.linearVelocity.z < forward && !_bike.isReverseTorque);
+
+        Frames(90);
+        Assert.True(_bike.isReverseTorque);
+        Assert.Equal(-50f, _back.motorTorque);
+        Assert.Equal(0f, _back.brakeTorque);
+        Assert.True(_rb.linearVelocity.z < -0.5f, $"v {_rb.linearVelocity.z}");
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void LocksClearRollClampSpinTiltOnOneWheelAndPushOutWhenStuck()
+    {
+        // Ground only under the front wheel.
+        Build(() =>
+        {
+            MakeBike(0f);
+            Set(_bike.gameObject.AddComponent<Locks>(), ("_bikeController", _bike), ("_frontWheel", _front), ("_backWheel", _back));
+        });
+        _bike.transform.rotation = Quaternion.Euler(0f, 0f, 20f);
+        _rb.angularVelocity = new Vector3(0f, 5f, 0f);
+        Frames(1, 0.02f);
+        Assert.Equal(0f, Mathf.DeltaAngle(0f, _bike.transform.eulerAngles.z), 2);
+        Assert.Equal(-0.3f, Mathf.DeltaAngle(0f, _bike.transform.eulerAngles.x), 2);
+        Assert.Equal(1.5f, _rb.angularVelocity.y, 3);
+
+        // Stuck in the air: pushed up along its up after 2 s.
+        _bike.transform.SetPositionAndRotation(new Vector3(0f, 5f, -50f), Quaternion.identity);
+        _rb.angularVelocity = Vector3.zero;
+        Frames(90, 0.02f);
+        Assert.Equal(0f, _rb.linearVelocity.y, 3);
+        Frames(20, 0.02f);
+        Assert.Equal(7f, _rb.linearVelocity.y, 3);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void TurnBackTurnsGroundedBikeWithBrakeSoundAndSideChangeAborts()
+    {
+        BikeAudio audio = null;
+        Build(() =>
+        {
+            MakeBike();
+            audio = MakeAudio();
+            Set(_bike.gameObject.AddComponent<TurnBack>(), ("_bikeController", _bike), ("_bikeAudio", audio), ("_rotationSpeed", 5f));
+        });
+        Frames(1);
+        Host.Press("<Keyboard>/space");
+        Frames(90);
+        Assert.InRange(Yaw, 177f, 180f);
+        Ev(audio, "_brake").getPlaybackState(out PLAYBACK_STATE state);
+        Assert.Equal(PLAYBACK_STATE.PLAYING, state);
+
+        // A second turn, aborted by steering to the other side.
+        Host.Release("<Keyboard>/space");
+        Frames(1);
+        Host.Press("<Keyboard>/space");
+        Frames(10);
+        Host.Press(A);
+        Frames(3);
+        float aborted = Yaw;
+        Frames(30);
+        Assert.Equal(aborted, Yaw, 3);
+        Assert.True(Mathf.Abs(Mathf.DeltaAngle(aborted, 358f)) > 10f, $"yaw {aborted}");
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void BikeAudioPedalsCoastsAndBrakes()
+    {
+        BikeAudio audio = null;
+        Build(() =>
+        {
+            MakeBike();
+            audio = MakeAudio();
+        });
+        Host.Press(W);
+        Frames(60);
+        Assert.False(Paused(audio, "_pedals"));
+        Assert.True(Paused(audio, "_ratched"));
+        Assert.False(Paused(audio, "_asphalt"));
+
+        Host.Release(W);
+        Frames(2);
+        Assert.True(Paused(audio, "_pedals"));
+        Assert.False(Paused(audio, "_ratched"));
+        Ev(audio, "_ratched").getPitch(out float pitch);
+        Assert.Equal(2f, pitch);
+
+        Host.Press(S);
+        Frames(2);
+        Assert.True(Ev(audio, "_brake").isValid());
+        Host.Release(S);
+        Frames(2);
+        Assert.False(Ev(audio, "_brake").isValid());
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void CameraRigFollowsBikeShiftsWithSteeringAndFadesRider()
+    {
+        Transform bike = null, wheeling = null;
+        MeshRenderer rider = null;
+        Build(() =>
+        {
+            Make("PlayerInput").AddComponent<PlayerInput>();
+            Add<GhostMode>("GhostMode");
+            bike = Make("Bike").transform;
+            bike.position = new Vector3(0f, 1f, 10f);
+            rider = Add<MeshRenderer>("Rider", bike);
+            rider.material.SetFloat("Transparency", 1f);
+            var config = ScriptableObject.CreateInstance<CameraRigConfig>();
+            config.followPositionXZSpeed = config.followPositionYSpeed = config.followRotationSpeed = 5f;
+            config.wheelingCompensationOffset = 2f;
+            config.wheelingCompensationAngle = 10f;
+            config.wheelingCompensationSpeed = 5f;
+            // Rig -> wheeling compensation -> tilt -> camera (as the prefab nests them).
+            Transform rig = Make("CameraRig").transform;
+            wheeling = Make("WheelingCompensation", rig).transform;
+            Transform tilt = Make("Tilt", wheeling).transform;
+            tilt.localPosition = new Vector3(0f, 2f, 0f);
+            var camera = Add<CameraCollider>("Camera", tilt);
+            camera.transform.localPosition = new Vector3(0f, 0f, -6f);
+            Set(camera, ("_bike", bike), ("_tiltCollider", Make("TiltCollider").transform), ("_materials", new Renderer[] { rider }),
+                ("_minDistance", -2f), ("_fadeMinDistance", 2f), ("_fadeMaxDistance", 10f), ("_followReturnSpeed", 5f));
+            Set(rig.gameObject.AddComponent<CameraRig>(), ("_config", config), ("_cameraCollider", camera),
+                ("_followTransform", bike), ("_wheelingCompensationTransform", wheeling));
+        });
+        Host.Press(D);
+        Frames(120);
+        Transform rigT = wheeling.parent;
+        Assert.True(Vector3.Distance(rigT.position, bike.position) < 0.01f, $"rig {rigT.position}");
+        Assert.Equal(2f, wheeling.localPosition.x, 2);
+        Assert.Equal(10f, wheeling.localEulerAngles.y, 1);
+        Assert.Equal(0.5f, rider.material.GetFloat("Transparency"), 3);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    // BikeController's rules: speed cap with bonuses, reverse latch, steering limit by speed.
+    [Fact]
+    public void SpeedCapAddsBonusesAndFallingAndClampsVelocity()
+    {
+        Build(() => MakeBike());
+        _bike.ForwardBonus.Add(new Bonus { bonusName = "fan", addValue = 5f });
+        _bike.BackwardBonus.Add(new Bonus { bonusName = "trip", addValue = 1f });
+        Host.Press(W);
+        Frames(2, 0.02f);
+        _rb.linearVelocity = new Vector3(0f, 0f, 30f);
+        Frames(1, 0.02f);
+        Assert.Equal(15f, _bike.CurrentMaxSpeed);
+        Assert.Equal(15f, _rb.linearVelocity.z, 3);
+        Assert.Equal(0f, _back.motorTorque);
+        Frames(2, 0.02f);
+        Assert.Equal(100f, _back.motorTorque);
+
+        // Falling at 5 raises the cap by 5.
+        _rb.linearVelocity = new Vector3(0f, -5f, 30f);
+        Frames(1, 0.02f);
+        Assert.Equal(20f, _rb.linearVelocity.z, 3);
+
+        // Reverse uses the back cap and BackwardBonus.
+        Host.Release(W);
+        Host.Press(S);
+        _rb.linearVelocity = Vector3.zero;
+        Frames(2, 0.02f);
+        _rb.linearVelocity = new Vector3(0f, 0f, -30f);
+        Frames(1, 0.02f);
+        Assert.Equal(5f, _bike.CurrentMaxSpeed);
+        Assert.Equal(-5f, _rb.linearVelocity.z, 3);
+    }
+
+    [Fact]
+    public void ReverseLatchHoldsUntilForwardThrottle()
+    {
+        Build(() => MakeBike());
+        Host.Press(S);
+        Frames(3, 0.02f);
+        Assert.True(_bike.isReverseTorque);
+        Assert.Equal(-50f, _back.motorTorque);
+
+        // Coasting keeps it; back input while rolling forward drives back instead of braking.
+        Host.Release(S);
+        Frames(3, 0.02f);
+        Assert.True(_bike.isReverseTorque);
+        _rb.linearVelocity = new Vector3(0f, 0f, 3f);
+        Host.Press(S);
+        Frames(2, 0.02f);
+        Assert.True(_bike.isReverseTorque);
+        Assert.Equal(0f, _back.brakeTorque);
+        Assert.Equal(-50f, _back.motorTorque);
+
+        Host.Release(S);
+        Host.Press(W);
+        Frames(2, 0.02f);
+        Assert.False(_bike.isReverseTorque);
+        Assert.Equal(100f, _back.motorTorque);
+    }
+
+    [Theory]
+    [InlineData(0f, 30f)]
+    [InlineData(7f, 20f)]
+    [InlineData(20f, 10f)]
+    public void SteeringLimitFallsWithSpeed(float speed, float limit)
+    {
+        // In the air: no damping and no wheel forces, so the speed stays.
+        Build(() => MakeBike(null));
+        _bike.ForwardMaxSpeed = 30f;
+        _rb.linearVelocity = new Vector3(0f, 0f, speed);
+        Host.Press(D);
+        Frames(2, 0.02f);
+        Assert.Equal(2f, _front.steerAngle, 3);
+        Frames(30, 0.02f);
+        Assert.Equal(limit, _front.steerAngle, 3);
+    }
+}
