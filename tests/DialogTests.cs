@@ -1,0 +1,310 @@
+using System.Collections.Generic;
+using System.IO;
+using pelviria;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using Xunit;
+
+// Jobs 18, 19, 21, 22 (cafe dialogues, order choice, tasks) and the rules of the dialogue engine.
+public class DialogTests : SceneTest
+{
+    private DialogLogic _logic;
+    private GameObject _sentence, _answers;
+    private TextMeshProUGUI _text;
+
+    // The cafe's dialogue UI: input, sentence panel, answer panel (a window: header and two columns).
+    private void DialogUI()
+    {
+        Build(() =>
+        {
+            Make("Input", null, typeof(PlayerInput), typeof(InputSprites));
+            GameObject ui = Make("DialogUI");
+            _sentence = Make("Sentence", ui.transform);
+            _text = Add<TextMeshProUGUI>("Text", _sentence.transform);
+            var panel = Add<AnswerPanel>("Answers", ui.transform);
+            _answers = panel.gameObject;
+            GameObject window = Make("Window", _answers.transform);
+            foreach (string n in new[] { "Header", "Left", "Right" }) Make(n, window.transform);
+            GameObject button = Make("AnswerButton", null, typeof(Button));
+            Add<TextMeshProUGUI>("Label", button.transform);
+            Set(panel, ("_buttonPrefab", Host.MakeAsset(button).GetComponent<Button>()));
+            var behaviour = Set(ui.AddComponent<DialogBehaviour>(), ("_sentencePanel", _sentence), ("_sentenceText", _text),
+                ("_characterNameText", Add<TextMeshProUGUI>("Name", _sentence.transform)), ("_answerPanel", panel));
+            _logic = ui.AddComponent<DialogLogic>();
+            _logic._dialogBehaviour = behaviour;
+            _logic.AnswerPanel = panel;
+            _logic.DialogEventsList = new List<DialogEvents>();
+        });
+        Frames(1);
+    }
+
+    private static SentenceNode S(string text, Node child = null)
+    {
+        var n = Set(ScriptableObject.CreateInstance<SentenceNode>(), ("_characterName", "Anna"), ("_sentence", text));
+        n.ChildNode = child;
+        return n;
+    }
+
+    private static DialogNodeGraph G(params Node[] nodes)
+    {
+        var g = ScriptableObject.CreateInstance<DialogNodeGraph>();
+        g.NodesList.AddRange(nodes);
+        return g;
+    }
+
+    private static void Tap(string key)
+    {
+        Host.Press("<Keyboard>/" + key);
+        Frames(1);
+        Host.Release("<Keyboard>/" + key);
+        Frames(1);
+    }
+
+    // A StreamingAssets of this test only, with the given day files of "Week 1/Day 1/Cafe".
+    private void Streaming<T>(string file, T data)
+    {
+        string streaming = Path.Combine(PersistentPath, "SA");
+        Host.SetPaths(PersistentPath, streaming);
+        new SaveSystem().Save(data, Path.Combine(streaming, "Week 1", "Day 1", "Cafe", file));
+    }
+
+    private static Question Q(string title, string path, bool open = false)
+        => new Question { title = title, prefabPath = path, isOpenAction = open, dayInterval = DayInterval.both };
+
+    [Fact]
+    public void CharacterDialogs_FirstMeetingThenDayDialogueThenQuestions_AskedQuestionsRemovedAndSaved()
+    {
+        // The day's files: Anna (no trigger) at (2, 0, 3), her day dialogue, and her progress.
+        Transform spot = Make("Spot").transform;
+        spot.position = new Vector3(2f, 0f, 3f);
+        Streaming("Dialogs", new[] { new DialogWithCharactersData { characterName = "Anna", dayInterval = DayInterval.both,
+            characterDatas = new DialogCharacterData { _endDialogPrefabPath = "bye",
+                _characters = new[] { new CharacterData { _characterPrefabPath = "annaPrefab", _characterTransformData = new TransformData(spot) } } },
+            dialogTriggerDatas = new DialogTriggerData { transformDatas = new TransformData[0] } } });
+        Streaming("DayDialogs", new[] { new DayDialog { characterName = "Anna", dayInterval = DayInterval.both, prefabPath = "day" } });
+        new SaveSystem().Save(new CharacterProgressData
+        {
+            characterName = "Anna", mainDialogPath = "main", familiarDialogPath = "fam",
+            staticQuestionPaths = new[] { Q("Bye", "bye") },
+            dayQuestions = new List<Question> { Q("Weather?", "q1") },
+            savedQuestions = new List<Question> { Q("Job?", "q2", true) },
+        }, Path.Combine(PersistentPath, "Characters", "Anna"));
+        var menu = ScriptableObject.CreateInstance<AnswerNode>();
+        Host.AddAddressable("main", G(menu));
+        Host.AddAddressable("fam", G(S("Nice to meet you")));
+        Host.AddAddressable("day", G(S("Busy day")));
+        Host.AddAddressable("bye", G(S("Bye")));
+        Host.AddAddressable("q1", G(S("Sunny")));
+        Host.AddAddressable("q2", G(S("Courier")));
+        Host.AddAddressable("annaPrefab", Host.MakeAsset(new GameObject("Anna")));
+        DialogUI();
+        DialogWithСharacter dialogs = null;
+        Build(() =>
+        {
+            // The cafe player, found by its (here idle) movement component.
+            Make("Player", null, typeof(TalkWithCharacter), typeof(CCPlayerMovement)).GetComponent<CCPlayerMovement>().enabled = false;
+            dialogs = Add<DialogWithСharacter>("Dialogs");
+        });
+        dialogs.Load();
+        Frames(1);
+        var anna = Object.FindObjectOfType<CharacterDialogsController>();
+        Assert.Equal(new Vector3(2f, 0f, 3f), anna.transform.position);
+        Assert.Same(_logic, anna.dialogLogic);
+
+        // The trigger's click starts the talk: greeting, then the day's dialogue, then the menu.
+        anna.StartDialog();
+        Assert.Equal("Nice to meet you", _text.text);
+        Tap("enter");
+        Assert.Equal("Busy day", _text.text);
+        Tap("enter");
+        Assert.True(_answers.activeSelf && _logic.DialogIsActive);
+        Assert.Equal(new[] { "Bye", "Job?", "Weather?" }, menu.Answers);
+
+        // Answer 2 (key 2): the saved question plays, is removed, and the menu comes back; then the day question.
+        Tap("2");
+        Assert.Equal("Courier", _text.text);
+        Tap("enter");
+        Assert.Equal(new[] { "Bye", "Weather?" }, menu.Answers);
+        Assert.True(_answers.activeSelf);
+        Tap("2");
+        Assert.Equal("Sunny", _text.text);
+        Tap("enter");
+        Assert.Equal(new[] { "Bye" }, menu.Answers);
+        Assert.Equal(1, _answers.transform.GetChild(0).GetChild(1).childCount + _answers.transform.GetChild(0).GetChild(2).childCount);
+
+        CharacterProgressData saved = new CharacterProgress().GetCharacterProgressData("Anna");
+        Assert.True(saved.isFamiliar);
+        Assert.Empty(saved.savedQuestions);
+        Assert.True(saved.dayQuestions[0].isWasSelected);
+        Assert.True(DayDialogProgress.DayDialogData[0].isPlayed);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void DayDialogCloud_Load_PicksPraiseOrScoldingByCounts_TheDaysCloud_OrTheFiredDialog()
+    {
+        DialogUI();
+        DialogNodeGraph fired = G(S("You are fired")), cloudGraph = G(S("Morning!")), praise = G(S("Well done")), scold = G(S("Late again"));
+        Host.AddAddressable("cloud", cloudGraph);
+        DayDialogCloud day = null;
+        GameObject cloud = null;
+        Build(() =>
+        {
+            cloud = Make("Cloud");
+            var dialogCloud = Set(cloud.AddComponent<DialogCloud>(), ("_dialogLogic", _logic));
+            cloud.SetActive(false);
+            var ps = Set(Add<PraiseAndScolding>("PraiseAndScolding"), ("_dialogLogic", _logic),
+                ("_praise", new[] { new PraiseAndScoldingParameters { count = 3, dialogs = new[] { fired } },
+                    new PraiseAndScoldingParameters { count = 2, dialogs = new[] { praise } } }),
+                ("_scolding", new[] { new PraiseAndScoldingParameters { count = 1, dialogs = new[] { scold } } }));
+            day = Set(Add<DayDialogCloud>("DayDialogCloud"), ("_dialogLogic", _logic), ("_firedDialog", fired),
+                ("_dialogCloud", dialogCloud), ("_praiseAndScolding", ps));
+        });
+        var progress = new PlayerProgress();
+
+        // No cloud file for the day: praise by the win count when wins are not fewer, else scolding by losses.
+        progress.SetWin(2);
+        progress.SetLoss(1);
+        day.Load();
+        Assert.Same(praise, _logic.CurrentDialogNodeGraph);
+        Assert.Equal("Well done", _text.text);
+        progress.SetWin(0);
+        day.Load();
+        Assert.Same(scold, _logic.CurrentDialogNodeGraph);
+
+        // The day's cloud dialogue through Addressables.
+        Streaming("DayDialogCloudData", new DayDialogCloudData { dialogPath = "cloud" });
+        day.Load();
+        Assert.Same(cloudGraph, _logic.CurrentDialogNodeGraph);
+        Assert.True(cloud.activeSelf);
+
+        progress.SetFired(true);
+        day.Load();
+        Assert.Same(fired, _logic.CurrentDialogNodeGraph);
+        Assert.Equal("You are fired", _text.text);
+    }
+
+    [Fact]
+    public void Orders_CursorWalksCreatedButtons_PointedOrderSelected_EnterContinues()
+    {
+        OrderButtons orders = null;
+        UICursor cursor = null;
+        int continued = 0;
+        TextMeshProUGUI patience = null;
+        Build(() =>
+        {
+            Make("Input", null, typeof(PlayerInput));
+            cursor = Add<UICursor>("Cursor");
+            var go = Add<Button>("Continue");
+            go.onClick.AddListener(() => continued++);
+            GameObject mark = Host.MakeAsset(Make("UiMark", null, typeof(RectTransform)));
+            GameObject prefab = Make("OrderButton", null, typeof(Button));
+            Add<TextMeshProUGUI>("Patience", prefab.transform);
+            Set(prefab.AddComponent<OrderButton>(), ("_secondsText", Add<TextMeshProUGUI>("Seconds", prefab.transform)), ("_uiMarkPrefab", mark));
+            Host.MakeAsset(prefab);
+            orders = Add<OrderButtons>("Orders");
+            Set(orders, ("_orderButtonPrefab", prefab), ("_orderButtonsParent", orders.gameObject), ("_uiCursor", cursor),
+                ("_uiMarksParent", Make("UiMarks", null, typeof(RectTransform)).GetComponent<RectTransform>()), ("_continueButton", go));
+        });
+        new MarkList().Load();
+        orders.CreateOrders(MarkList.AllOrders);
+        Frames(1);
+        Assert.Equal(MarkList.AllOrders.Count, orders.transform.childCount);
+        Assert.True(MarkList.AllOrders.Count > 1);
+        Assert.Equal(-1, new OrderDetails().OrderIndex);
+
+        // Two steps down point at the second order: it is selected and only its marks show.
+        Tap("downArrow");
+        Tap("downArrow");
+        Transform second = orders.transform.GetChild(1);
+        Assert.Same(second.GetComponent<Button>(), cursor.CurrentPointedButton);
+        var details = new OrderDetails();
+        Assert.Equal(1, details.OrderIndex);
+        Assert.Equal(MarkList.AllOrders[1].timeInSeconds, details.SelectedOrder.timeInSeconds);
+        Assert.Equal(MarkList.AllOrders[1].markDatas.Length, MarkList.AllMarks.FindAll(m => m.activeSelf).Count);
+        Assert.Equal(MarkList.AllOrders[1].timeInSeconds + "s", second.GetChild(1).GetComponent<TextMeshProUGUI>().text);
+
+        // Enter clicks the pointed order, which presses Continue; the next screen shows its patience.
+        Tap("enter");
+        Assert.Equal(1, continued);
+        Build(() => patience = Make("Patience", null, typeof(TextMeshProUGUI), typeof(IncreasePatiece)).GetComponent<TextMeshProUGUI>());
+        Frames(1);
+        Assert.Equal("+" + MarkList.AllOrders[1].patience, patience.text);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void Task_ConfirmAddsMikesWords_CoveredCoversAndUncoversItsOption()
+    {
+        var task = Add<Task>("Task");
+        task.MikeWordsText = Add<TextMeshProUGUI>("MikeWords");
+        task.TaskData = new TaskData { mikeWords = new[] { "Go!" }, isAddTask = true, isCoveredTask = true, taskOptionIndex = 2, minDayInterval = 1, maxDayInterval = 3 };
+        task.Confirm();
+        task.Confirm();
+        Assert.Equal("Go!\n<color=black>---------------------------------------\nGo!", task.MikeWordsText.text);
+
+        task.Covered();
+        TasksProgress.ClearGlobalData();
+        TaskOptionProgress option = new TasksProgress().Data.options[2];
+        Assert.True(option.covered && option.minDayInterval == 1 && option.maxDayInterval == 3);
+        task.TaskData.isCoveredTask = false;
+        task.Covered();
+        option = new TasksProgress().Data.options[2];
+        Assert.False(option.covered || option.minDayInterval != 0 || option.maxDayInterval != 0);
+    }
+
+    [Fact]
+    public void DialogEngine_AnswerByKeyOrClick_ExternalSentenceFiresItsEvent_EndDialogAndOnEndDialog()
+    {
+        DialogUI();
+        var answer = ScriptableObject.CreateInstance<AnswerNode>();
+        SentenceNode yes = S("Great"), no = S("Pity");
+        answer.Answers.AddRange(new[] { "Yes", "No" });
+        answer.ChildSentenceNodes.AddRange(new[] { yes, no });
+        DialogNodeGraph g = G(S("Hello", answer), answer, yes, no);
+        int external = 0, started = 0, ended = 0;
+        var events = Add<DialogEvents>("Events");
+        events._events = new UnityEvent();
+        events._events.AddListener(() => external++);
+        _logic.DialogEventsList.Add(Add<DialogEvents>("Other"));
+        _logic.DialogEventsList.Add(events);
+        yes.SetExternalFunc(true);
+        yes.SetDialogEventIndex(1);
+        Build(() =>
+        {
+            var onStart = new UnityEvent();
+            onStart.AddListener(() => started++);
+            Set(Add<OnStartDialog>("OnStart"), ("_dialogLogic", _logic), ("_usedDialogNodeGraph", g), ("_events", onStart));
+            var onEnd = new UnityEvent();
+            onEnd.AddListener(() => ended++);
+            Set(Add<OnEndDialog>("OnEnd"), ("_dialogLogic", _logic), ("_usedDialogNodeGraphs", new List<DialogNodeGraph> { g }), ("_events", onEnd));
+        });
+
+        // By key: answer 1 takes the first branch; leaving its sentence fires event 1, then "End dialog" runs.
+        _logic.StartDialog(g);
+        Tap("enter");
+        Assert.True(_answers.activeSelf && !_sentence.activeSelf);
+        Tap("1");
+        Assert.Equal("Great", _text.text);
+        Assert.Equal(0, external);
+        Tap("enter");
+        Assert.Equal(1, external);
+        Assert.False(_logic.DialogIsActive);
+        Assert.Same(g, _logic.CurrentDialogNodeGraph);
+        Assert.False(_sentence.activeSelf || _answers.activeSelf);
+        Assert.Equal((1, 1), (started, ended));
+
+        // By click: the right column's button takes the second branch, which fires nothing.
+        _logic.StartDialog(g);
+        Tap("enter");
+        _answers.transform.GetChild(0).GetChild(2).GetChild(0).GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("Pity", _text.text);
+        Tap("enter");
+        Assert.Equal(1, external);
+        Assert.False(_logic.DialogIsActive);
+        Assert.Equal((2, 2), (started, ended));
+        Assert.Empty(Host.Exceptions);
+    }
+}
