@@ -72,11 +72,6 @@ namespace FMOD.Studio
             if (isValid()) _h.Volume = volume;
             return Result;
         }
-        public RESULT getVolume(out float volume)
-        {
-            volume = isValid() ? _h.Volume : 0f;
-            return Result;
-        }
         public RESULT setPitch(float pitch)
         {
             if (isValid()) _h.Pitch = pitch;
@@ -91,27 +86,6 @@ namespace FMOD.Studio
         {
             if (isValid()) _h.Attributes = attributes;
             return Result;
-        }
-        public RESULT get3DAttributes(out ATTRIBUTES_3D attributes)
-        {
-            attributes = isValid() ? _h.Attributes : default;
-            return Result;
-        }
-        public RESULT getDescription(out EventDescription description)
-        {
-            description = new EventDescription(isValid() ? _h.Path : null);
-            return Result;
-        }
-    }
-
-    public struct EventDescription
-    {
-        private readonly string _path;
-        internal EventDescription(string path) => _path = path;
-        public RESULT getPath(out string path)
-        {
-            path = _path;
-            return path != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
         }
     }
 }

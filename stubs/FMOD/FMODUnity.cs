@@ -56,7 +56,5 @@ namespace FMODUnity
             _instance.stop(STOP_MODE.ALLOWFADEOUT);
             _instance.release();
         }
-
-        public bool IsPlaying() => _instance.getPlaybackState(out PLAYBACK_STATE state) == RESULT.OK && state == PLAYBACK_STATE.PLAYING;
     }
 }

@@ -123,7 +123,6 @@ namespace UnityEngine
             foreach (Coroutine c in Coroutines.ToList()) c.Stop();
             Coroutines.Clear();
         }
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction { }
@@ -150,23 +149,19 @@ namespace UnityEngine
             _stack.Clear();
         }
 
-        internal bool WaitsForFixedUpdate => !Done && _waitFor is WaitForFixedUpdate;
-        internal bool WaitsForEndOfFrame => !Done && _waitFor is WaitForEndOfFrame;
-
         // Whether the current wait is over, checked once a frame after Update (or after a fixed step).
-        internal bool Ready(bool fixedStep, bool endOfFrame)
+        internal bool Ready(bool fixedStep)
         {
             if (Done) return false;
             switch (_waitFor)
             {
                 case WaitForFixedUpdate _: return fixedStep;
-                case WaitForEndOfFrame _: return endOfFrame;
-                case WaitForSeconds _: return !fixedStep && !endOfFrame && Time.time >= _resumeAt;
-                case WaitForSecondsRealtime _: return !fixedStep && !endOfFrame && Time.realtimeSinceStartup >= _resumeAt;
-                case Coroutine c: return !fixedStep && !endOfFrame && c.Done;
-                case CustomYieldInstruction y: return !fixedStep && !endOfFrame && !y.keepWaiting;
-                case AsyncOperation op: return !fixedStep && !endOfFrame && op.isDone;
-                default: return !fixedStep && !endOfFrame;
+                case WaitForSeconds _: return !fixedStep && Time.time >= _resumeAt;
+                case WaitForSecondsRealtime _: return !fixedStep && Time.realtimeSinceStartup >= _resumeAt;
+                case Coroutine c: return !fixedStep && c.Done;
+                case CustomYieldInstruction y: return !fixedStep && !y.keepWaiting;
+                case AsyncOperation op: return !fixedStep && op.isDone;
+                default: return !fixedStep;
             }
         }
 
@@ -215,7 +210,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) => Seconds = seconds;
     }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -230,24 +224,9 @@ namespace UnityEngine
         public WaitForSecondsRealtime(float time) => Seconds = time;
         public override bool keepWaiting => false;
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitUntil(Func<bool> predicate) => _predicate = predicate;
-        public override bool keepWaiting => !_predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) => _predicate = predicate;
-        public override bool keepWaiting => _predicate();
-    }
 
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; } = true;
-        public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed { add => value(this); remove { } }
     }
 }

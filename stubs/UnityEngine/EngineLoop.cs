@@ -106,14 +106,14 @@ namespace UnityEngine
             }
         }
 
-        private static void RunCoroutines(bool fixedStep, bool endOfFrame)
+        private static void RunCoroutines(bool fixedStep)
         {
             foreach (Behaviour b in Running())
             {
                 if (!(b is MonoBehaviour mb)) continue;
                 foreach (Coroutine c in mb.Coroutines.ToArray())
                 {
-                    if (b.Runs && c.Ready(fixedStep, endOfFrame)) c.Step();
+                    if (b.Runs && c.Ready(fixedStep)) c.Step();
                 }
             }
         }
@@ -139,15 +139,14 @@ namespace UnityEngine
                 Time.BeginFixedStep();
                 Broadcast("FixedUpdate");
                 PhysicsStep?.Invoke(step);
-                RunCoroutines(true, false);
+                RunCoroutines(true);
                 Time.EndFixedStep();
             }
             StartPending();
             Broadcast("Update");
-            RunCoroutines(false, false);
+            RunCoroutines(false);
             AnimatorStep?.Invoke();
             Broadcast("LateUpdate");
-            RunCoroutines(false, true);
             FrameEnd?.Invoke();
             RunDestroys();
         }

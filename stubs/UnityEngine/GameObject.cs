@@ -15,7 +15,6 @@ namespace UnityEngine
         private Transform _transform;
         private bool _activeSelf = true;
         internal bool IsAsset;
-        internal bool DontDestroy;
         internal Scene SceneInternal;
 
         public GameObject() : this("New Game Object") { }
@@ -36,7 +35,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool isStatic { get; set; }
         public Scene scene => SceneInternal;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy
@@ -140,7 +138,6 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
             => All.OfType<GameObject>().FirstOrDefault(g => g.IsInScene && g.activeInHierarchy && g.name == name);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
         public static GameObject[] FindGameObjectsWithTag(string tag)
             => All.OfType<GameObject>().Where(g => g.IsInScene && g.activeInHierarchy && g.tag == tag).ToArray();

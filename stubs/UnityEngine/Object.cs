@@ -9,8 +9,6 @@ using System.Reflection;
 namespace UnityEngine
 {
     public enum FindObjectsSortMode { None, InstanceID }
-    public enum FindObjectsInactive { Exclude, Include }
-    public enum HideFlags { None = 0, HideAndDontSave = 61 }
 
     public class Object
     {
@@ -29,7 +27,6 @@ namespace UnityEngine
         }
 
         public virtual string name { get => _name; set => _name = value; }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => _instanceId;
         public override string ToString() => name + " (" + GetType().Name + ")";
 
@@ -56,11 +53,6 @@ namespace UnityEngine
         {
             if (IsNull(obj)) return;
             obj.DestroyNow();
-        }
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.DontDestroy = true;
         }
         internal virtual void DestroyNow()
         {

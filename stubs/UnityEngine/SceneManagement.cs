@@ -12,8 +12,6 @@ namespace UnityEngine.SceneManagement
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
         internal bool IsValidInternal => Handle != 0;
-        public bool IsValid() => Handle != 0;
-        public bool isLoaded => Handle != 0 && Handle == SceneManager.ActiveSceneInternal.Handle;
         public GameObject[] GetRootGameObjects()
         {
             int handle = Handle;
@@ -26,8 +24,6 @@ namespace UnityEngine.SceneManagement
         public static bool operator !=(Scene a, Scene b) => a.Handle != b.Handle;
     }
 
-    public enum LoadSceneMode { Single, Additive }
-
     public static class SceneManager
     {
         private static readonly List<string> BuildList = new List<string>();
@@ -35,8 +31,6 @@ namespace UnityEngine.SceneManagement
         private static int _nextHandle = 1;
         internal static Scene ActiveSceneInternal = NewScene("Main", 0);
 
-        public static int sceneCountInBuildSettings => BuildList.Count;
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         private static Scene NewScene(string name, int index) => new Scene { Handle = _nextHandle++, name = name, buildIndex = index };
 
@@ -61,13 +55,9 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int sceneBuildIndex) => LoadScene(BuildList[sceneBuildIndex]);
         public static void LoadScene(string sceneName)
         {
-            foreach (GameObject root in ActiveSceneInternal.GetRootGameObjects())
-            {
-                if (!root.DontDestroy) root.DestroyNow();
-            }
+            foreach (GameObject root in ActiveSceneInternal.GetRootGameObjects()) root.DestroyNow();
             ActiveSceneInternal = NewScene(sceneName, BuildList.IndexOf(sceneName));
             if (Builders.TryGetValue(sceneName, out Action build)) EngineLoop.Load(build);
-            sceneLoaded?.Invoke(ActiveSceneInternal, LoadSceneMode.Single);
         }
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {

@@ -37,7 +37,6 @@ namespace UnityEngine
         public void SetIKPositionWeight(AvatarIKGoal goal, float value) => S.IKPositionWeight[(int)goal] = value;
         public Quaternion GetIKRotation(AvatarIKGoal goal) => S.IKRotation[(int)goal];
         public void SetIKRotation(AvatarIKGoal goal, Quaternion rotation) => S.IKRotation[(int)goal] = rotation;
-        public float GetIKRotationWeight(AvatarIKGoal goal) => S.IKRotationWeight[(int)goal];
         public void SetIKRotationWeight(AvatarIKGoal goal, float value) => S.IKRotationWeight[(int)goal] = value;
 
         [System.Runtime.CompilerServices.ModuleInitializer]
