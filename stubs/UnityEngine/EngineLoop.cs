@@ -21,11 +21,31 @@ namespace UnityEngine
 
         internal static bool Loading;
 
+        // Unity's synchronization context: continuations run on the game's thread, and what an async void
+        // method throws is logged rather than ending the program.
+        private sealed class EngineContext : System.Threading.SynchronizationContext
+        {
+            public override void Post(System.Threading.SendOrPostCallback d, object state)
+            {
+                try
+                {
+                    d(state);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+        }
+        private static readonly EngineContext Context = new EngineContext();
+        internal static void UseContext() => System.Threading.SynchronizationContext.SetSynchronizationContext(Context);
+
         internal static void Register(Behaviour b) => Behaviours.Add(b);
 
         // Builds a scene as a scene file loads: every object and field first, then Awake and OnEnable.
         internal static void Load(Action build)
         {
+            UseContext();
             bool outer = !Loading;
             Loading = true;
             try
@@ -130,6 +150,7 @@ namespace UnityEngine
 
         internal static void RunFrame(float dt)
         {
+            UseContext();
             Time.BeginFrame(dt);
             FrameStart?.Invoke();
             StartPending();
@@ -163,6 +184,7 @@ namespace UnityEngine
 
         internal static void ResetAll()
         {
+            UseContext();
             foreach (Object o in Object.All.ToArray())
             {
                 if (o is GameObject go && go.transform.parent == null) go.DestroyNow();
