@@ -23,8 +23,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
             => _calls.Add(new Call { target = call.Target as Object, action = call });
 
-        public void RemoveListener(UnityAction call) => _calls.RemoveAll(c => c.action.Equals(call));
-
         public void RemoveAllListeners() => _calls.Clear();
 
         // Runs the listeners present when it starts; one whose target object was destroyed is skipped.

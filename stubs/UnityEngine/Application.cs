@@ -11,8 +11,7 @@ namespace UnityEngine
         public static string persistentDataPath { get; internal set; } = Path.Combine(Path.GetTempPath(), "courier-persistent");
         public static string streamingAssetsPath { get; internal set; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static bool isPlaying => true;
-        public static bool QuitRequested { get; private set; }
-        public static void Quit() => QuitRequested = true;
+        public static void Quit() { }
     }
 
     public static class Debug

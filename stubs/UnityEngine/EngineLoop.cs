@@ -12,7 +12,6 @@ namespace UnityEngine
         public static event Action FrameStart;
         public static event Action<float> PhysicsStep;
         public static event Action AnimatorStep;
-        public static event Action FrameEnd;
         public static event Action Reset;
 
         private static readonly List<Behaviour> Behaviours = new List<Behaviour>();
@@ -168,7 +167,6 @@ namespace UnityEngine
             RunCoroutines(false);
             AnimatorStep?.Invoke();
             Broadcast("LateUpdate");
-            FrameEnd?.Invoke();
             RunDestroys();
         }
 

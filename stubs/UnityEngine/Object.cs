@@ -136,8 +136,6 @@ namespace UnityEngine
             catch (MissingMethodException) { return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type); }
         }
 
-        private static readonly HashSet<string> EngineFields = new HashSet<string> { "_gameObject", "_instanceId", "Destroyed", "DestroyPending" };
-
         internal static IEnumerable<FieldInfo> InstanceFields(Type type)
         {
             for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
@@ -159,8 +157,7 @@ namespace UnityEngine
             bool engine = IsEngineType(source.GetType());
             foreach (FieldInfo f in InstanceFields(source.GetType()))
             {
-                if (EngineFields.Contains(f.Name) || f.DeclaringType == typeof(Component) || f.DeclaringType == typeof(Behaviour)
-                    || f.DeclaringType == typeof(MonoBehaviour))
+                if (f.DeclaringType == typeof(Component) || f.DeclaringType == typeof(Behaviour) || f.DeclaringType == typeof(MonoBehaviour))
                     continue;
                 if (!(all || engine) && !IsSerialized(f)) continue;
                 f.SetValue(target, CopyValue(f.GetValue(source), map, engine));
@@ -172,8 +169,7 @@ namespace UnityEngine
             if (value == null) return null;
             if (value is Object o) return map.TryGetValue(o, out object mapped) ? mapped : o;
             Type type = value.GetType();
-            if (type.IsPrimitive || type.IsEnum || value is string || value is Delegate) return value;
-            if (type.IsValueType) return value;
+            if (type.IsValueType || value is string || value is Delegate) return value;
             if (shallow && !(IsEngineType(type) && type.IsDefined(typeof(SerializableAttribute), false))) return value;
             if (value is Array array)
             {
