@@ -12,21 +12,6 @@ using Xunit;
 // Jobs 15, 16, 17 and 20: walking, the guide arrow and doors, prompts and box sorting in the cafe.
 public class CafeTests : SceneTest
 {
-    private static UnityEvent Ev(Action action)
-    {
-        var e = new UnityEvent();
-        e.AddListener(() => action());
-        return e;
-    }
-
-    private static void Tap(string key)
-    {
-        Host.Press(key);
-        Frames(1);
-        Host.Release(key);
-        Frames(1);
-    }
-
     private static CameraConfig Config(string name, Vector3 position, Vector3 euler, float min, float max, float left, float right)
     {
         Transform pose = Make(name + "Pose").transform;
@@ -203,7 +188,7 @@ public class CafeTests : SceneTest
             var zone = Add<BoxCollider>("Counter");
             (zone.isTrigger, zone.size) = (true, Vector3.one * 2f);
             ButtonActions Prompt(KeyAction key, Action act) => new ButtonActions { interactiveMenu = menu, keyAction = key,
-                holdSeconds = 1f, keyboardSprite = keyboardSprite, clickActions = Ev(act), actOnEnter = new UnityEvent(), actOnExit = new UnityEvent() };
+                holdSeconds = 1f, keyboardSprite = keyboardSprite, clickActions = On(() => act()), actOnEnter = new UnityEvent(), actOnExit = new UnityEvent() };
             zone.gameObject.AddComponent<InteractiveMenuActions>().ButtonActions =
                 new[] { Prompt(KeyAction.Press, () => pressed++), Prompt(KeyAction.Hold, () => held++) };
             player = Make("Player", null, typeof(BoxCollider)).AddComponent<Rigidbody>();
@@ -285,7 +270,7 @@ public class CafeTests : SceneTest
                 ("_buttonConfirmPaths", new[] { "<Keyboard>/enter" }), ("_cameraConfig", view),
                 ("_cursorBox", Host.MakeAsset(cursor.gameObject).GetComponent<BoxParameters>()),
                 ("_redCursorMaterial", new Material((Shader)null)), ("_boxMaterial", new Material((Shader)null)),
-                ("_distanceBetweenBoxes", 0.1f), ("_camera", Add<Camera>("Camera")), ("_endActions", Ev(end)), ("_mouseLeftButton", new Sprite()));
+                ("_distanceBetweenBoxes", 0.1f), ("_camera", Add<Camera>("Camera")), ("_endActions", On(() => end())), ("_mouseLeftButton", new Sprite()));
         });
         return sorter;
     }

@@ -101,9 +101,7 @@ public class DeliveryTests : SceneTest
             var createMarks = Set(Add<CreateMarks>("CreateMarks"), ("_arrow", arrow), ("_markPrefab", markPrefab.AddComponent<Mark>()),
                 ("_mbLowerLeft", lowerLeft), ("_mbTopRight", topRight), ("_text", Text("MarkText", _canvas)),
                 ("_uiAnimator", Add<Animator>("UiAnimator")));
-            var start = new UnityEvent();
-            start.AddListener(createMarks.Load);
-            Set(Add<SceneController>("SceneController"), ("_startSceneAction", start));
+            Set(Add<SceneController>("SceneController"), ("_startSceneAction", On(createMarks.Load)));
         });
         Assert.Equal("0/3", counter.text);
         Assert.Equal(3, miniMap.transform.childCount);

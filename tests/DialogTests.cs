@@ -54,14 +54,6 @@ public class DialogTests : SceneTest
         return g;
     }
 
-    private static void Tap(string key)
-    {
-        Host.Press("<Keyboard>/" + key);
-        Frames(1);
-        Host.Release("<Keyboard>/" + key);
-        Frames(1);
-    }
-
     // A StreamingAssets of this test only, with the given day files of "Week 1/Day 1/Cafe".
     private void Streaming<T>(string file, T data)
     {
@@ -116,21 +108,21 @@ public class DialogTests : SceneTest
         // The trigger's click starts the talk: greeting, then the day's dialogue, then the menu.
         anna.StartDialog();
         Assert.Equal("Nice to meet you", _text.text);
-        Tap("enter");
+        Tap("<Keyboard>/enter");
         Assert.Equal("Busy day", _text.text);
-        Tap("enter");
+        Tap("<Keyboard>/enter");
         Assert.True(_answers.activeSelf && _logic.DialogIsActive);
         Assert.Equal(new[] { "Bye", "Job?", "Weather?" }, menu.Answers);
 
         // Answer 2 (key 2): the saved question plays, is removed, and the menu comes back; then the day question.
-        Tap("2");
+        Tap("<Keyboard>/2");
         Assert.Equal("Courier", _text.text);
-        Tap("enter");
+        Tap("<Keyboard>/enter");
         Assert.Equal(new[] { "Bye", "Weather?" }, menu.Answers);
         Assert.True(_answers.activeSelf);
-        Tap("2");
+        Tap("<Keyboard>/2");
         Assert.Equal("Sunny", _text.text);
-        Tap("enter");
+        Tap("<Keyboard>/enter");
         Assert.Equal(new[] { "Bye" }, menu.Answers);
         Assert.Equal(1, _answers.transform.GetChild(0).GetChild(1).childCount + _answers.transform.GetChild(0).GetChild(2).childCount);
 
@@ -216,8 +208,8 @@ public class DialogTests : SceneTest
         Assert.Equal(-1, new OrderDetails().OrderIndex);
 
         // Two steps down point at the second order: it is selected and only its marks show.
-        Tap("downArrow");
-        Tap("downArrow");
+        Tap("<Keyboard>/downArrow");
+        Tap("<Keyboard>/downArrow");
         Transform second = orders.transform.GetChild(1);
         Assert.Same(second.GetComponent<Button>(), cursor.CurrentPointedButton);
         var details = new OrderDetails();
@@ -227,7 +219,7 @@ public class DialogTests : SceneTest
         Assert.Equal(MarkList.AllOrders[1].timeInSeconds + "s", second.GetChild(1).GetComponent<TextMeshProUGUI>().text);
 
         // Enter clicks the pointed order, which presses Continue; the next screen shows its patience.
-        Tap("enter");
+        Tap("<Keyboard>/enter");
         Assert.Equal(1, continued);
         Build(() => patience = Make("Patience", null, typeof(TextMeshProUGUI), typeof(IncreasePatiece)).GetComponent<TextMeshProUGUI>());
         Frames(1);
@@ -266,30 +258,25 @@ public class DialogTests : SceneTest
         DialogNodeGraph g = G(S("Hello", answer), answer, yes, no);
         int external = 0, started = 0, ended = 0;
         var events = Add<DialogEvents>("Events");
-        events._events = new UnityEvent();
-        events._events.AddListener(() => external++);
+        events._events = On(() => external++);
         _logic.DialogEventsList.Add(Add<DialogEvents>("Other"));
         _logic.DialogEventsList.Add(events);
         yes.SetExternalFunc(true);
         yes.SetDialogEventIndex(1);
         Build(() =>
         {
-            var onStart = new UnityEvent();
-            onStart.AddListener(() => started++);
-            Set(Add<OnStartDialog>("OnStart"), ("_dialogLogic", _logic), ("_usedDialogNodeGraph", g), ("_events", onStart));
-            var onEnd = new UnityEvent();
-            onEnd.AddListener(() => ended++);
-            Set(Add<OnEndDialog>("OnEnd"), ("_dialogLogic", _logic), ("_usedDialogNodeGraphs", new List<DialogNodeGraph> { g }), ("_events", onEnd));
+            Set(Add<OnStartDialog>("OnStart"), ("_dialogLogic", _logic), ("_usedDialogNodeGraph", g), ("_events", On(() => started++)));
+            Set(Add<OnEndDialog>("OnEnd"), ("_dialogLogic", _logic), ("_usedDialogNodeGraphs", new List<DialogNodeGraph> { g }), ("_events", On(() => ended++)));
         });
 
         // By key: answer 1 takes the first branch; leaving its sentence fires event 1, then "End dialog" runs.
         _logic.StartDialog(g);
-        Tap("enter");
+        Tap("<Keyboard>/enter");
         Assert.True(_answers.activeSelf && !_sentence.activeSelf);
-        Tap("1");
+        Tap("<Keyboard>/1");
         Assert.Equal("Great", _text.text);
         Assert.Equal(0, external);
-        Tap("enter");
+        Tap("<Keyboard>/enter");
         Assert.Equal(1, external);
         Assert.False(_logic.DialogIsActive);
         Assert.Same(g, _logic.CurrentDialogNodeGraph);
@@ -298,10 +285,10 @@ public class DialogTests : SceneTest
 
         // By click: the right column's button takes the second branch, which fires nothing.
         _logic.StartDialog(g);
-        Tap("enter");
+        Tap("<Keyboard>/enter");
         _answers.transform.GetChild(0).GetChild(2).GetChild(0).GetComponent<Button>().onClick.Invoke();
         Assert.Equal("Pity", _text.text);
-        Tap("enter");
+        Tap("<Keyboard>/enter");
         Assert.Equal(1, external);
         Assert.False(_logic.DialogIsActive);
         Assert.Equal((2, 2), (started, ended));

@@ -12,13 +12,6 @@ using Xunit;
 
 public class ProgressTests : SceneTest
 {
-    private static UnityEvent On(UnityAction action)
-    {
-        var e = new UnityEvent();
-        e.AddListener(action);
-        return e;
-    }
-
     private static void Near(Vector3 expected, Vector3 actual)
         => Assert.True(Vector3.Distance(expected, actual) < 1e-3f, $"{expected} != {actual}");
 

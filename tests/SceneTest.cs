@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.Events;
 using Xunit;
 
 // The engine's state is static: tests run one at a time.
@@ -56,4 +57,21 @@ public abstract class SceneTest : IDisposable
     protected static void Build(Action build) => Host.BuildScene(build);
 
     protected static void Frames(int count, float dt = 1f / 60f) => Host.RunFrames(count, dt);
+
+    /// <summary>An event wired to one action, as a scene wires a UnityEvent.</summary>
+    protected static UnityEvent On(UnityAction action)
+    {
+        var e = new UnityEvent();
+        e.AddListener(action);
+        return e;
+    }
+
+    /// <summary>Presses a control for one frame, then releases it for one.</summary>
+    protected static void Tap(string bindingPath)
+    {
+        Host.Press(bindingPath);
+        Frames(1);
+        Host.Release(bindingPath);
+        Frames(1);
+    }
 }
