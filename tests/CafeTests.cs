@@ -84,6 +84,7 @@ public class CafeTests : SceneTest
     private static CafeArrow Arrow(Room start)
     {
         var arrow = Make("Arrow", null, typeof(Rigidbody), typeof(MeshRenderer)).AddComponent<CafeArrow>();
+        arrow.GetComponent<Rigidbody>().isKinematic = true;
         arrow.CurrentRoom = start;
         return Set(arrow, ("_moveSpeed", 20f), ("_rotationSpeed", 20f));
     }
@@ -118,11 +119,13 @@ public class CafeTests : SceneTest
             door = Make("Door", null, typeof(Rigidbody), typeof(BoxCollider)).AddComponent<Door>();
             door.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 0.1f);
             door.GetComponent<Rigidbody>().isKinematic = true;
+            door.GetComponent<Rigidbody>().useGravity = false; // held by its hinge
             Set(door, ("_countSwinging", 1), ("_closedAngle", 0f));
             var lever = Add<BoxCollider>("Lever");
             (lever.isTrigger, lever.size) = (true, new Vector3(4f, 2f, 4f));
             Set(lever.gameObject.AddComponent<DoorKinematicsLlever>(), ("_door", door));
             player = Make("Player", null, typeof(BoxCollider)).AddComponent<Rigidbody>();
+            player.isKinematic = true; // the cafe player's motor moves it
             player.gameObject.tag = "Player";
             player.position = new Vector3(0f, 0f, 8f);
         });
@@ -192,6 +195,7 @@ public class CafeTests : SceneTest
             zone.gameObject.AddComponent<InteractiveMenuActions>().ButtonActions =
                 new[] { Prompt(KeyAction.Press, () => pressed++), Prompt(KeyAction.Hold, () => held++) };
             player = Make("Player", null, typeof(BoxCollider)).AddComponent<Rigidbody>();
+            player.isKinematic = true; // the cafe player's motor moves it
             player.gameObject.tag = "Player";
             player.position = new Vector3(5f, 0f, 0f);
         });

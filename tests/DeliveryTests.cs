@@ -163,10 +163,10 @@ public class DeliveryTests : SceneTest
                     ("_ghostSeconds", 1f), ("_explosionParticleSystem", Add<ParticleSystem>("Particles")));
             GameObject bullet = Trigger("Bullet", Vector3.zero, 0.6f, true);
             bullet.AddComponent<Rigidbody>();
-            Set(bullet.AddComponent<SpitBullet>(), ("_force", 5f), ("_damage", 5f), ("_ghostSeconds", 1f),
+            Set(bullet.AddComponent<SpitBullet>(), ("_force", 12f), ("_damage", 5f), ("_ghostSeconds", 1f),
                 ("_bulletExplosion", Host.MakeAsset(Make("Splash"))));
             spit = Add<Spit>("Spit");
-            spit.transform.position = new Vector3(0f, 1f, -20.9f);
+            spit.transform.position = new Vector3(0f, 1f, -30f);
             spit.gameObject.AddComponent<Animator>();
             Set(spit, ("_mouth", Make("Mouth", spit.transform)), ("_bullet", bullet));
         });
@@ -187,9 +187,11 @@ public class DeliveryTests : SceneTest
 
         bike.transform.position = new Vector3(0f, 1f, -20f);
         Frames(8, 0.25f);
-        spit.Shot(); // the spit's attack animation event
-        Frames(4, 0.25f);
+        spit.Shot(); // the spit's attack animation event: a shot lobbed from 10 m
+        Frames(6, 0.25f);
         Assert.Equal(29, Lost());
+        Assert.True(Object.FindObjectOfType<GhostMode>().IsGhost);
+        Assert.NotNull(GameObject.Find("Splash(Clone)"));
         Assert.Empty(Object.FindObjectsByType<SpitBullet>(FindObjectsSortMode.None));
         Assert.Empty(Host.Exceptions);
     }

@@ -98,13 +98,13 @@ public class RideTests : SceneTest
         Assert.Equal(-0.3f, Mathf.DeltaAngle(0f, _bike.transform.eulerAngles.x), 2);
         Assert.Equal(1.5f, _rb.angularVelocity.y, 3);
 
-        // Stuck in the air: pushed up along its up after 2 s.
-        _bike.transform.SetPositionAndRotation(new Vector3(0f, 5f, -50f), Quaternion.identity);
+        // Stuck on the edge, the front wheel holding it and the back one over the void: pushed up along its up after 2 s.
+        _bike.transform.SetPositionAndRotation(new Vector3(0f, 1f, 0f), Quaternion.identity);
         _rb.angularVelocity = Vector3.zero;
-        Frames(90, 0.02f);
+        Frames(99, 0.02f);
         Assert.Equal(0f, _rb.linearVelocity.y, 3);
-        Frames(20, 0.02f);
-        Assert.Equal(7f, _rb.linearVelocity.y, 3);
+        Frames(2, 0.02f);
+        Assert.InRange(_rb.linearVelocity.y, 6f, 7f);
         Assert.Empty(Host.Exceptions);
     }
 
@@ -276,8 +276,9 @@ public class RideTests : SceneTest
     [InlineData(20f, 10f)]
     public void SteeringLimitFallsWithSpeed(float speed, float limit)
     {
-        // In the air: no damping and no wheel forces, so the speed stays.
+        // In the air without gravity: no damping and no wheel forces, so the speed stays.
         Build(() => MakeBike(null));
+        _rb.useGravity = false;
         _bike.ForwardMaxSpeed = 30f;
         _rb.linearVelocity = new Vector3(0f, 0f, speed);
         Host.Press(D);

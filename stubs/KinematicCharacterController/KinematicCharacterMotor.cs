@@ -1,6 +1,7 @@
 // Stand-in for KinematicCharacterController (the Kinematic Character Controller package): a plain motor.
 // Each fixed step it probes the ground below, asks its ICharacterController for rotation and velocity,
-// and moves its transform by them (no sweeps, no collision solving).
+// and moves its transform by them (no sweeps, no collision solving). A rigidbody beside it is made kinematic,
+// as the package's motor moves its body itself.
 using UnityEngine;
 
 namespace KinematicCharacterController
@@ -43,6 +44,12 @@ namespace KinematicCharacterController
         {
             Vector3 right = Vector3.Cross(direction, transform.up);
             return Vector3.Cross(surfaceNormal, right).normalized;
+        }
+
+        private void Awake()
+        {
+            Rigidbody body = GetComponent<Rigidbody>();
+            if (body != null) body.isKinematic = true;
         }
 
         public void SetRotation(Quaternion rotation, bool bypassInterpolation = true) => transform.rotation = rotation;

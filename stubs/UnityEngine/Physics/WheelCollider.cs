@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.WheelCollider (Unity engine): plain wheel. It is grounded when a ray down from
 // its transform, radius + suspension long, hits another body's collider. Each fixed step a grounded wheel
-// pushes its rigidbody along the body's forward by motorTorque / radius, slows it by brakeTorque / radius,
+// holds its body up (no gravity, no fall, as its suspension would), pushes its rigidbody along the body's forward by motorTorque / radius, slows it by brakeTorque / radius,
 // and with a steerAngle turns body and velocity at speed * tan(steer) / wheelbase; rpm follows the speed.
 using System;
 
@@ -41,6 +41,7 @@ namespace UnityEngine
             float speed = Vector3.Dot(v, forward);
             rpm = speed / (2f * (float)Math.PI * _radius) * 60f;
             if (!isGrounded) return;
+            body.Held = true;
 
             v += forward * (motorTorque / _radius / body.Mass * dt);
             if (brakeTorque > 0f)
