@@ -32,6 +32,9 @@ public class CafeTests : SceneTest
         Build(() =>
         {
             Add<PlayerInput>("Input");
+            var floor = Add<BoxCollider>("Floor");
+            floor.transform.position = new Vector3(0f, -0.5f, 0f);
+            floor.size = new Vector3(40f, 1f, 40f);
             // The camera looks along +x; the rig's yaw is held between 60 and 80.
             CameraConfig config = Config("Hall", new Vector3(-5f, 3f, 0f), new Vector3(30f, 90f, 0f), 60f, 80f, -6f, -4f);
             GameObject player = Make("Player", null, typeof(Animator), typeof(KinematicCharacterMotor));
@@ -39,10 +42,14 @@ public class CafeTests : SceneTest
             Set(player.AddComponent<CCPlayerMovement>(), ("_motor", player.GetComponent<KinematicCharacterMotor>()),
                 ("_cafeCameraRig", rig), ("_rotationSpeed", 10f), ("_returnBlendSpeed", 5f));
             animator = player.GetComponent<Animator>();
+            // The walk clip's root motion: 1.5 m/s along his facing, times Blend.
+            Host.SetRootMotion(animator, a => a.transform.forward * 1.5f * a.GetFloat("Blend"));
         });
         Host.Press("<Keyboard>/w");
-        Frames(60);
+        Frames(120);
         Assert.True(Vector3.Angle(animator.transform.forward, Vector3.right) < 2f);
+        // 2 s at 1.5 m/s, less the frame before W is seen and the turn from +z.
+        Assert.InRange(Vector3.Dot(animator.transform.position, animator.transform.forward), 2.8f, 3.05f);
         Assert.Equal(1f, animator.GetFloat("Blend"), 3);
         Assert.True(animator.GetBool("isWalking"));
         // The rig's yaw toward the player (90) is clamped to 80, which shifts it fully right.
@@ -53,6 +60,10 @@ public class CafeTests : SceneTest
         Frames(3);
         Assert.False(animator.GetBool("isWalking"));
         Assert.InRange(animator.GetFloat("Blend"), 0.01f, 0.99f);
+        Frames(60);
+        Vector3 stopped = animator.transform.position;
+        Frames(60);
+        Assert.True(Vector3.Distance(stopped, animator.transform.position) < 0.01f); // Blend has eased to 0
     }
 
     // Rooms A-B-C in a row, a dead end D off A that leads back to A, and an entry with no room.

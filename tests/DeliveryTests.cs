@@ -250,6 +250,9 @@ public class DeliveryTests : SceneTest
         Build(() =>
         {
             TimerScene();
+            var ground = Add<BoxCollider>("Ground"); // the map's ground, under the marks
+            ground.transform.position = new Vector3(0f, -0.5f, 30f);
+            ground.size = new Vector3(20f, 1f, 80f);
             player = Make("Player").transform;
             counter = Text("Counter", Make("CounterPanel", _canvas, typeof(RectTransform)).transform);
             arrow = ArrowOver(player, counter);

@@ -51,8 +51,9 @@ public class MapTests : SceneTest
         new SaveSystem().Save(new List<MobOrderData> { empty, new MobOrderData { mobZoneDatas = new List<MobZoneData> { zone } }, empty },
             Path.Combine(day, "MushroomZones"));
 
-        // The mob prefab: agent, ZoneAI and its hole (particles, renderer).
+        // The mob prefab: agent (disabled until the mob has risen), ZoneAI and its hole (particles, renderer).
         GameObject mob = Make("Mushroom", null, typeof(NavMeshAgent));
+        mob.GetComponent<NavMeshAgent>().enabled = false;
         GameObject hole = Make("Hole", mob.transform);
         Make("Particles", hole.transform, typeof(ParticleSystem));
         Make("Renderer", hole.transform, typeof(MeshRenderer));
@@ -77,11 +78,21 @@ public class MapTests : SceneTest
         ZoneAI ai = zones.GetComponentInChildren<ZoneAI>();
         Assert.Equal("Wake Up Mobs", ai.transform.parent.name);
         Assert.Same(ai, Assert.Single(ai.mobZone.WakeUpMobs));
-        Frames(60);
-        Assert.True(ai.transform.position.y < -1f); // buried while the player is outside
+        Hole dug = ai.GetComponentInChildren<Hole>(true);
+        float highest = float.MinValue;
+        for (int i = 0; i < 60; i++)
+        {
+            Frames(1);
+            highest = System.MathF.Max(highest, ai.transform.position.y);
+        }
+        Assert.Equal(-2f, highest, 3); // buried an agent height under the ground while the player is outside
 
         bike.transform.position = new Vector3(4f, 0.5f, 4f);
-        Frames(180);
+        Frames(15);
+        Assert.InRange(ai.transform.position.y, -1.9f, -0.1f); // rising from its hole
+        Assert.True(dug.gameObject.activeSelf);
+        Assert.Equal(0f, Vector3.Distance(dug.transform.position, new Vector3(0f, 0f, 10f)), 3); // on the ground over the mob
+        Frames(165);
         Assert.True(ai.mobZone.PlayerInZone);
         Assert.True(ai.GetComponent<NavMeshAgent>().enabled);
         Assert.True(Vector3.Distance(ai.transform.position, bike.transform.position) < 1f);
@@ -105,6 +116,9 @@ public class MapTests : SceneTest
         TextMeshProUGUI time = null;
         Build(() =>
         {
+            var ground = Add<BoxCollider>("Ground");
+            ground.transform.position = new Vector3(0f, -0.5f, 0f);
+            ground.size = new Vector3(200f, 1f, 200f);
             bike = Bike(Vector3.zero);
             var endMenu = Add<EndMenu>("EndMenu");
             Set(Add<Timer>("Timer"), ("_text", time = Add<TextMeshProUGUI>("Time")), ("_endMenu", endMenu));

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Object (Unity engine): names, instance ids, the "destroyed equals null" rule,
-// Instantiate (a field-by-field clone of a hierarchy) and the Find calls over the objects the host keeps.
+// Instantiate (a field-by-field clone of a hierarchy, each Behaviour's enabled flag included) and the Find calls
+// over the objects the host keeps.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -151,13 +152,14 @@ namespace UnityEngine
             => !f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
 
         // Copies the fields Unity would serialize (all fields for the engine's own components), pointing
-        // references inside the copied hierarchy at the copy.
+        // references inside the copied hierarchy at the copy. Of Behaviour's own state only the enabled flag.
         internal static void CopyFields(object source, object target, Dictionary<object, object> map, bool all)
         {
             bool engine = IsEngineType(source.GetType());
             foreach (FieldInfo f in InstanceFields(source.GetType()))
             {
-                if (f.DeclaringType == typeof(Component) || f.DeclaringType == typeof(Behaviour) || f.DeclaringType == typeof(MonoBehaviour))
+                if (f.DeclaringType == typeof(Component) || (f.DeclaringType == typeof(Behaviour) && f.Name != "_enabled")
+                    || f.DeclaringType == typeof(MonoBehaviour))
                     continue;
                 if (!(all || engine) && !IsSerialized(f)) continue;
                 f.SetValue(target, CopyValue(f.GetValue(source), map, engine));

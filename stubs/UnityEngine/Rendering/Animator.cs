@@ -1,6 +1,10 @@
 // Stand-in for UnityEngine.Animator and AvatarIKGoal (Unity engine): keeps parameters and IK goals.
-// There are no clips, so there is no root motion; each frame (EngineLoop.AnimatorStep) an active
-// animator sends OnAnimatorMove and OnAnimatorIK(0) to its GameObject's behaviours.
+// There are no clips, so root motion is what the host gives an animator in a clip's place
+// (Host.SetRootMotion: a velocity from its own parameters): deltaPosition is that velocity times the
+// frame's Time.deltaTime, else zero. Instantiate copies it with the animator, as a copy shares its
+// controller's clips. Each frame (EngineLoop.AnimatorStep) an active animator sends OnAnimatorMove and
+// OnAnimatorIK(0) to its GameObject's behaviours.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -23,7 +27,9 @@ namespace UnityEngine
         // Runtime state, not copied by Instantiate: a clone that shares its original's state starts afresh.
         private State S => _state != null && _state.Owner == this ? _state : _state = new State { Owner = this };
 
-        public Vector3 deltaPosition => new Vector3(0f, 0f, 0f);
+        internal Func<Animator, Vector3> RootMotion;
+
+        public Vector3 deltaPosition => RootMotion == null ? new Vector3(0f, 0f, 0f) : RootMotion(this) * Time.deltaTime;
 
         public float GetFloat(string name) => S.Floats.TryGetValue(name, out float v) ? v : 0f;
         public void SetFloat(string name, float value) => S.Floats[name] = value;
