@@ -177,6 +177,10 @@ public class DialogWithСharacter : MonoBehaviour, ISavable
         await handleDg.Task;
         // The end graph is shared by every trigger and character of this dialog.
         characters._endDialogNodeGraph = handleDg.Result;
+        // One end entry for the whole dialog: every character and trigger below adds its actions
+        // to it.
+        DialogEvents endDialogEvents = gameObject.AddComponent<DialogEvents>();
+        endDialogEvents._events = new UnityEvent();
         List<TalkWithCharacter> talkWithCharacters = new List<TalkWithCharacter>();
         for (int i = 0; i < characters._characters.Length; i++)
         {
@@ -226,9 +230,7 @@ public class DialogWithСharacter : MonoBehaviour, ISavable
 
                 foreach (var talkWithCharacter in talkWithCharacters)
                 {
-                    // Runs once per button per character, so each adds another DialogEvents entry
-                    // and rewires the last sentence node.
-                    AddEndDialogActions(talkWithCharacter, createdTrigger, characters._endDialogNodeGraph);
+                    AddEndDialogActions(endDialogEvents, talkWithCharacter, createdTrigger, characters._endDialogNodeGraph);
                     if (talkWithCharacter.TryGetComponent<OutlineAnimation>(out OutlineAnimation outlineScript))
                     {
                         buttonActions.actOnEnter.AddListener(outlineScript.On);
@@ -251,10 +253,8 @@ public class DialogWithСharacter : MonoBehaviour, ISavable
     /// Hooks end-of-dialog cleanup into the graph's last node by index into the DialogLogic events
     /// list.
     /// </summary>
-    private void AddEndDialogActions(TalkWithCharacter talkWithCharacter, GameObject createdTrigger, DialogNodeGraph endDialogNodeGraph)
+    private void AddEndDialogActions(DialogEvents dialogEvents, TalkWithCharacter talkWithCharacter, GameObject createdTrigger, DialogNodeGraph endDialogNodeGraph)
     {
-        DialogEvents dialogEvents = gameObject.AddComponent<DialogEvents>();
-        dialogEvents._events = new UnityEvent();
         dialogEvents._events.AddListener(talkWithCharacter.RotateToDefault);
         dialogEvents._events.AddListener(_talkOfPlayer.StopRotate);
         dialogEvents._events.AddListener(() => _cameraZoom.ReturnToDefault());
@@ -262,11 +262,10 @@ public class DialogWithСharacter : MonoBehaviour, ISavable
         dialogEvents._events.AddListener(() => createdTrigger.SetActive(false));
         dialogEvents._events.AddListener(() => createdTrigger.SetActive(true));
 
-        _dialogLogic.DialogEventsList.Add(dialogEvents);
+        if (!_dialogLogic.DialogEventsList.Contains(dialogEvents)) _dialogLogic.DialogEventsList.Add(dialogEvents);
         // Assumes the last node in NodesList is a SentenceNode; any other type throws here.
         SentenceNode lastSentenceNode = (SentenceNode)endDialogNodeGraph.NodesList[endDialogNodeGraph.NodesList.Count - 1];
         lastSentenceNode.SetExternalFunc(true);
-        // Only the newest index is kept; an earlier call on the same graph is overwritten.
-        lastSentenceNode.SetDialogEventIndex(_dialogLogic.DialogEventsList.Count - 1);
+        lastSentenceNode.SetDialogEventIndex(_dialogLogic.DialogEventsList.IndexOf(dialogEvents));
     }
 }

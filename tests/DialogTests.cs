@@ -4,6 +4,7 @@ using pelviria;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.U2D;
 using UnityEngine.UI;
 using Xunit;
 
@@ -54,28 +55,31 @@ public class DialogTests : SceneTest
         return g;
     }
 
-    // A StreamingAssets of this test only, with the given day files of "Week 1/Day 1/Cafe".
-    private void Streaming<T>(string file, T data)
+    // A StreamingAssets of this test only, with the given day file of "Week 1/Day 1/Cafe"; returns that folder.
+    private string Streaming<T>(string file, T data)
     {
         string streaming = Path.Combine(PersistentPath, "SA");
         Host.SetPaths(PersistentPath, streaming);
-        new SaveSystem().Save(data, Path.Combine(streaming, "Week 1", "Day 1", "Cafe", file));
+        string day = Path.Combine(streaming, "Week 1", "Day 1", "Cafe");
+        new SaveSystem().Save(data, Path.Combine(day, file));
+        return day;
     }
 
     private static Question Q(string title, string path, bool open = false)
         => new Question { title = title, prefabPath = path, isOpenAction = open, dayInterval = DayInterval.both };
 
-    [Fact]
-    public void CharacterDialogs_FirstMeetingThenDayDialogueThenQuestions_AskedQuestionsRemovedAndSaved()
+    private static CharacterData Character(string prefabPath, Vector3 position)
     {
-        // The day's files: Anna (no trigger) at (2, 0, 3), her day dialogue, and her progress.
-        Transform spot = Make("Spot").transform;
-        spot.position = new Vector3(2f, 0f, 3f);
-        Streaming("Dialogs", new[] { new DialogWithCharactersData { characterName = "Anna", dayInterval = DayInterval.both,
-            characterDatas = new DialogCharacterData { _endDialogPrefabPath = "bye",
-                _characters = new[] { new CharacterData { _characterPrefabPath = "annaPrefab", _characterTransformData = new TransformData(spot) } } },
-            dialogTriggerDatas = new DialogTriggerData { transformDatas = new TransformData[0] } } });
-        Streaming("DayDialogs", new[] { new DayDialog { characterName = "Anna", dayInterval = DayInterval.both, prefabPath = "day" } });
+        Transform spot = Make(prefabPath + "Spot").transform;
+        (spot.position, spot.eulerAngles) = (position, new Vector3(0f, 90f, 0f));
+        return new CharacterData { _characterPrefabPath = prefabPath, _characterTransform = spot };
+    }
+
+    [Fact]
+    public void CharacterDialogs_SavedAndLoaded_PromptStartsTalk_AskedQuestionsRemovedAndSaved_EndTurnsEveryoneBack()
+    {
+        // The day's dialogue, Anna's progress, her and her dog's prefabs, the input sprites.
+        string day = Streaming("DayDialogs", new[] { new DayDialog { characterName = "Anna", dayInterval = DayInterval.both, prefabPath = "day" } });
         new SaveSystem().Save(new CharacterProgressData
         {
             characterName = "Anna", mainDialogPath = "main", familiarDialogPath = "fam",
@@ -91,22 +95,53 @@ public class DialogTests : SceneTest
         Host.AddAddressable("q1", G(S("Sunny")));
         Host.AddAddressable("q2", G(S("Courier")));
         Host.AddAddressable("annaPrefab", Host.MakeAsset(new GameObject("Anna")));
+        Host.AddAddressable("rexPrefab", Host.MakeAsset(new GameObject("Rex")));
+        Sprite[] keys = { new Sprite { name = "E" }, new Sprite { name = "Cross" }, new Sprite { name = "A" } };
+        Host.AddAddressable("Assets/Welredor/Input Sprites", Set(new SpriteAtlas(), ("m_PackedSprites", keys)));
         DialogUI();
         DialogWithСharacter dialogs = null;
+        InteractiveMenu prompts = null;
+        Rigidbody player = null;
         Build(() =>
         {
-            // The cafe player, found by its (here idle) movement component.
-            Make("Player", null, typeof(TalkWithCharacter), typeof(CCPlayerMovement)).GetComponent<CCPlayerMovement>().enabled = false;
-            dialogs = Add<DialogWithСharacter>("Dialogs");
+            GameObject prompt = Make("Prompt", null, typeof(RectTransform), typeof(TextMeshProUGUI), typeof(ActionOnKey));
+            Make("Key", prompt.transform, typeof(Image), typeof(ActionSprite));
+            prompts = Set(Add<InteractiveMenu>("Menu"), ("_buttonTextPrefab", Host.MakeAsset(prompt)));
+            // The cafe player (kinematic, as its motor's body), found by its (here idle) movement component.
+            player = Make("Player", null, typeof(BoxCollider), typeof(TalkWithCharacter), typeof(CCPlayerMovement)).AddComponent<Rigidbody>();
+            (player.isKinematic, player.gameObject.tag, player.position) = (true, "Player", new Vector3(0f, 0f, -5f));
+            player.GetComponent<CCPlayerMovement>().enabled = false;
+            player.GetComponent<TalkWithCharacter>().FirstCharacter = player.transform;
+            var view = Add<CameraConfig>("View");
+            view.InitialTransform = view.transform;
+            var rig = Set(Add<CafeCameraRig>("Rig"), ("_player", player), ("CameraConfig", view));
+            Set(Add<CameraZoom>("Camera", rig.transform), ("_cafeCameraRig", rig));
+            // The talk trigger at the origin, with its zoom settings.
+            var zone = Add<BoxCollider>("Trigger");
+            (zone.isTrigger, zone.size) = (true, Vector3.one * 2f);
+            var zoom = zone.gameObject.AddComponent<ZoomConfig>();
+            (zoom.DistanceToTargetObject, zoom.ZoomSpeed) = (2f, 5f);
+            dialogs = Set(Add<DialogWithСharacter>("Dialogs"), ("_dialogWithCharacters", new[] { new DialogWithCharactersData {
+                characterName = "Anna", dayInterval = DayInterval.both,
+                characterDatas = new DialogCharacterData { _endDialogPrefabPath = "bye",
+                    _characters = new[] { Character("annaPrefab", new Vector3(2f, 0f, 3f)), Character("rexPrefab", new Vector3(3f, 0f, 2f)) } },
+                dialogTriggerDatas = new DialogTriggerData { triggers = new[] { zone.gameObject }, _zoomConfig = zoom, buttonActions = new[] {
+                    new ButtonActions { interactiveMenu = prompts, keyboardSprite = keys[0], playstationSprite = keys[1], otherGamepadSprite = keys[2] } } } } }));
         });
+        dialogs.EditorSave(day);
         dialogs.Load();
         Frames(1);
         var anna = Object.FindObjectOfType<CharacterDialogsController>();
         Assert.Equal(new Vector3(2f, 0f, 3f), anna.transform.position);
         Assert.Same(_logic, anna.dialogLogic);
+        Assert.Same(player.transform, Object.FindObjectOfType<InteractiveMenuActions>().GetComponent<ZoomConfig>().TargetObject);
 
-        // The trigger's click starts the talk: greeting, then the day's dialogue, then the menu.
-        anna.StartDialog();
+        // Walking into the trigger shows the prompt; E starts the talk: greeting, then the day's dialogue, then the menu.
+        player.position = Vector3.zero;
+        Frames(2);
+        Assert.Equal(1, prompts.transform.childCount);
+        Tap("<Keyboard>/e");
+        Frames(30); // the key's press animation runs first
         Assert.Equal("Nice to meet you", _text.text);
         Tap("<Keyboard>/enter");
         Assert.Equal("Busy day", _text.text);
@@ -131,6 +166,15 @@ public class DialogTests : SceneTest
         Assert.Empty(saved.savedQuestions);
         Assert.True(saved.dayQuestions[0].isWasSelected);
         Assert.True(DayDialogProgress.DayDialogData[0].isPlayed);
+
+        // "Bye" ends the talk: Anna and her dog turn back, and the prompt comes back to the player still in the trigger.
+        Tap("<Keyboard>/1");
+        Tap("<Keyboard>/enter");
+        Assert.False(_logic.DialogIsActive);
+        Frames(300);
+        foreach (Transform c in new[] { anna.transform, GameObject.Find("Rex(Clone)").transform })
+            Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 90f, 0f), c.rotation) < 0.1f, c.name);
+        Assert.Equal(1, prompts.transform.childCount);
         Assert.Empty(Host.Exceptions);
     }
 

@@ -264,7 +264,9 @@ public class ProgressTests : SceneTest
         Assert.True(old == null && prefab != null);
         Assert.Equal(2, marks.Length);
         Assert.All(marks, m => Assert.Same(createMarks.transform, m.transform.parent));
-        Assert.Equal(File.ReadAllText(Path.Combine(first, "Marks")), File.ReadAllText(Path.Combine(second, "Marks")));
+        // The same file but for the marks' instance ids: the rebuilt marks are new objects.
+        string Marks(string folder) => System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(Path.Combine(folder, "Marks")), "\"instanceID\": \\d+", "");
+        Assert.Equal(Marks(first), Marks(second));
         OrderData saved = new SaveSystem().Load<List<OrderData>>(Path.Combine(second, "Marks")).Single();
         Assert.Equal((90, new Vector2(0.75f, 0.25f)), (saved.timeInSeconds, saved.markDatas[0].InversLerpPosition));
         Assert.Empty(Host.Exceptions);

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.GameObject (Unity engine): components, active state with Awake/OnEnable/OnDisable,
-// layer, tag and scene.
+// layer, tag and scene. Deactivating an object makes the colliders below it leave their contacts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,6 +47,8 @@ namespace UnityEngine
         {
             if (_activeSelf == value) return;
             _activeSelf = value;
+            // Colliders below leave their contacts, as a disabled collider does.
+            if (!value) foreach (Collider c in GetComponentsInChildren<Collider>(true)) Physics.LeaveContacts(c);
             RefreshActivation();
         }
 

@@ -1,6 +1,9 @@
 // Stand-in for UnityEngine.JsonUtility (Unity engine): Unity's serializer rules walked by reflection
 // (public and [SerializeField] fields of [Serializable] types, no properties, no [NonSerialized], lists and
-// arrays of those, enums as ints, engine objects not followed), text written and read with System.Text.Json.
+// arrays of those, enums as ints), text written and read with System.Text.Json. A field that references an
+// engine object (component, GameObject, ScriptableObject, Sprite...) is not followed: it is written as
+// {"instanceID": N} (0 for null) and read back as the live object of that id (scene object, asset or
+// ScriptableObject), or null when none lives, as Unity does within one run.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -75,7 +78,7 @@ namespace UnityEngine
         {
             if (t.IsPrimitive) return t != typeof(IntPtr) && t != typeof(UIntPtr);
             if (t == typeof(string) || t.IsEnum) return true;
-            if (typeof(Object).IsAssignableFrom(t)) return false;
+            if (typeof(Object).IsAssignableFrom(t)) return true;
             Type element = ElementType(t);
             if (element != null) return ElementType(element) == null && IsSerializable(element);
             if (t.IsAbstract || t.IsInterface || t.IsGenericTypeDefinition || t.Assembly == typeof(object).Assembly) return false;
@@ -132,6 +135,12 @@ namespace UnityEngine
             }
             else if (type == typeof(ulong)) w.WriteNumberValue((ulong)value);
             else if (type.IsPrimitive || type.IsEnum) w.WriteNumberValue(Convert.ToInt64(value));
+            else if (typeof(Object).IsAssignableFrom(type))
+            {
+                w.WriteStartObject();
+                w.WriteNumber("instanceID", Object.IsNull((Object)value) ? 0 : ((Object)value).GetInstanceID());
+                w.WriteEndObject();
+            }
             else if (element != null)
             {
                 // A null list or array is written empty, as Unity does.
@@ -174,6 +183,11 @@ namespace UnityEngine
             if (type == typeof(ulong)) return e.GetUInt64();
             if (type.IsEnum) return Enum.ToObject(type, e.GetInt64());
             if (type.IsPrimitive) return Convert.ChangeType(e.TryGetInt64(out long n) ? n : (long)e.GetDouble(), type);
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                int id = e.TryGetProperty("instanceID", out JsonElement idElement) ? idElement.GetInt32() : 0;
+                return id == 0 ? null : Object.All.Find(o => o.GetInstanceID() == id && type.IsInstanceOfType(o));
+            }
             if (element != null)
             {
                 var items = new List<object>();

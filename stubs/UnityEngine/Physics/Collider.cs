@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Collider, BoxCollider, SphereCollider and CapsuleCollider (Unity engine):
 // plain shapes in world space. A sphere is tested as a sphere; a box or capsule by its world bounds (AABB).
+// Disabling one leaves its contacts (see Physics).
 using System;
 
 namespace UnityEngine
@@ -90,7 +91,16 @@ namespace UnityEngine
 
     public abstract class Collider : Component
     {
-        public bool enabled { get; set; } = true;
+        private bool _enabled = true;
+        public bool enabled
+        {
+            get => _enabled;
+            set
+            {
+                _enabled = value;
+                if (!value) Physics.LeaveContacts(this);
+            }
+        }
         public bool isTrigger { get; set; }
 
         internal Rigidbody Body => gameObject.GetComponentInParent<Rigidbody>();

@@ -2,7 +2,9 @@
 // colliders (spheres as spheres, boxes and capsules by their world bounds), honouring layer masks; queries
 // hit triggers, as with Unity's default "Queries Hit Triggers". Each fixed step (after FixedUpdate) wheels
 // push their bodies, character motors move, rigidbodies move by their velocities, then trigger and
-// collision messages are sent for pairs of colliders whose shapes begin, go on or stop overlapping.
+// collision messages are sent for pairs of colliders whose shapes begin, go on or stop overlapping. A collider
+// disabled or deactivated leaves its contacts at once, with no Exit (as Unity sends none), so once enabled
+// again the next step sends Enter anew.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -150,6 +152,13 @@ namespace UnityEngine
                 _contacts[pair.Key] = pair.Value;
                 Send(pair.Value, stay ? "Stay" : "Enter");
             }
+        }
+
+        // Called when a collider is disabled or its object deactivated.
+        internal static void LeaveContacts(Collider collider)
+        {
+            int id = collider.GetInstanceID();
+            foreach (var key in _contacts.Keys.Where(k => k.Item1 == id || k.Item2 == id).ToList()) _contacts.Remove(key);
         }
 
         private static void Send(Contact c, string phase)
