@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Physics and RaycastHit (Unity engine): plain queries over the active scene's
 // colliders (spheres as spheres, boxes and capsules by their world bounds), honouring layer masks; queries
 // hit triggers, as with Unity's default "Queries Hit Triggers". Each fixed step (after FixedUpdate) wheels
-// push their bodies, character motors move, rigidbodies move by their velocities, then trigger and
+// hold up and push their bodies, character motors move, rigidbodies fall and move (see Rigidbody), then trigger and
 // collision messages are sent for pairs of colliders whose shapes begin, go on or stop overlapping. A collider
 // disabled or deactivated leaves its contacts at once, with no Exit (as Unity sends none), so once enabled
 // again the next step sends Enter anew.
