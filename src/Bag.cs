@@ -35,7 +35,7 @@ public class Bag : MonoBehaviour
         // toward rest.
         if (!_bikeController.OneWheelIsGround())
         {
-            _targetX = transform.localEulerAngles.x - _bikeRb.linearVelocity.y * _factor.x * Time.deltaTime; ;
+            _targetX = NormalizeAngle(transform.localEulerAngles.x) - _bikeRb.linearVelocity.y * _factor.x * Time.deltaTime; ;
             _targetX = Mathf.Clamp(_targetX, _minValues.x, _maxValues.x);
         }
         else

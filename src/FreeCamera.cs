@@ -47,6 +47,7 @@ public class FreeCamera : MonoBehaviour
     {
         _predictedRotation = transform.rotation;
         _predictedTiltAngleLocalRotation = _tiltAngle.localRotation;
+        _defaultTiltAngleLocalRotation = _tiltAngle.localRotation;
     }
     private void Update()
     {

@@ -41,6 +41,8 @@ public partial class PressAnimation : MonoBehaviour, IActionOnKeyAnimation
         _actionOnKey = actionOnKey;
         _actionImage = actionImage;
         _actionImageScale = actionImageScale;
+        _defaultScale = actionImage.transform.localScale;
+        _pressScale = _defaultScale + new Vector3(0.1f, 0.1f, 0);
     }
 
     /// <summary>

@@ -32,8 +32,7 @@ public class PullDownObject : MonoBehaviour
 
     public void Sparks()
     {
-        // Clones the spawn point transform itself, not _sparksPrefab.
-        var spawnPosition = Instantiate(_sparksSpawnPosition, _sparksSpawnPosition.parent);
+        var spawnPosition = Instantiate(_sparksPrefab, _sparksSpawnPosition.parent);
         spawnPosition.transform.position = _sparksSpawnPosition.position;
     }
 

@@ -321,7 +321,8 @@ public class SortingBoxes : MonoBehaviour
                     length = length
                 };
 
-                int y = System.Array.IndexOf<Shelf>(_shelves, shelf);
+                // The row that this shelf gets in _boxesPoints, which skips shelves with no gaps.
+                int y = _boxesPoints.Count;
                 // The gap's index on its row is passed as x before it is added, so the trigger
                 // matches its list position.
                 CreateTriggerBetweenPoints(boxesPoint.leftBorder, boxesPoint.rightBorder, y, boxesPoints.Count);
@@ -346,7 +347,7 @@ public class SortingBoxes : MonoBehaviour
                     length = lastDistance
                 };
 
-                int y = System.Array.IndexOf<Shelf>(_shelves, shelf);
+                int y = _boxesPoints.Count;
                 CreateTriggerBetweenPoints(boxesPoint.leftBorder, boxesPoint.rightBorder, y, boxesPoints.Count);
 
                 boxesPoints.Add(boxesPoint);

@@ -202,10 +202,13 @@ public class CafeTests : SceneTest
         Tap("<Keyboard>/e");
         Frames(30);
         Assert.Equal((1, 0), (pressed, held)); // the hold was let go early
-        Assert.Same(keyboardSprite, menu.transform.GetChild(0).GetChild(0).GetComponent<Image>().sprite);
+        Transform pressKey = menu.transform.GetChild(0).GetChild(0);
+        Assert.Same(keyboardSprite, pressKey.GetComponent<Image>().sprite);
+        Assert.Equal(Vector3.one, pressKey.localScale); // back at its own scale after the press pulse
         Host.Press("<Keyboard>/e");
         Frames(40);
         Assert.Equal((2, 0), (pressed, held));
+        Assert.Equal(Vector3.one, pressKey.localScale);
         Frames(30);
         Assert.Equal((2, 1), (pressed, held));
 
@@ -339,6 +342,26 @@ public class CafeTests : SceneTest
         Assert.True(put == null);
         Assert.Single(cursor.materials);
         Assert.True(cursor.gameObject.activeInHierarchy);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void HoveringAGapAboveAShelfWithNoGapPicksItsRowAndKeysStillWork()
+    {
+        SortingBoxes sorter = Sorter(() => { }, 0.6f, 6f);
+        sorter.SpawnBoxes();
+        sorter.StartSort();
+        Frames(1);
+        Assert.Equal("2,2,0", Counts); // the lower shelf has no usable gap, the upper one two
+        // The mouse at the screen's middle, the camera facing the upper shelf's right gap.
+        All<Camera>().Single().transform.position = new Vector3(3.7f, 1f, -5f);
+        Host.MoveMouse(new Vector2(960f, 540f));
+        Frames(1);
+        Tap("<Keyboard>/1");
+        Tap("<Keyboard>/enter");
+        Assert.Equal("1,2,0", Counts);
+        Vector3 put = All<CreatedBoxParameters>().Single().transform.position;
+        Assert.True(put.y == 1f && put.x > 2.6f && put.x < 4.8f, $"put at {put.x}, {put.y}");
         Assert.Empty(Host.Exceptions);
     }
 }

@@ -84,12 +84,15 @@ public class DeliveryTests : SceneTest
         new OrderDetails().SelectOrder(0); // marks at z 20, 40, 60
         TextMeshProUGUI counter = null;
         MiniMap miniMap = null;
+        MeshRenderer arrowRenderer = null;
         Build(() =>
         {
             TimerScene();
             BikeController bike = Bike(new Vector3(0f, 1f, 0f));
             counter = Text("Counter", Make("CounterPanel", _canvas, typeof(RectTransform)).transform);
             Arrow arrow = ArrowOver(bike.transform, counter);
+            arrowRenderer = arrow.GetComponent<MeshRenderer>();
+            Set(arrow.gameObject.AddComponent<ArrowColorByHeight>(), ("_player", bike.transform), ("_highColor", Color.red), ("_lowColor", new Color(0f, 0f, 1f)));
             Transform lowerLeft = Make("LowerLeft").transform, topRight = Make("TopRight").transform;
             lowerLeft.position = new Vector3(-100f, 0f, -100f);
             topRight.position = new Vector3(100f, 0f, 100f);
@@ -113,6 +116,8 @@ public class DeliveryTests : SceneTest
         Assert.False(_lose.activeInHierarchy);
         Assert.Equal("3/3", counter.text);
         Assert.Equal(0, miniMap.transform.childCount);
+        Color tint = arrowRenderer.material.color; // the last mark lies below the rider
+        Assert.True(tint.b > 0f && tint.r == 0f, $"tint r {tint.r} b {tint.b}");
         Assert.Empty(Host.Exceptions);
     }
 
@@ -148,6 +153,7 @@ public class DeliveryTests : SceneTest
         new OrderDetails().SelectOrder(1);
         BikeController bike = null;
         Spit spit = null;
+        PullDownObject pole = null;
         Build(() =>
         {
             TimerScene();
@@ -169,6 +175,9 @@ public class DeliveryTests : SceneTest
             spit.transform.position = new Vector3(0f, 1f, -20.9f);
             spit.gameObject.AddComponent<Animator>();
             Set(spit, ("_mouth", Make("Mouth", spit.transform)), ("_bullet", bullet));
+            pole = Set(Add<PullDownObject>("Pole"), ("_sparksPrefab", Host.MakeAsset(Make("Sparks"))));
+            Host.Set(pole, "_sparksSpawnPosition", Make("SparksPoint", pole.transform).transform);
+            pole.transform.GetChild(0).localPosition = new Vector3(0f, 2f, 0f);
         });
         MobZone.Player = bike.transform;
 
@@ -191,6 +200,10 @@ public class DeliveryTests : SceneTest
         Frames(4, 0.25f);
         Assert.Equal(29, Lost());
         Assert.Empty(Object.FindObjectsByType<SpitBullet>(FindObjectsSortMode.None));
+
+        pole.Sparks(); // the falling pole's animation event
+        Transform sparks = pole.transform.GetChild(1);
+        Assert.Equal(("Sparks(Clone)", new Vector3(0f, 2f, 0f)), (sparks.name, sparks.position));
         Assert.Empty(Host.Exceptions);
     }
 

@@ -4,6 +4,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Events;
+using UnityEngine.UI;
 using Xunit;
 
 // Jobs 10-14 of the main map: mushroom zones, bread, roadside map stand, pause, replay.
@@ -141,11 +142,15 @@ public class MapTests : SceneTest
     {
         BikeController bike = null;
         GameObject canvas = null;
+        MapController map = null;
         Build(() =>
         {
             bike = Bike(new Vector3(0f, 0f, 4f));
             canvas = Make("CanvasStandMap", null, typeof(RectTransform));
             canvas.SetActive(false);
+            var image = Make("Map", canvas.transform, typeof(RectTransform)).AddComponent<RawImage>();
+            image.GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 100f);
+            map = Set(image.gameObject.AddComponent<MapController>(), ("_mapImage", image));
             var stand = Add<StandMap>("Stand");
             var trigger = stand.gameObject.AddComponent<BoxCollider>();
             trigger.isTrigger = true;
@@ -161,7 +166,21 @@ public class MapTests : SceneTest
         Frames(3);
         Assert.True(canvas.activeSelf);
         Assert.Equal(0f, Time.timeScale);
-        Assert.Equal(1, canvas.transform.childCount); // the X marker
+        Assert.Equal(2, canvas.transform.childCount); // the map and the X marker
+
+        // Zoomed in to 2 (zoom eases by scaled time, so it is set while paused): the map pans by ±50.
+        map.CurrentZoom = 2f;
+        RectTransform mapRect = map.GetComponent<RectTransform>();
+        Host.Press("<Mouse>/leftButton");
+        Frames(1);
+        Host.MoveMouse(new Vector2(20f, 0f)); // a drag to the right
+        Frames(2);
+        Assert.Equal(new Vector2(10f, 0f), mapRect.anchoredPosition);
+        Host.Release("<Mouse>/leftButton");
+        Host.SetStick("<Gamepad>/rightStick", new Vector2(0f, 1f));
+        Frames(120);
+        Assert.Equal(new Vector2(10f, 50f), mapRect.anchoredPosition);
+        Host.SetStick("<Gamepad>/rightStick", Vector2.zero);
 
         Host.Press("<Keyboard>/q");
         Frames(3);

@@ -171,15 +171,15 @@ public class RideTests : SceneTest
     }
 
     [Fact]
-    public void CameraRigFollowsBikeShiftsWithSteeringAndFadesRider()
+    public void CameraRigFollowsBikeShiftsWithSteeringFadesRiderAndFreeLookReturns()
     {
-        Transform bike = null, wheeling = null;
+        Transform bike = null, wheeling = null, tilt = null;
         MeshRenderer rider = null;
         Build(() =>
         {
-            Make("PlayerInput").AddComponent<PlayerInput>();
+            MakeBike();
             Add<GhostMode>("GhostMode");
-            bike = Make("Bike").transform;
+            bike = _bike.transform;
             bike.position = new Vector3(0f, 1f, 10f);
             rider = Add<MeshRenderer>("Rider", bike);
             rider.material.SetFloat("Transparency", 1f);
@@ -191,14 +191,18 @@ public class RideTests : SceneTest
             // Rig -> wheeling compensation -> tilt -> camera (as the prefab nests them).
             Transform rig = Make("CameraRig").transform;
             wheeling = Make("WheelingCompensation", rig).transform;
-            Transform tilt = Make("Tilt", wheeling).transform;
+            tilt = Make("Tilt", wheeling).transform;
             tilt.localPosition = new Vector3(0f, 2f, 0f);
+            tilt.localEulerAngles = new Vector3(15f, 0f, 0f);
             var camera = Add<CameraCollider>("Camera", tilt);
             camera.transform.localPosition = new Vector3(0f, 0f, -6f);
             Set(camera, ("_bike", bike), ("_tiltCollider", Make("TiltCollider").transform), ("_materials", new Renderer[] { rider }),
                 ("_minDistance", -2f), ("_fadeMinDistance", 2f), ("_fadeMaxDistance", 10f), ("_followReturnSpeed", 5f));
-            Set(rig.gameObject.AddComponent<CameraRig>(), ("_config", config), ("_cameraCollider", camera),
+            var cameraRig = Set(rig.gameObject.AddComponent<CameraRig>(), ("_config", config), ("_cameraCollider", camera),
                 ("_followTransform", bike), ("_wheelingCompensationTransform", wheeling));
+            Set(rig.gameObject.AddComponent<FreeCamera>(), ("_bikeController", _bike), ("_tiltAngle", tilt), ("_cameraCollider", camera),
+                ("_cameraRig", cameraRig), ("_config", config), ("_sense", 0.2f), ("_minX", -30f), ("_maxX", 60f), ("_timeOfReturnToDefaultMode", 0.5f),
+                ("_returnSpeed", 5f), ("_defaultFollowRotationSpeed", 5f), ("_defaultWheelingCompensationSpeed", 5f));
         });
         Host.Press(D);
         Frames(120);
@@ -207,6 +211,15 @@ public class RideTests : SceneTest
         Assert.Equal(2f, wheeling.localPosition.x, 2);
         Assert.Equal(10f, wheeling.localEulerAngles.y, 1);
         Assert.Equal(0.5f, rider.material.GetFloat("Transparency"), 3);
+
+        // A mouse look pitches the tilt; riding on after the return delay brings it back to its start.
+        Host.Release(D);
+        Host.MoveMouse(new Vector2(0f, 50f));
+        Frames(30);
+        Assert.Equal(5f, tilt.localEulerAngles.x, 1);
+        Host.Press(W);
+        Frames(120);
+        Assert.Equal(15f, tilt.localEulerAngles.x, 1);
         Assert.Empty(Host.Exceptions);
     }
 
@@ -285,5 +298,20 @@ public class RideTests : SceneTest
         Assert.Equal(2f, _front.steerAngle, 3);
         Frames(30, 0.02f);
         Assert.Equal(limit, _front.steerAngle, 3);
+    }
+
+    [Fact]
+    public void BagPitchesAgainstAClimbInTheAirDownToItsNegativeLimit()
+    {
+        Transform bag = null;
+        Build(() =>
+        {
+            MakeBike(null);
+            bag = Set(Add<Bag>("Bag", _bike.transform), ("_bikeController", _bike), ("_bikeRb", _rb), ("_factor", new Vector3(10f, 0f, 0f)),
+                ("_minValues", new Vector3(-10f, 0f, 0f)), ("_maxValues", new Vector3(10f, 0f, 0f))).transform;
+        });
+        _rb.linearVelocity = new Vector3(0f, 10f, 0f);
+        Frames(10, 0.02f);
+        Assert.Equal(-10f, Mathf.DeltaAngle(0f, bag.localEulerAngles.x), 3);
     }
 }
