@@ -83,6 +83,10 @@ public static class Program
             Host.Set(arrow, "_height", 3f);
             Host.Set(arrow, "_speed", 5f);
             Host.Set(arrow, "_cameraZoomFactor", 1f);
+            var arrowColor = arrowObject.AddComponent<ArrowColorByHeight>();
+            Host.Set(arrowColor, "_player", bike.transform);
+            Host.Set(arrowColor, "_highColor", Color.red);
+            Host.Set(arrowColor, "_lowColor", new Color(0f, 0f, 1f));
 
             // The minimap between the map's corners.
             Transform lowerLeft = Make("LowerLeft").transform;

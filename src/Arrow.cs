@@ -144,7 +144,7 @@ public class Arrow : MonoBehaviour
             _currentTransform = _preferTransform; // после всех рассчетов дистанций получим предпочтительную марку
             ArrowOnMark.CurrentMarkPosition = _currentTransform.position;
             ArrowOnMark.CurrentMarkRenderer = _currentTransform.GetComponent<Renderer>();
-            if (TryGetComponent(out ArrowColorByHeight colorByHeight)) colorByHeight.TargetMark = _currentTransform;
+            GetComponent<ArrowColorByHeight>().TargetMark = _currentTransform;
             yield return null;
         }
     }
@@ -199,7 +199,7 @@ public class Arrow : MonoBehaviour
         _currentTransform = _preferTransform; // после всех рассчетов дистанций получим предпочтительную марку
         ArrowOnMark.CurrentMarkPosition = _currentTransform.position;
         ArrowOnMark.CurrentMarkRenderer = _currentTransform.GetComponent<Renderer>();
-        if (TryGetComponent(out ArrowColorByHeight colorByHeight)) colorByHeight.TargetMark = _currentTransform;
+        GetComponent<ArrowColorByHeight>().TargetMark = _currentTransform;
     }
         
     private void MomentaryCalculatingDistance(Vector3 startPosition, Transform markTransform)

@@ -9,6 +9,7 @@ public class MapController : MonoBehaviour
     [SerializeField] private float _smoothness = 0.1f;
     
     private RectTransform _mapRectTransform;
+    private Vector2 _lastMousePosition;
     private Vector2 _startAnchoredPosition;
 
     public float MinZoom = 1f;
@@ -57,10 +58,19 @@ public class MapController : MonoBehaviour
     {
         Vector2 mousePosition = PlayerInput.GetValue<Vector2>(PlayerActions.MousePosition);
         
+        // On the press frame the start point is recorded without moving, avoiding a jump.
+        if (Input.GetMouseButtonDown(0))
+        {
+            _lastMousePosition = mousePosition;
+            return;
+        }
+
         // Non-keyboard devices pan every frame from the pointer delta without a button.
         if (Input.GetMouseButton(0) || PlayerInput.UseDeviceName != "Keyboard")
         {
-            _mapRectTransform.anchoredPosition += mousePosition * _moveSpeed;
+            Vector2 mouseDelta = mousePosition;
+            _mapRectTransform.anchoredPosition += mouseDelta * _moveSpeed;
+            _lastMousePosition = mousePosition;
 
             ClampMapPosition();
         }

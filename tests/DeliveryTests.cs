@@ -74,6 +74,7 @@ public class DeliveryTests : SceneTest
     {
         var arrow = Add<Arrow>("Arrow");
         arrow.gameObject.AddComponent<MeshRenderer>();
+        Set(arrow.gameObject.AddComponent<ArrowColorByHeight>(), ("_player", player), ("_highColor", Color.red), ("_lowColor", new Color(0f, 0f, 1f)));
         return Set(arrow, ("_player", player), ("_wheelingCompensation", Make("Wheeling").transform),
             ("_orderCounter", counter), ("_endMenu", _end), ("_height", 3f), ("_speed", 5f), ("_cameraZoomFactor", 1f));
     }
@@ -92,7 +93,6 @@ public class DeliveryTests : SceneTest
             counter = Text("Counter", Make("CounterPanel", _canvas, typeof(RectTransform)).transform);
             Arrow arrow = ArrowOver(bike.transform, counter);
             arrowRenderer = arrow.GetComponent<MeshRenderer>();
-            Set(arrow.gameObject.AddComponent<ArrowColorByHeight>(), ("_player", bike.transform), ("_highColor", Color.red), ("_lowColor", new Color(0f, 0f, 1f)));
             Transform lowerLeft = Make("LowerLeft").transform, topRight = Make("TopRight").transform;
             lowerLeft.position = new Vector3(-100f, 0f, -100f);
             topRight.position = new Vector3(100f, 0f, 100f);
