@@ -32,9 +32,7 @@ public class CafeTests : SceneTest
         Build(() =>
         {
             Add<PlayerInput>("Input");
-            var floor = Add<BoxCollider>("Floor");
-            floor.transform.position = new Vector3(0f, -0.5f, 0f);
-            floor.size = new Vector3(40f, 1f, 40f);
+            Ground(0f, 40f, 40f);
             // The camera looks along +x; the rig's yaw is held between 60 and 80.
             CameraConfig config = Config("Hall", new Vector3(-5f, 3f, 0f), new Vector3(30f, 90f, 0f), 60f, 80f, -6f, -4f);
             GameObject player = Make("Player", null, typeof(Animator), typeof(KinematicCharacterMotor));

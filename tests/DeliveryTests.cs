@@ -37,9 +37,7 @@ public class DeliveryTests : SceneTest
     // A bike on the ground, driven by PlayerInput.
     private static BikeController Bike(Vector3 at)
     {
-        var ground = Add<BoxCollider>("Ground");
-        ground.transform.position = new Vector3(0f, -0.5f, 100f);
-        ground.size = new Vector3(200f, 1f, 400f);
+        Ground(100f, 200f, 400f);
         Add<PlayerInput>("PlayerInput");
         GameObject bike = Make("Bike");
         bike.tag = "Player";
@@ -265,9 +263,7 @@ public class DeliveryTests : SceneTest
         Build(() =>
         {
             TimerScene();
-            var ground = Add<BoxCollider>("Ground"); // the map's ground, under the marks
-            ground.transform.position = new Vector3(0f, -0.5f, 30f);
-            ground.size = new Vector3(20f, 1f, 80f);
+            Ground(30f, 20f, 80f); // the map's ground, under the marks
             player = Make("Player").transform;
             counter = Text("Counter", Make("CounterPanel", _canvas, typeof(RectTransform)).transform);
             arrow = ArrowOver(player, counter);

@@ -67,9 +67,7 @@ public class MapTests : SceneTest
         BikeController bike = null;
         Build(() =>
         {
-            var ground = Add<BoxCollider>("Ground");
-            ground.transform.position = new Vector3(0f, -0.5f, 0f);
-            ground.size = new Vector3(100f, 1f, 100f);
+            Ground(0f, 100f, 100f);
             bike = Bike(new Vector3(0f, 0.5f, -20f));
             zones = Set(Add<MushroomZone>("MushroomZone"), ("_mobZones", new List<MobOrder>()));
         });
@@ -117,9 +115,7 @@ public class MapTests : SceneTest
         TextMeshProUGUI time = null;
         Build(() =>
         {
-            var ground = Add<BoxCollider>("Ground");
-            ground.transform.position = new Vector3(0f, -0.5f, 0f);
-            ground.size = new Vector3(200f, 1f, 200f);
+            Ground(0f, 200f, 200f);
             bike = Bike(Vector3.zero);
             var endMenu = Add<EndMenu>("EndMenu");
             Set(Add<Timer>("Timer"), ("_text", time = Add<TextMeshProUGUI>("Time")), ("_endMenu", endMenu));

@@ -17,12 +17,7 @@ public class RideTests : SceneTest
     private void MakeBike(float? groundStart = -200f)
     {
         Make("PlayerInput").AddComponent<PlayerInput>();
-        if (groundStart is float g)
-        {
-            var ground = Add<BoxCollider>("Ground");
-            ground.transform.position = new Vector3(0f, -0.5f, (g + 200f) / 2f);
-            ground.size = new Vector3(400f, 1f, 200f - g);
-        }
+        if (groundStart is float g) Ground((g + 200f) / 2f, 400f, 200f - g);
         GameObject bike = Make("Bike");
         bike.transform.position = new Vector3(0f, 1f, 0f);
         _rb = bike.AddComponent<Rigidbody>();

@@ -46,6 +46,14 @@ public abstract class SceneTest : IDisposable
     protected static T Add<T>(string name, Transform parent = null) where T : Component
         => Make(name, parent).AddComponent<T>();
 
+    /// <summary>Flat ground, 1 thick with its top at y 0, centred on (0, z) and width by length wide.</summary>
+    protected static void Ground(float z, float width, float length)
+    {
+        var ground = Add<BoxCollider>("Ground");
+        ground.transform.position = new Vector3(0f, -0.5f, z);
+        ground.size = new Vector3(width, 1f, length);
+    }
+
     /// <summary>Sets serialized fields by name, as a scene file would.</summary>
     protected static T Set<T>(T target, params (string field, object value)[] fields)
     {
