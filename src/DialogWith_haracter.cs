@@ -181,6 +181,7 @@ public class DialogWithСharacter : MonoBehaviour, ISavable
         // to it.
         DialogEvents endDialogEvents = gameObject.AddComponent<DialogEvents>();
         endDialogEvents._events = new UnityEvent();
+        _dialogLogic.DialogEventsList.Add(endDialogEvents);
         List<TalkWithCharacter> talkWithCharacters = new List<TalkWithCharacter>();
         for (int i = 0; i < characters._characters.Length; i++)
         {
@@ -262,7 +263,6 @@ public class DialogWithСharacter : MonoBehaviour, ISavable
         dialogEvents._events.AddListener(() => createdTrigger.SetActive(false));
         dialogEvents._events.AddListener(() => createdTrigger.SetActive(true));
 
-        if (!_dialogLogic.DialogEventsList.Contains(dialogEvents)) _dialogLogic.DialogEventsList.Add(dialogEvents);
         // Assumes the last node in NodesList is a SentenceNode; any other type throws here.
         SentenceNode lastSentenceNode = (SentenceNode)endDialogNodeGraph.NodesList[endDialogNodeGraph.NodesList.Count - 1];
         lastSentenceNode.SetExternalFunc(true);

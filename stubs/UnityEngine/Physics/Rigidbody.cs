@@ -3,6 +3,7 @@
 // step, unless a grounded wheel holds it up; falling, it stops on the top of a non-trigger collider below its
 // own non-trigger colliders. No other collision response. Position and rotation are its transform's.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -98,9 +99,11 @@ namespace UnityEngine
         private bool GroundBelow(float drop, out float lift)
         {
             lift = 0f;
-            var own = gameObject.GetComponentsInChildren<Collider>()
-                .Where(c => c.enabled && !c.isTrigger && c.Body == this && c.GetShape(out _))
-                .Select(c => { c.GetShape(out PhysicsShape s); return s; }).ToList();
+            var own = new List<PhysicsShape>();
+            foreach (Collider c in gameObject.GetComponentsInChildren<Collider>())
+            {
+                if (c.enabled && !c.isTrigger && c.Body == this && c.GetShape(out PhysicsShape s)) own.Add(s);
+            }
             if (own.Count == 0) return false;
             Vector3 min = own.Select(s => s.Min).Aggregate(PhysicsShape.Min3), max = own.Select(s => s.Max).Aggregate(PhysicsShape.Max3);
             bool found = false;
