@@ -152,6 +152,7 @@ public class DeliveryTests : SceneTest
         BikeController bike = null;
         Spit spit = null;
         PullDownObject pole = null;
+        SleepRigidbody sleep = null;
         Build(() =>
         {
             TimerScene();
@@ -173,9 +174,21 @@ public class DeliveryTests : SceneTest
             spit.transform.position = new Vector3(0f, 1f, -30f);
             spit.gameObject.AddComponent<Animator>();
             Set(spit, ("_mouth", Make("Mouth", spit.transform)), ("_bullet", bullet));
-            pole = Set(Add<PullDownObject>("Pole"), ("_sparksPrefab", Host.MakeAsset(Make("Sparks"))));
-            Host.Set(pole, "_sparksSpawnPosition", Make("SparksPoint", pole.transform).transform);
-            pole.transform.GetChild(0).localPosition = new Vector3(0f, 2f, 0f);
+            // A lamp post on the ground ahead of the rider's last spot, asleep until hit.
+            pole = Add<PullDownObject>("Pole");
+            pole.transform.position = new Vector3(0f, 2f, -12f);
+            var box = pole.gameObject.AddComponent<BoxCollider>();
+            box.size = new Vector3(0.3f, 4f, 0.3f);
+            pole.gameObject.AddComponent<MeshRenderer>();
+            var body = pole.gameObject.AddComponent<Rigidbody>();
+            Transform smokePoint = Make("SmokePoint", pole.transform).transform, sparksPoint = Make("SparksPoint", pole.transform).transform;
+            smokePoint.localPosition = new Vector3(0f, 1.5f, 0f);
+            sparksPoint.localPosition = new Vector3(0f, 1f, 0f);
+            Set(pole, ("_smokePrefab", Host.MakeAsset(Make("Smoke"))), ("_smokeSpawnPosition", smokePoint),
+                ("_sparksPrefab", Host.MakeAsset(Make("Sparks"))), ("_sparksSpawnPosition", sparksPoint), ("_colliders", new Collider[] { box }));
+            var wakeUp = new UnityEvent();
+            foreach (UnityAction action in new UnityAction[] { pole.Smoke, pole.Sparks, pole.ElectricSound, pole.Hide }) wakeUp.AddListener(action);
+            sleep = Set(pole.gameObject.AddComponent<SleepRigidbody>(), ("_rigidbody", body), ("_wakeUpActions", wakeUp));
         });
         MobZone.Player = bike.transform;
 
@@ -201,9 +214,24 @@ public class DeliveryTests : SceneTest
         Assert.NotNull(GameObject.Find("Splash(Clone)"));
         Assert.Empty(Object.FindObjectsByType<SpitBullet>(FindObjectsSortMode.None));
 
-        pole.Sparks(); // the falling pole's animation event
-        Transform sparks = pole.transform.GetChild(1);
-        Assert.Equal(("Sparks(Clone)", new Vector3(0f, 2f, 0f)), (sparks.name, sparks.position));
+        // The lamp post slept through it all; riding into it wakes it once.
+        Assert.True(sleep.enabled);
+        Assert.Null(GameObject.Find("Smoke(Clone)"));
+        Host.Press("<Keyboard>/w");
+        for (int i = 0; i < 60 * 5 && sleep.enabled; i++) Host.RunFrame();
+        Host.Release("<Keyboard>/w");
+        Frames(30);
+        var clones = Object.FindObjectsByType<Transform>(FindObjectsSortMode.None);
+        Assert.Equal(new Vector3(0f, 3.5f, -12f), Assert.Single(clones, t => t.name == "Smoke(Clone)").position);
+        Transform sparks = Assert.Single(clones, t => t.name == "Sparks(Clone)");
+        Assert.Equal((pole.transform, new Vector3(0f, 3f, -12f)), (sparks.parent, sparks.position));
+        Frames(11, 0.25f); // 3 s after the hit it cannot be pushed any more, then fades out
+        Assert.Null(pole.GetComponent<Rigidbody>());
+        Assert.Null(pole.GetComponent<Collider>());
+        Frames(2, 0.25f);
+        Assert.InRange(pole.GetComponent<Renderer>().material.GetFloat("Transparency"), 0.01f, 0.99f);
+        Frames(10, 0.25f);
+        Assert.True(pole == null);
         Assert.Empty(Host.Exceptions);
     }
 

@@ -4,7 +4,8 @@
 // hold up and push their bodies, character motors move, rigidbodies fall and move (see Rigidbody), then trigger and
 // collision messages are sent for pairs of colliders whose shapes begin, go on or stop overlapping. A collider
 // disabled or deactivated leaves its contacts at once, with no Exit (as Unity sends none), so once enabled
-// again the next step sends Enter anew.
+// again the next step sends Enter anew. A collision pair needs a non-kinematic body that is awake, so a sleeping
+// body resting on the ground makes no contact with it until an awake body touches it or it is woken, as in Unity.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -115,7 +116,7 @@ namespace UnityEngine
         }
 
         // Unity's pair rules: colliders of one body never touch; a trigger pair needs a rigidbody, a
-        // collision pair a non-kinematic one.
+        // collision pair a non-kinematic one that is awake.
         private static void UpdateContacts()
         {
             var colliders = new List<(Collider c, PhysicsShape s, Rigidbody body)>();
@@ -134,7 +135,7 @@ namespace UnityEngine
                     var (b, sb, rb) = colliders[j];
                     if (ra == rb) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
-                    bool dynamic = (ra != null && !ra.isKinematic) || (rb != null && !rb.isKinematic);
+                    bool dynamic = (ra != null && !ra.isKinematic && !ra.Sleeping) || (rb != null && !rb.isKinematic && !rb.Sleeping);
                     if ((!trigger && !dynamic) || !sa.Overlaps(sb)) continue;
                     now[(a.GetInstanceID(), b.GetInstanceID())] = new Contact { A = a, B = b, BodyA = ra, BodyB = rb, Trigger = trigger };
                 }

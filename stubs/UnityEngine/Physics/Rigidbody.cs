@@ -19,6 +19,7 @@ namespace UnityEngine
         private bool _sleeping;
 
         internal float Mass => _mass;
+        internal bool Sleeping => _sleeping;
 
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
