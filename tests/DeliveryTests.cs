@@ -186,9 +186,8 @@ public class DeliveryTests : SceneTest
             sparksPoint.localPosition = new Vector3(0f, 1f, 0f);
             Set(pole, ("_smokePrefab", Host.MakeAsset(Make("Smoke"))), ("_smokeSpawnPosition", smokePoint),
                 ("_sparksPrefab", Host.MakeAsset(Make("Sparks"))), ("_sparksSpawnPosition", sparksPoint), ("_colliders", new Collider[] { box }));
-            var wakeUp = new UnityEvent();
-            foreach (UnityAction action in new UnityAction[] { pole.Smoke, pole.Sparks, pole.ElectricSound, pole.Hide }) wakeUp.AddListener(action);
-            sleep = Set(pole.gameObject.AddComponent<SleepRigidbody>(), ("_rigidbody", body), ("_wakeUpActions", wakeUp));
+            sleep = Set(pole.gameObject.AddComponent<SleepRigidbody>(), ("_rigidbody", body),
+                ("_wakeUpActions", On(pole.Smoke, pole.Sparks, pole.ElectricSound, pole.Hide)));
         });
         MobZone.Player = bike.transform;
 

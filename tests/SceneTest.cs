@@ -66,11 +66,11 @@ public abstract class SceneTest : IDisposable
 
     protected static void Frames(int count, float dt = 1f / 60f) => Host.RunFrames(count, dt);
 
-    /// <summary>An event wired to one action, as a scene wires a UnityEvent.</summary>
-    protected static UnityEvent On(UnityAction action)
+    /// <summary>An event wired to its actions in order, as a scene wires a UnityEvent.</summary>
+    protected static UnityEvent On(params UnityAction[] actions)
     {
         var e = new UnityEvent();
-        e.AddListener(action);
+        foreach (UnityAction action in actions) e.AddListener(action);
         return e;
     }
 
