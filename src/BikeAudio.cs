@@ -43,6 +43,16 @@ public class BikeAudio : MonoBehaviour
         _asphalt.setPaused(true);
     }
 
+    private void OnDestroy()
+    {
+        _pedals.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        _pedals.release();
+        _ratched.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        _ratched.release();
+        _asphalt.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        _asphalt.release();
+    }
+
     private void Update()
     {
         // With the controller disabled every instance keeps its last paused state and position.

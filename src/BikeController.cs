@@ -159,6 +159,8 @@ public class BikeController : MonoBehaviour
         CurrentMaxSpeed = MaxSpeed - _rb.linearVelocity.y;
          
         CurrentMaxSpeed += isReverseTorque ? BackwardBonus.Sum(x => x.addValue) : ForwardBonus.Sum(x => x.addValue);    
+        // Climbing faster than the cap leaves it at zero, not below, so the clamps keep min under max.
+        CurrentMaxSpeed = Mathf.Max(CurrentMaxSpeed, 0f);
         Vector3 currentMaxVelocity = _rb.linearVelocity;
         // X and z are clamped separately, so diagonal speed can reach about 1.41 times the cap.
         currentMaxVelocity.x = Mathf.Clamp(currentMaxVelocity.x, -CurrentMaxSpeed, CurrentMaxSpeed);

@@ -71,10 +71,11 @@ public class CameraCollider : MonoBehaviour
     {
         Vector3 direction = parentPosition - cameraPosition;
         float distance = Vector3.Distance(cameraPosition, parentPosition);
-        Physics.SphereCast(cameraPosition, _distanceToWall, direction, out RaycastHit cameraHit, distance, _cameraLayerMask);
-        Vector3 sphereCastDirection = cameraPosition - cameraHit.point;
+        // With nothing of the camera layer in the way, the cast back starts from the parent.
+        Vector3 start = Physics.SphereCast(cameraPosition, _distanceToWall, direction, out RaycastHit cameraHit, distance, _cameraLayerMask) ? cameraHit.point : parentPosition;
+        Vector3 sphereCastDirection = cameraPosition - start;
 
-        return Physics.SphereCast(cameraHit.point, _distanceToWall, sphereCastDirection, out hit, distance, _parentLayerMask);
+        return Physics.SphereCast(start, _distanceToWall, sphereCastDirection, out hit, distance, _parentLayerMask);
     }
 
     private void UpdatePosition(Vector3 parentPosition)

@@ -27,13 +27,13 @@ public class CameraShake : MonoBehaviour
         if (_shakeCoroutine != null)
         {
             StopCoroutine(_shakeCoroutine);
+            transform.localRotation = _originalRotation;
         }
         _shakeCoroutine = StartCoroutine(RotationalShake());
     }
     private IEnumerator RotationalShake()
     {
-        // Captured per shake; a shake interrupted mid-way leaves its offset inside the next
-        // captured rotation.
+        // Captured per shake; a shake interrupted mid-way has put its rest rotation back first.
         _originalRotation = transform.localRotation;
         float elapsed = 0f;
 
@@ -54,5 +54,6 @@ public class CameraShake : MonoBehaviour
 
         // Restores the exact rotation so no shake offset is left behind.
         transform.localRotation = _originalRotation;
+        _shakeCoroutine = null;
     }
 }

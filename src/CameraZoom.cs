@@ -71,11 +71,10 @@ public class CameraZoom : MonoBehaviour
 
         // Aims 1.5 units above the target's pivot.
         Vector3 dir = _targetObject.position + Vector3.up * 1.5f - _defaultPosition;
-        // If the ray hits nothing, hit.distance stays 0 and dt becomes negative. The camera then
-        // backs away from the target.
-        Physics.Raycast(_defaultPosition, dir, out RaycastHit hit, 1000f, _layerMask);
+        // If the ray hits nothing, the aim point's own distance stands in for the hit.
+        float hitDistance = Physics.Raycast(_defaultPosition, dir, out RaycastHit hit, 1000f, _layerMask) ? hit.distance : dir.magnitude;
         // Stops DistanceToTargetObject short of the first surface hit along the ray.
-        float dt = hit.distance - _distanceToTargetObject;
+        float dt = hitDistance - _distanceToTargetObject;
 
         Vector3 targetPosition = _defaultPosition + dir.normalized * dt;
         // Lerp with a rate gives an ease-out. The loop ends within 0.1 units instead of waiting

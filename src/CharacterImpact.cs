@@ -46,7 +46,9 @@ public class CharacterImpact : MonoBehaviour
             // A change on any axis reaching its _difference threshold counts as an impact.
             if (CheckVelocity())
             {
-                _lastBikeSpeed = _lastBikeVelocity.magnitude;
+                // The faster of the speeds before and after sets the push's pace, so a jolt from
+                // rest still moves the rider.
+                _lastBikeSpeed = Mathf.Max(_lastBikeVelocity.magnitude, _bikeRb.linearVelocity.magnitude);
                 // Only one impact runs at a time, but the last velocities still update every
                 // frame.
                 if (_coroutine == null)
@@ -96,16 +98,17 @@ public class CharacterImpact : MonoBehaviour
 
     private Vector3 CalculationTargerPosition()
     {
-        // The rider is pushed opposite to the velocity change, scaled per axis by _divider and
-        // kept within _minPosition.._maxPosition.
+        // The rider is pushed opposite to the velocity change; the push, in the parent's space, is
+        // scaled per axis by _divider, added to the rider's local position and kept within
+        // _minPosition.._maxPosition.
         Vector3 force = _lastVelocity - _velocity;
         
-        Vector3 targetLocalPosition = transform.parent.InverseTransformPoint(transform.position + force);
+        Vector3 targetLocalPosition = transform.parent.InverseTransformPoint(transform.position + force) - transform.localPosition;
         targetLocalPosition.x /= _divider.x;
         targetLocalPosition.y /= _divider.y;
         targetLocalPosition.z /= _divider.z;
         
-        return ClampTargetPosition(targetLocalPosition);
+        return ClampTargetPosition(transform.localPosition + targetLocalPosition);
 
         Vector3 ClampTargetPosition(Vector3 targetPosition)
         {

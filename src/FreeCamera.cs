@@ -85,7 +85,7 @@ public class FreeCamera : MonoBehaviour
                 _predictedRotation = transform.rotation;
                 _predictedTiltAngleLocalRotation = _tiltAngle.localRotation;
 
-                _currentYawX = _predictedTiltAngleLocalRotation.eulerAngles.x;
+                _currentYawX = NormalizeAngle(_predictedTiltAngleLocalRotation.eulerAngles.x);
                 _currentYawY = _predictedRotation.eulerAngles.y;
 
                 _targetYawX = _currentYawX;
@@ -116,7 +116,7 @@ public class FreeCamera : MonoBehaviour
                 ? _mousePosition * Time.deltaTime
                 : _mousePosition;
 
-            _targetYawX += inputDelta.y * -_sense;
+            _targetYawX = Mathf.Clamp(_targetYawX + inputDelta.y * -_sense, _minX, _maxX);
             _targetYawY += inputDelta.x * _sense;
 
             _currentYawX = Mathf.SmoothDamp(_currentYawX, _targetYawX, ref _smoothVelocityX, _yawSmoothTime);
@@ -124,8 +124,8 @@ public class FreeCamera : MonoBehaviour
 
             _predictedRotation = Quaternion.Euler(0f, _currentYawY, 0f);
             _predictedPosition = transform.position;
-            // Only the pitch is clamped; the unclamped target keeps accumulating beyond the
-            // limits.
+            // Only the pitch is clamped, its target with it, so input reversed at a limit turns
+            // the view at once.
             _predictedTiltAngleLocalRotation = Quaternion.Euler(Mathf.Clamp(_currentYawX, _minX, _maxX), 0f, 0f);
         }
     }

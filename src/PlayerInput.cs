@@ -205,6 +205,8 @@ public class PlayerInput : MonoBehaviour
             "<Mouse>/backButton",
             "<Mouse>/forwardButton",
         };
+        // A new PlayerInput (a scene reload) turns off the one made before it.
+        _allButtons?.Disable();
         _allButtons = new InputAction(type: InputActionType.Button);
         foreach (string controlPath in controlPaths)
         {
@@ -383,6 +385,10 @@ public class PlayerInput : MonoBehaviour
                 {
                     AllInputActionBool[i] = false;
                 }
+            }
+            else
+            {
+                AllInputActionBool[i] = false;
             }
         }
     }

@@ -18,7 +18,7 @@ public class ShaderObject : MonoBehaviour
 
     private Renderer _renderer;
 
-    private float _targetTransparency;
+    private float _targetTransparency = 1f;
     private int _defaultLayer;
 
     /// <summary>

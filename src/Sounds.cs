@@ -15,9 +15,9 @@ public class Sounds : MonoBehaviour
         _audioSource.loop = loop;
         // Pitch is random between p1 and p2; the defaults give exactly 1.
         _audioSource.pitch = Random.Range(p1, p2);
-        // PlayOneShot ignores the clip and loop settings, and Stop also cuts one-shot sounds on
-        // this source.
-        _audioSource.PlayOneShot(audioClip, volume);
+        // Play uses the clip and loop set above; StopSound cuts it.
+        _audioSource.volume = volume;
+        _audioSource.Play();
     }
 
     public void StopSound()

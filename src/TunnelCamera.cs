@@ -29,7 +29,7 @@ public class TunnelCamera : MonoBehaviour
     {
         if (other.CompareTag("Player")) _counterPlayerObject += 1;
 
-        if (_counterPlayerObject > 0f)
+        if (other.CompareTag("Player") && _counterPlayerObject > 0f)
         {
             _inTrigger = true;
             _currenTunnelMaxDistance = _tunnelMaxDistance;

@@ -30,6 +30,7 @@ public class WheelColliderSpheres : MonoBehaviour
         }
 
         float minDistance = float.MaxValue;
+        float currentHitDistance = float.MaxValue;
         int bestPointIndex = -1;
         for (int i = 0; i < _points.Length; i++)
         {
@@ -37,6 +38,7 @@ public class WheelColliderSpheres : MonoBehaviour
             // Rays reach only _wheelRadius, so a point beyond it never registers a hit.
             if (Physics.Raycast(_center.position, direction, out RaycastHit hit, _wheelRadius, _layerMask))
             {
+                if (i == _currentTargetIndex) currentHitDistance = hit.distance;
                 if (hit.distance < minDistance)
                 {
                     minDistance = hit.distance;
@@ -53,9 +55,8 @@ public class WheelColliderSpheres : MonoBehaviour
             }
             else
             {
-                // This is the distance to the current point itself, not a hit distance on that
-                // ray.
-                float currentDist = Vector3.Distance(_center.position, _points[_currentTargetIndex].position);
+                // The hit distance on the current point's ray; with no hit there it is MaxValue.
+                float currentDist = currentHitDistance;
 
                 // A new contact wins only if it is more than _switchThreshold closer than the
                 // current point, which stops flicker between near-equal hits.

@@ -78,6 +78,31 @@ public class RideTests : SceneTest
     }
 
     [Fact]
+    public void SuddenStopPushesTheRiderForwardFromItsSeat()
+    {
+        Transform rider = null;
+        Build(() =>
+        {
+            MakeBike();
+            rider = Make("Rider", _bike.transform).transform;
+            rider.localPosition = new Vector3(0f, 1f, 0f);
+            var ik = rider.gameObject.AddComponent<CharacterIK>();
+            ik.enabled = false; // only its speed matters here
+            Set(rider.gameObject.AddComponent<CharacterImpact>(), ("_bikeRb", _rb), ("_characterIK", ik), ("_divider", new Vector3(10f, 10f, 10f)),
+                ("_minPosition", new Vector3(-1f, 0f, -1f)), ("_maxPosition", new Vector3(1f, 2f, 1f)), ("_difference", new Vector3(2f, 2f, 2f)));
+        });
+        Host.Press(W);
+        Frames(60);
+        float speed = _rb.linearVelocity.z;
+        Host.Release(W);
+        _rb.linearVelocity = Vector3.zero; // into a wall
+        Frames(90);
+        Assert.Equal(1f, rider.localPosition.y, 2);
+        Assert.InRange(rider.localPosition.z, speed / 10f - 0.1f, speed / 10f); // the push stops 0.1 short
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
     public void LocksClearRollClampSpinTiltOnOneWheelAndPushOutWhenStuck()
     {
         // Ground only under the front wheel.
@@ -162,7 +187,45 @@ public class RideTests : SceneTest
         Host.Release(S);
         Frames(2);
         Assert.False(Ev(audio, "_brake").isValid());
+
+        // Destroyed with its scene, it stops and releases its looping sounds.
+        EventInstance[] loops = { Ev(audio, "_pedals"), Ev(audio, "_ratched"), Ev(audio, "_asphalt") };
+        Object.Destroy(audio.gameObject);
+        Frames(1);
+        Assert.All(loops, e => Assert.False(e.isValid()));
         Assert.Empty(Host.Exceptions);
+    }
+
+    // The bike camera of the main map (bike at z 10): rig -> wheeling compensation -> tilt at the given pitch -> camera 6
+    // behind it, as the prefab nests them, with free look; walls of layer 6 stop the camera.
+    private (Transform wheeling, Transform tilt, CameraCollider camera, MeshRenderer rider) MakeCameraRig(float pitch)
+    {
+        Add<GhostMode>("GhostMode");
+        Transform bike = _bike.transform;
+        bike.position = new Vector3(0f, 1f, 10f);
+        var rider = Add<MeshRenderer>("Rider", bike);
+        rider.material.SetFloat("Transparency", 1f);
+        var config = ScriptableObject.CreateInstance<CameraRigConfig>();
+        config.followPositionXZSpeed = config.followPositionYSpeed = config.followRotationSpeed = 5f;
+        config.wheelingCompensationOffset = 2f;
+        config.wheelingCompensationAngle = 10f;
+        config.wheelingCompensationSpeed = 5f;
+        Transform rig = Make("CameraRig").transform;
+        Transform wheeling = Make("WheelingCompensation", rig).transform;
+        Transform tilt = Make("Tilt", wheeling).transform;
+        tilt.localPosition = new Vector3(0f, 2f, 0f);
+        tilt.localEulerAngles = new Vector3(pitch, 0f, 0f);
+        var camera = Add<CameraCollider>("Camera", tilt);
+        camera.transform.localPosition = new Vector3(0f, 0f, -6f);
+        Set(camera, ("_bike", bike), ("_tiltCollider", Make("TiltCollider").transform), ("_materials", new Renderer[] { rider }),
+            ("_minDistance", -2f), ("_fadeMinDistance", 2f), ("_fadeMaxDistance", 10f), ("_followReturnSpeed", 5f),
+            ("_distanceToWall", 0.3f), ("_returnSphereRadius", 0.5f), ("_parentLayerMask", (LayerMask)(1 << 6)));
+        var cameraRig = Set(rig.gameObject.AddComponent<CameraRig>(), ("_config", config), ("_cameraCollider", camera),
+            ("_followTransform", bike), ("_wheelingCompensationTransform", wheeling));
+        Set(rig.gameObject.AddComponent<FreeCamera>(), ("_bikeController", _bike), ("_tiltAngle", tilt), ("_cameraCollider", camera),
+            ("_cameraRig", cameraRig), ("_config", config), ("_sense", 0.2f), ("_minX", -30f), ("_maxX", 60f), ("_timeOfReturnToDefaultMode", 0.5f),
+            ("_returnSpeed", 5f), ("_defaultFollowRotationSpeed", 5f), ("_defaultWheelingCompensationSpeed", 5f));
+        return (wheeling, tilt, camera, rider);
     }
 
     [Fact]
@@ -173,31 +236,8 @@ public class RideTests : SceneTest
         Build(() =>
         {
             MakeBike();
-            Add<GhostMode>("GhostMode");
             bike = _bike.transform;
-            bike.position = new Vector3(0f, 1f, 10f);
-            rider = Add<MeshRenderer>("Rider", bike);
-            rider.material.SetFloat("Transparency", 1f);
-            var config = ScriptableObject.CreateInstance<CameraRigConfig>();
-            config.followPositionXZSpeed = config.followPositionYSpeed = config.followRotationSpeed = 5f;
-            config.wheelingCompensationOffset = 2f;
-            config.wheelingCompensationAngle = 10f;
-            config.wheelingCompensationSpeed = 5f;
-            // Rig -> wheeling compensation -> tilt -> camera (as the prefab nests them).
-            Transform rig = Make("CameraRig").transform;
-            wheeling = Make("WheelingCompensation", rig).transform;
-            tilt = Make("Tilt", wheeling).transform;
-            tilt.localPosition = new Vector3(0f, 2f, 0f);
-            tilt.localEulerAngles = new Vector3(15f, 0f, 0f);
-            var camera = Add<CameraCollider>("Camera", tilt);
-            camera.transform.localPosition = new Vector3(0f, 0f, -6f);
-            Set(camera, ("_bike", bike), ("_tiltCollider", Make("TiltCollider").transform), ("_materials", new Renderer[] { rider }),
-                ("_minDistance", -2f), ("_fadeMinDistance", 2f), ("_fadeMaxDistance", 10f), ("_followReturnSpeed", 5f));
-            var cameraRig = Set(rig.gameObject.AddComponent<CameraRig>(), ("_config", config), ("_cameraCollider", camera),
-                ("_followTransform", bike), ("_wheelingCompensationTransform", wheeling));
-            Set(rig.gameObject.AddComponent<FreeCamera>(), ("_bikeController", _bike), ("_tiltAngle", tilt), ("_cameraCollider", camera),
-                ("_cameraRig", cameraRig), ("_config", config), ("_sense", 0.2f), ("_minX", -30f), ("_maxX", 60f), ("_timeOfReturnToDefaultMode", 0.5f),
-                ("_returnSpeed", 5f), ("_defaultFollowRotationSpeed", 5f), ("_defaultWheelingCompensationSpeed", 5f));
+            (wheeling, tilt, _, rider) = MakeCameraRig(15f);
         });
         Host.Press(D);
         Frames(120);
@@ -216,6 +256,62 @@ public class RideTests : SceneTest
         Frames(120);
         Assert.Equal(15f, tilt.localEulerAngles.x, 1);
         Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void FreeLookStartsFromAnUpwardTiltAndTurnsBackAtOnceFromItsLimit()
+    {
+        Transform tilt = null;
+        Build(() =>
+        {
+            MakeBike();
+            (_, tilt, _, _) = MakeCameraRig(-10f);
+        });
+        float Pitch() => Mathf.DeltaAngle(0f, tilt.localEulerAngles.x);
+        Frames(2);
+        Host.MoveMouse(new Vector2(0f, 50f));
+        Frames(20);
+        Assert.Equal(-20f, Pitch(), 0);
+
+        // Pushed 40 degrees past the -30 limit, then back by 10: the view turns back at once.
+        Host.MoveMouse(new Vector2(0f, 250f));
+        Frames(20);
+        Assert.Equal(-30f, Pitch(), 0);
+        Host.MoveMouse(new Vector2(0f, 200f));
+        Frames(20);
+        Assert.Equal(-20f, Pitch(), 0);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void CameraPullsInFrontOfAWallBetweenItAndTheBike()
+    {
+        CameraCollider camera = null;
+        Build(() =>
+        {
+            MakeBike();
+            camera = MakeCameraRig(15f).camera;
+            var wall = Add<BoxCollider>("Wall");
+            wall.gameObject.layer = 6;
+            wall.transform.position = new Vector3(0f, 5f, 7f);
+            wall.size = new Vector3(10f, 10f, 0.2f);
+        });
+        Frames(120);
+        Assert.InRange(camera.transform.position.z, 7.1f, 8f); // the wall's face is at z 7.1
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void CameraShakeRestartedMidwayEndsAtItsRestRotation()
+    {
+        var shake = Add<CameraShake>("Camera");
+        Quaternion rest = Quaternion.Euler(15f, 0f, 0f);
+        shake.transform.localRotation = rest;
+        shake.StartRotationalShake(0.5f, 10f);
+        Frames(10);
+        shake.StartRotationalShake(0.2f, 10f);
+        Frames(30);
+        Assert.True(Quaternion.Angle(rest, shake.transform.localRotation) < 0.01f, shake.transform.localEulerAngles.ToString());
     }
 
     // BikeController's rules: speed cap with bonuses, reverse latch, steering limit by speed.

@@ -14,6 +14,7 @@ namespace UnityEngine
         public static int Abs(int v) => Math.Abs(v);
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
+        public static float Max(float a, float b) => a > b ? a : b;
         public static float Sin(float f) => MathF.Sin(f);
         public static float Atan(float f) => MathF.Atan(f);
         public static float Sqrt(float f) => MathF.Sqrt(f);
