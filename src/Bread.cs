@@ -169,13 +169,14 @@ public class Bread : MonoBehaviour
     IEnumerator UpDownAnimation()
     {
         var graphic = transform.GetChild(0);
-        // The bob is 0.3 units either way around the world position captured here.
-        var startPos = graphic.position;
+        // The bob is 0.3 units either way around the local position captured here, so the graphic
+        // moves with the bread.
+        var startPos = graphic.localPosition;
         
         while (true)
         {
             var newSin = Mathf.Sin(Time.time * _upDownFrequency) * 0.3f;
-            graphic.position = startPos + new Vector3(0, newSin, 0);
+            graphic.localPosition = startPos + new Vector3(0, newSin, 0);
             graphic.Rotate(Vector3.up, _rotationSpeed * Time.deltaTime);
             yield return null;
         }

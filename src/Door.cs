@@ -35,7 +35,7 @@ public class Door : MonoBehaviour
             _rigidbody.isKinematic = false;
             // Outside a countdown, the door snaps shut once it crosses the closed angle. That
             // shows as the normalized yaw changing sign since last frame.
-            if (Mathf.DeltaAngle(transform.eulerAngles.y, _closedAngle) < 1 || NormalizeAngle(transform.eulerAngles.y) * _lastAngle < 0)
+            if (Mathf.Abs(Mathf.DeltaAngle(transform.eulerAngles.y, _closedAngle)) < 1 || NormalizeAngle(transform.eulerAngles.y) * _lastAngle < 0)
             {
                 _rigidbody.isKinematic = true;
                 transform.eulerAngles = new Vector3(transform.eulerAngles.x, NormalizeAngle(_closedAngle), transform.eulerAngles.z);

@@ -21,6 +21,8 @@ public class Fan : MonoBehaviour
     private Explosion _explosion;
     private Coroutine _rotationCoroutine;
     private Coroutine _fanForceCoroutine;
+    private Bonus _forwardBonusSpeeds;
+    private Bonus _backwardBonusSpeeds;
 
     private void Awake()
     {
@@ -123,28 +125,31 @@ public class Fan : MonoBehaviour
     {
         _bikeController.ForwardBonus.Add(new Bonus{bonusName = "FanForce", addValue = 0f});
         _bikeController.BackwardBonus.Add(new Bonus{bonusName = "FanForce", addValue = 0f});
-        var forwardBonusSpeeds = _bikeController.ForwardBonus.Last();
-        var backwardBonusSpeeds = _bikeController.BackwardBonus.Last();
+        _forwardBonusSpeeds = _bikeController.ForwardBonus.Last();
+        _backwardBonusSpeeds = _bikeController.BackwardBonus.Last();
         while (true)
         {
             var dot = Vector3.Dot(transform.forward.normalized, _bikeController.transform.forward.normalized);
             var distance = Vector3.Distance(transform.position, _bikeController.transform.position);
             // Scales with heading and nearness: dot 1 at half range gives 0.5 * _addSpeed; at or
             // beyond _detectionDistance it is 0.
-            forwardBonusSpeeds.addValue = _addSpeed * dot * (1 - Mathf.Clamp01(distance / _detectionDistance));
-            // Backward bonus is set only while facing against the fan, and keeps its last value
-            // once dot turns positive.
+            _forwardBonusSpeeds.addValue = _addSpeed * dot * (1 - Mathf.Clamp01(distance / _detectionDistance));
+            // Backward bonus is set only while facing against the fan, and falls to 0 once dot
+            // turns positive.
             if (dot < 0)
             {
-                backwardBonusSpeeds.addValue = _addSpeed * -dot * (1 - Mathf.Clamp01(distance / _detectionDistance));
+                _backwardBonusSpeeds.addValue = _addSpeed * -dot * (1 - Mathf.Clamp01(distance / _detectionDistance));
+            }
+            else
+            {
+                _backwardBonusSpeeds.addValue = 0f;
             }
             yield return null;
         }
     }
 
     /// <summary>
-    /// Removes only the first "FanForce" entry from each list, matching the single pair FanForce
-    /// added.
+    /// Removes the pair of entries that this fan's FanForce added, not another fan's.
     /// </summary>
     private void StopFanForce()
     {
@@ -152,8 +157,9 @@ public class Fan : MonoBehaviour
         {
             StopCoroutine(_fanForceCoroutine);
             _fanForceCoroutine = null;
-            _bikeController.ForwardBonus.Remove(_bikeController.ForwardBonus.Find(x => x.bonusName == "FanForce"));
-            _bikeController.BackwardBonus.Remove(_bikeController.BackwardBonus.Find(x => x.bonusName == "FanForce"));
+            // By reference: Bonus equality is by name and value, which two fans may share.
+            _bikeController.ForwardBonus.RemoveAll(x => ReferenceEquals(x, _forwardBonusSpeeds));
+            _bikeController.BackwardBonus.RemoveAll(x => ReferenceEquals(x, _backwardBonusSpeeds));
         }
     }
 }

@@ -21,7 +21,11 @@ public class Hole : MonoBehaviour
 
     private void Start()
     {
-        StartSetup();
+        // Skipped when AppearanceHole has already run it.
+        if (_holeRenderer == null)
+        {
+            StartSetup();
+        }
     }
 
     public void AppearanceHole()

@@ -73,7 +73,9 @@ public class MobZone : MonoBehaviour
             yield return null;
         }
 
-        // Cleared so a later entry can start another pass.
+        // Cleared so a later entry can start another pass. The yield first lets StartCoroutine hand
+        // back its handle when the pass ends at once (no mob left to wake).
+        yield return null;
         _coroutine = null;
     }
 }

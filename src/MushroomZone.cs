@@ -281,6 +281,7 @@ public class MushroomZone : MonoBehaviour, ISavable
                     GameObject trigger = new GameObject("Trigger");
                     trigger.transform.SetParent(triggers.transform);
                     trigger.layer = LayerMask.NameToLayer(mobZoneData.triggers[i].layer);
+                    trigger.tag = "NoReactionBullet";
 
                     mobZoneData.triggers[i].transformData.ApplyTo(trigger.transform);
                     mobZoneData.triggers[i].colliderData.ApplyTo(trigger);

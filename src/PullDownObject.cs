@@ -63,6 +63,8 @@ public class PullDownObject : MonoBehaviour
             yield return null;
         }
 
+        // The copy is not destroyed with the object.
+        Destroy(mat);
         Destroy(gameObject);
     }
 

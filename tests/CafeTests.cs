@@ -160,6 +160,27 @@ public class CafeTests : SceneTest
     }
 
     [Fact]
+    public void ADoorSwungOpenOutsideACountdownSnapsShutOnlyAsItCrossesTheClosedAngle()
+    {
+        Door door = null;
+        Build(() =>
+        {
+            door = Make("Door", null, typeof(Rigidbody)).AddComponent<Door>();
+            door.GetComponent<Rigidbody>().useGravity = false;
+            Set(door, ("_countSwinging", 1), ("_closedAngle", 0f));
+        });
+        Rigidbody body = door.GetComponent<Rigidbody>();
+        body.angularVelocity = new Vector3(0f, 2f, 0f); // swung open by no player push
+        Frames(20);
+        Assert.False(body.isKinematic);
+        Assert.InRange(Mathf.DeltaAngle(0f, door.transform.eulerAngles.y), 30f, 40f);
+        body.angularVelocity = new Vector3(0f, -1.5f, 0f);
+        Frames(40);
+        Assert.True(body.isKinematic);
+        Assert.Equal(0f, Mathf.DeltaAngle(0f, door.transform.eulerAngles.y), 2);
+    }
+
+    [Fact]
     public void ArrowSkipsDeadEndsAndStartsTheNextPathFromItsRoom()
     {
         Room[] rooms = null;

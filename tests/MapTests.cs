@@ -138,6 +138,7 @@ public class MapTests : SceneTest
         Assert.Equal(8f, thrown.transform.position.z, 0.5f);
         Frames(60);
         Assert.True(Vector3.Distance(thrown.transform.position, bike.transform.position) > 10f); // fled from 8
+        Assert.InRange(Vector3.Distance(thrown.transform.GetChild(0).position, thrown.transform.position), 0f, 0.301f); // its graphic bobs along
 
         int before = int.Parse(time.text);
         bike.transform.position = thrown.transform.position;

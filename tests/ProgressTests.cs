@@ -272,6 +272,25 @@ public class ProgressTests : SceneTest
         Assert.Empty(Host.Exceptions);
     }
 
+    // Job 26: the editor loads the mushroom zones into the map and saves them twice; each save writes them once.
+    [Fact]
+    public void EditorLoadThenSavingZonesTwiceWritesTheSameFile()
+    {
+        var box = Add<BoxCollider>("Box");
+        (box.isTrigger, box.transform.position) = (true, new Vector3(0f, 0.5f, 10f));
+        var zone = new MobZoneData { transformData = new TransformData(box.transform), startMobs = new Mob[0], wakeUpMobs = new Mob[0],
+            triggers = new[] { new Trigger { colliderData = new ColliderData(box), transformData = new TransformData(box.transform), layer = "Default" } } };
+        string first = Path.Combine(PersistentPath, "First"), second = Path.Combine(PersistentPath, "Second");
+        new SaveSystem().Save(new List<MobOrderData> { new MobOrderData { mobZoneDatas = new List<MobZoneData> { zone } } }, Path.Combine(first, "MushroomZones"));
+        MobZone.Player = box.transform;
+        MushroomZone zones = Set(Add<MushroomZone>("MushroomZone"), ("_mobZones", new List<MobOrder>()));
+        zones.EditorLoad(first);
+        zones.EditorSave(second);
+        zones.EditorSave(second);
+        Assert.Equal(File.ReadAllText(Path.Combine(first, "MushroomZones")), File.ReadAllText(Path.Combine(second, "MushroomZones")));
+        Assert.Empty(Host.Exceptions);
+    }
+
     // A zone trigger's collider and world transform come back from a file, under a parent of another scale.
     [Fact]
     public void ColliderAndTransformDataRoundTripThroughAFile()
