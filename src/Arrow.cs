@@ -53,6 +53,8 @@ public class Arrow : MonoBehaviour
             
     public void StartArrowCoroutines()
     {
+        // A repeated SettingArrow restarts the coroutines instead of running a second set.
+        StopAllCoroutines();
         StartCoroutine(ChangeOrderText());
         StartCoroutine(MoveToPlayer());
         StartCoroutine(Navigation());
@@ -126,9 +128,8 @@ public class Arrow : MonoBehaviour
             {
                 if (MarksTransforms[i] == null)
                 {
-                    // Removing at i shifts the next element into i, and the loop then increments
-                    // past it, so that mark is skipped until the next pass.
-                    MarksTransforms.RemoveAt(i);
+                    // Removing at i shifts the next element into i, so i steps back to measure it.
+                    MarksTransforms.RemoveAt(i--);
                 }
                 else
                 {
@@ -184,12 +185,19 @@ public class Arrow : MonoBehaviour
     /// </summary>
     private void MomentarySearchNearestMark()
     {
+        // A distance that SearchNearestMark is still measuring belongs to the list before this
+        // search: it is stopped and its field cleared, so that search goes on.
+        if (_calculatingDistanceCoroutine != null)
+        {
+            StopCoroutine(_calculatingDistanceCoroutine);
+            _calculatingDistanceCoroutine = null;
+        }
         _minDistance = float.MaxValue;
         for(int i = 0; i < MarksTransforms.Count; i++)
         {
             if (MarksTransforms[i] == null)
             {
-                MarksTransforms.RemoveAt(i);
+                MarksTransforms.RemoveAt(i--);
             }
             else
             {

@@ -221,6 +221,8 @@ public class CharacterDialogsController : MonoBehaviour
         // method has run once.
         _mainDialog = task.Result;
         dialogLogic.StartDialog(task.Result);
+        // StartLogic's handle keeps the main graph loaded, so this load is given back at once.
+        Addressables.Release(task);
     }
     /// <summary>
     /// Runs after a question's dialogue ends. The question is removed from the save data, from the

@@ -38,6 +38,7 @@ public class CreateMarks : MonoBehaviour, ISavable
         // Only marks in the MainMap scene are destroyed; Destroy is deferred, so old marks still
         // exist until the end of this frame.
         ClearScene();
+        _loadMarksTransforms.Clear();
         OrderDetails orderDetails = new OrderDetails();
         // Needs an order to have been selected first; with no selection SelectedOrder is null and
         // this loop throws.
@@ -54,8 +55,8 @@ public class CreateMarks : MonoBehaviour, ISavable
             mark.gameObject.SetActive(true);
             _loadMarksTransforms.Add(mark.transform);
         }
-        // The arrow is given every mark loaded so far; the list is never cleared, so repeated
-        // loads keep earlier transforms.
+        // The arrow is given this load's marks only; the list is cleared above, so a repeated load
+        // drops the marks that ClearScene destroys.
         _arrow.SettingArrow(_loadMarksTransforms);
     }
 

@@ -91,8 +91,13 @@ public class DialogWithСharacter : MonoBehaviour, ISavable
         SaveSystem saveSystem = new SaveSystem();
         PlayerProgress playerProgress = new PlayerProgress();
         // The path argument is ignored; data comes from the PlayerProgress week and day, and a
-        // missing file throws in the loop below.
+        // missing file loads nothing, as in Load.
         DialogWithCharactersData[] dialogsWithCharacters = saveSystem.Load<DialogWithCharactersData[]>(Path.Combine(Application.streamingAssetsPath, $"Week {playerProgress.Data.week}", $"Day {playerProgress.Data.day}", "Cafe", "Dialogs"));
+
+        if (dialogsWithCharacters == null)
+        {
+            return;
+        }
 
         // Проверка
         DaySettings daySettings = new DaySettings();
@@ -209,7 +214,8 @@ public class DialogWithСharacter : MonoBehaviour, ISavable
             dialogTriggerData.transformDatas[i].ApplyTo(createdTrigger.transform);
             dialogTriggerData.colliderDatas[i].ApplyTo(createdTrigger);
             InteractiveMenuActions interactiveMenuActions = createdTrigger.AddComponent<InteractiveMenuActions>();
-            interactiveMenuActions.ButtonActions = dialogTriggerData.buttonActions;
+            // Each trigger gets its own copies of the button actions, so the events set below stay its own.
+            interactiveMenuActions.ButtonActions = System.Array.ConvertAll(dialogTriggerData.buttonActions, b => JsonUtility.FromJson<ButtonActions>(JsonUtility.ToJson(b)));
             ZoomConfig zoomConfig = createdTrigger.AddComponent<ZoomConfig>() as ZoomConfig;
             // The shared zoom config is retargeted at the player before it is copied onto each
             // trigger.
@@ -224,7 +230,7 @@ public class DialogWithСharacter : MonoBehaviour, ISavable
                 buttonActions.playstationSprite = handleA.Result.GetSprite(buttonActions.playstationSpriteName);
                 buttonActions.otherGamepadSprite = handleA.Result.GetSprite(buttonActions.otherGamepadSpriteName);
 
-                // Fresh events replace any listeners left on these shared ButtonActions objects.
+                // Fresh events, which only this trigger's listeners below fill.
                 buttonActions.actOnEnter = new UnityEvent();
                 buttonActions.clickActions = new UnityEvent();
                 buttonActions.actOnExit = new UnityEvent();

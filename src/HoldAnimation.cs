@@ -51,8 +51,8 @@ public class HoldAnimation : MonoBehaviour, IActionOnKeyAnimation
             _holdAnimationCoroutine = null;
         }
         
-        // The started coroutine is not stored in the field.
-        StartCoroutine(HoldAnimationCoroutine(action));
+        // Stored, so that a restart stops this run first.
+        _holdAnimationCoroutine = StartCoroutine(HoldAnimationCoroutine(action));
     }
 
     private IEnumerator HoldAnimationCoroutine(Action action)

@@ -2,8 +2,8 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// Picks one of three word forms for a number from its last digit only: 1, 21 or 31 take the first
-/// form, 2 to 4 the second, anything else the third.
+/// Picks one of three word forms for a number from its last digit: 1, 21 or 31 take the first form,
+/// 2 to 4 the second, anything else the third, as do 11 to 19 (any number whose tens digit is 1).
 /// </summary>
 public class NumericalDeclension : MonoBehaviour
 {
@@ -21,6 +21,7 @@ public class NumericalDeclension : MonoBehaviour
 
         // Throws if the number field holds anything int.Parse rejects, including empty text.
         var number = int.Parse(_number.text) % 10;
+        if (int.Parse(_number.text) % 100 / 10 == 1) number = 0;
         if (number == 1)
         {
             _text.text = _declension1;
@@ -37,8 +38,9 @@ public class NumericalDeclension : MonoBehaviour
 
     public string GetDeclension(string number, string declension1, string declension24, string declension0_59)
     {
-        // Example: "23" gives 3, so declension24; "11" gives 1, so declension1.
+        // Example: "23" gives 3, so declension24; "11" ends in the teens, so declension0_59.
         int number2 = int.Parse(number) % 10;
+        if (int.Parse(number) % 100 / 10 == 1) number2 = 0;
         if (number2 == 1)
         {
             return declension1;

@@ -30,10 +30,13 @@ public class OrderButton : MonoBehaviour
 
     private void Update()
     {
-        // Nothing pointed at clears the order details and leaves the marks as they are.
+        // Nothing pointed at clears the order details and hides the marks, so pointing at this
+        // order again selects it anew.
         if (_cursor.CurrentPointedButton == null)
         {
             DeselectOrder();
+            _isSelected = false;
+            _marks.ForEach(mark => mark.SetActive(false));
             return;
         }
         else if (_cursor.CurrentPointedButton == _button && !_isSelected)

@@ -22,6 +22,7 @@ public class OutlineAnimation : MonoBehaviour
     private static List<GameObject> _allLayers = new List<GameObject>();
     private static List<int> _defaultAllLayers = new List<int>();
     private static FreeOutlineSettings _globalOutline;
+    private static OutlineAnimation _owner;
 
     void Awake()
     {
@@ -39,6 +40,10 @@ public class OutlineAnimation : MonoBehaviour
     public void On()
     {
         StopAllCoroutines();
+        // The previous owner's fade stops, so only this instance moves the shared width.
+        if (_owner != null)
+            _owner.StopAllCoroutines();
+        _owner = this;
         // Restores every object another instance had put on the outline layer before claiming it.
         GlobalRetutnToDefault();
         foreach (var item in _outlineObjects)
@@ -53,7 +58,9 @@ public class OutlineAnimation : MonoBehaviour
     public void Off()
     {
         StopAllCoroutines();
-        StartCoroutine(OutlineAnim(0, ReturnToDefault));
+        // An instance that lost the outline to another's On has had its objects restored already.
+        if (_owner == this)
+            StartCoroutine(OutlineAnim(0, ReturnToDefault));
     }
     #endregion
 

@@ -232,11 +232,13 @@ public class SortingBoxes : MonoBehaviour
                         // проверка на то, что нет доступных boxов
                         if (boxesParameters2.Count == 0)
                         {
-                            // The right side has no space, so the left side is used. This assumes
-                            // the left side has room; an empty list here would throw.
+                            // The right side has no space, so the left side is used. If the left
+                            // side has no room either, the shelf keeps its one box.
                             float lengh1 = Vector3.Distance(shelf.LeftPoint.position, box1.LeftPoint.position) - _distanceBetweenBoxes;
 
                             List<int> boxesParamereters1 = GetPossibleBoxes(lengh1);
+                            if (boxesParamereters1.Count == 0)
+                                break;
                             int index = boxesParamereters1[Random.Range(0, boxesParamereters1.Count)];
 
                             BoxParameters box = Instantiate(boxParameters[index]);
@@ -796,7 +798,7 @@ public class SortingBoxes : MonoBehaviour
         else
         {
             _indexInPoint = -1;
-            if (_indexY == 0 && _indexX == 0)
+            if (_indexY == 0 && _indexX == 0 && currentBoxesPoint.boxesParameters.Count != 0)
                 _indexInPoint = 0;
             if (_indexX - 1 < 0)
             {
@@ -827,6 +829,8 @@ public class SortingBoxes : MonoBehaviour
         else
         {
             _indexInPoint = -1;
+            if (_indexY == _boxesPoints.Count - 1 && _indexX == _boxesPoints[_indexY].Count - 1 && currentBoxesPoint.boxesParameters.Count != 0)
+                _indexInPoint = currentBoxesPoint.boxesParameters.Count;
             if (_indexX + 1 > _boxesPoints[_indexY].Count - 1)
             {
                 // This step can go past the end of the row; Up() clamps _indexX, including when it

@@ -225,7 +225,17 @@ public class CafeTests : SceneTest
         Frames(30);
         Assert.Equal((2, 1), (pressed, held));
 
+        // A hold handed from E to the pad's A presses again: the hold starts over and runs once.
         Host.Release("<Keyboard>/e");
+        Frames(2);
+        Host.Press("<Keyboard>/e");
+        Frames(30);
+        Host.Release("<Keyboard>/e");
+        Host.Press("<Gamepad>/buttonSouth");
+        Frames(70);
+        Assert.Equal(2, held);
+
+        Host.Release("<Gamepad>/buttonSouth");
         player.position = new Vector3(5f, 0f, 0f);
         Frames(2);
         Assert.Equal(0, menu.transform.childCount);
@@ -297,17 +307,26 @@ public class CafeTests : SceneTest
     public void SortingFillsTheGapAndEndsWhenTheStockRunsOut()
     {
         int ended = 0;
-        SortingBoxes sorter = Sorter(() => ended++, 6f);
+        SortingBoxes sorter = Sorter(() => ended++, 6f, 1.2f);
         sorter.SpawnBoxes();
-        // The seeded layout leaves one 3.36 gap, which holds one box of each size.
+        // The seeded layout leaves one 3.36 gap, which holds one box of each size; the short shelf keeps
+        // its one box, with no room left beside it.
         Assert.Equal(2, _shelves[0].BoxesOnShelf.Count);
+        Assert.Single(_shelves[1].BoxesOnShelf);
         sorter.StartSort();
         Frames(1);
         Assert.Equal("1,1,1", Counts);
-        for (int i = 0; i < 3; i++) Tap("<Keyboard>/enter");
+        Tap("<Keyboard>/leftArrow"); // on the first gap, still empty: the cursor stays there
+        Tap("<Keyboard>/1");
+        Tap("<Keyboard>/enter");
+        Tap("<Keyboard>/rightArrow"); // past the last gap: the cursor stays after the box just put
+        Tap("<Keyboard>/2");
+        for (int i = 0; i < 2; i++) Tap("<Keyboard>/enter");
         Assert.Equal(1, ended);
         Assert.Equal("0,0,0", Counts);
-        Assert.Equal(3, All<CreatedBoxParameters>().Length);
+        BoxParameters[] put = All<CreatedBoxParameters>().Select(c => c.GetComponentInParent<BoxParameters>()).OrderBy(b => b.transform.position.x).ToArray();
+        Assert.Equal(3, put.Length);
+        for (int i = 1; i < 3; i++) Assert.True(put[i].LeftPoint.position.x > put[i - 1].RightPoint.position.x, $"box {i} overlaps");
         Assert.Empty(Host.Exceptions);
     }
 

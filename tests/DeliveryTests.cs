@@ -4,6 +4,7 @@ using System.IO;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -84,7 +85,8 @@ public class DeliveryTests : SceneTest
         TextMeshProUGUI counter = null;
         MiniMap miniMap = null;
         MeshRenderer arrowRenderer = null;
-        Build(() =>
+        CreateMarks createMarks = null;
+        Host.RegisterScene("MainMap", () =>
         {
             TimerScene();
             BikeController bike = Bike(new Vector3(0f, 1f, 0f));
@@ -99,11 +101,13 @@ public class DeliveryTests : SceneTest
                 ("_uiMarkPrefab", Host.MakeAsset(Make("UiMark", null, typeof(RectTransform)))));
             GameObject markPrefab = Trigger("Mark", Vector3.zero, 2f, true);
             markPrefab.AddComponent<MeshRenderer>();
-            var createMarks = Set(Add<CreateMarks>("CreateMarks"), ("_arrow", arrow), ("_markPrefab", markPrefab.AddComponent<Mark>()),
+            createMarks = Set(Add<CreateMarks>("CreateMarks"), ("_arrow", arrow), ("_markPrefab", markPrefab.AddComponent<Mark>()),
                 ("_mbLowerLeft", lowerLeft), ("_mbTopRight", topRight), ("_text", Text("MarkText", _canvas)),
                 ("_uiAnimator", Add<Animator>("UiAnimator")));
             Set(Add<SceneController>("SceneController"), ("_startSceneAction", On(createMarks.Load)));
         });
+        SceneManager.LoadScene("MainMap");
+        createMarks.Load(); // loaded again: the arrow gets the new marks only
         Assert.Equal("0/3", counter.text);
         Assert.Equal(3, miniMap.transform.childCount);
 

@@ -251,8 +251,16 @@ public class DialogTests : SceneTest
         Assert.True(MarkList.AllOrders.Count > 1);
         Assert.Equal(-1, new OrderDetails().OrderIndex);
 
-        // Two steps down point at the second order: it is selected and only its marks show.
+        // A step down points at the first order; nothing pointed (as PizzaButton clears the cursor) deselects it,
+        // and pointed at again it is selected anew.
         Tap("<Keyboard>/downArrow");
+        cursor.CurrentPointedButton = null;
+        Frames(1);
+        Assert.Equal(-1, new OrderDetails().OrderIndex);
+        Tap("<Keyboard>/downArrow");
+        Assert.Equal(0, new OrderDetails().OrderIndex);
+
+        // The next step points at the second order: it is selected and only its marks show.
         Tap("<Keyboard>/downArrow");
         Transform second = orders.transform.GetChild(1);
         Assert.Same(second.GetComponent<Button>(), cursor.CurrentPointedButton);

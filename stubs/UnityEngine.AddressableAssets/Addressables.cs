@@ -19,6 +19,9 @@ namespace UnityEngine.AddressableAssets
                 return new AsyncOperationHandle<TObject>(AsyncOperationStatus.Succeeded, found);
             return new AsyncOperationHandle<TObject>(AsyncOperationStatus.Failed, default);
         }
+
+        // The catalog keeps its assets: nothing is unloaded.
+        public static void Release<TObject>(AsyncOperationHandle<TObject> handle) { }
     }
 }
 

@@ -17,5 +17,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public AsyncOperationStatus Status { get; }
         public TObject Result { get; }
         public Task<TObject> Task => System.Threading.Tasks.Task.FromResult(Result);
+        // A handle that a load returned, not a default one.
+        public bool IsValid() => Status != AsyncOperationStatus.None;
     }
 }
