@@ -47,12 +47,12 @@ public class BreadSpawn : MonoBehaviour
 
     void SetBreadCount()
     {
-        var orderD = new OrderDetails();
+        var orderDetails = new OrderDetails();
         // OrderIndex 0, 1 and 2 select stars1 to stars3. Any other index, or no order, spawns
         // nothing.
-        if (orderD.SelectedOrder != null)
+        if (orderDetails.SelectedOrder != null)
         {
-            switch (orderD.OrderIndex)
+            switch (orderDetails.OrderIndex)
             {
                 case 0:
                     _currentBreadCount = _breadCountForOrder.stars1;
@@ -81,7 +81,7 @@ public class BreadSpawn : MonoBehaviour
         var tiles = new List<BreadTile>(_tiles);
         // Surplus beyond one bread per filled tile. Example: 8 breads and 5 filled tiles gives 3
         // extra.
-        var tilesForSpawn = _currentBreadCount - _tilesWithBreadCount;
+        var extraBreadCount = _currentBreadCount - _tilesWithBreadCount;
 
         var random = new System.Random();
         
@@ -102,10 +102,10 @@ public class BreadSpawn : MonoBehaviour
             _currentBreadCount--;
             
             // The surplus drains into the current tile while it still has positions.
-            while (tilesForSpawn > 0 && tile.BreadPositions.Count > 0)
+            while (extraBreadCount > 0 && tile.BreadPositions.Count > 0)
             {
                 SpawnFromTile(tile, random);
-                tilesForSpawn--;
+                extraBreadCount--;
                 _currentBreadCount--;
             }
             
@@ -125,7 +125,7 @@ public class BreadSpawn : MonoBehaviour
 
     void ClearScene()
     {
-        var targets = Resources.FindObjectsOfTypeAll<Bread>().Where(mark => mark.gameObject.scene == SceneManager.GetSceneByName("MainMap")).ToList();
+        var targets = Resources.FindObjectsOfTypeAll<Bread>().Where(bread => bread.gameObject.scene == SceneManager.GetSceneByName("MainMap")).ToList();
         
         foreach (var target in new List<Bread>(targets)) {
             Destroy(target.gameObject);

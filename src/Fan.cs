@@ -53,10 +53,10 @@ public class Fan : MonoBehaviour
             // Aims 1.5 units up the bike's up axis, so the ray targets the body rather than the
             // ground contact.
             var direction = _bikeController.transform.position + _bikeController.transform.up * 1.5f - _mouth.transform.position;
-            var rotation = Quaternion.LookRotation(direction.normalized, _mouth.transform.up) * Vector3.forward;
+            var rayDirection = Quaternion.LookRotation(direction.normalized, _mouth.transform.up) * Vector3.forward;
             // Only the first collider in _layerMask counts; anything in between blocks the fan
             // force.
-            if (Physics.Raycast(_mouth.transform.position, rotation, out var hit, _detectionDistance, _layerMask))
+            if (Physics.Raycast(_mouth.transform.position, rayDirection, out var hit, _detectionDistance, _layerMask))
             {
                 if (hit.transform.CompareTag("Player"))
                 {

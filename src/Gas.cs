@@ -15,7 +15,7 @@ public class Gas : MonoBehaviour
     /// <summary>
     /// Once set, enter and exit are ignored, so damage can never restart.
     /// </summary>
-    private bool _stopFlag;
+    private bool _lifeTimeOver;
     
     private void Awake()
     {
@@ -25,7 +25,7 @@ public class Gas : MonoBehaviour
     
     private void OnTriggerEnter(Collider other)
     {
-        if (other.CompareTag("Player") && !_stopFlag)
+        if (other.CompareTag("Player") && !_lifeTimeOver)
         {
             if (_gasCoroutine == null)
             {
@@ -36,7 +36,7 @@ public class Gas : MonoBehaviour
     
     private void OnTriggerExit(Collider other)
     {
-        if (other.CompareTag("Player") && !_stopFlag)
+        if (other.CompareTag("Player") && !_lifeTimeOver)
         {
             if (_gasCoroutine != null)
             {
@@ -66,7 +66,7 @@ public class Gas : MonoBehaviour
             yield return null;
         }
 
-        _stopFlag = true;
+        _lifeTimeOver = true;
         // Also stops any running GasDamage, so a rider still inside stops taking damage.
         StopAllCoroutines();
     }

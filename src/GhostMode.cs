@@ -65,11 +65,11 @@ public class GhostMode : MonoBehaviour
     }
     private void SetTransparency(float value)
     {
-        foreach (Renderer mat in _renderers)
+        foreach (Renderer renderer in _renderers)
         {
-            foreach (Material s in mat.materials)
+            foreach (Material material in renderer.materials)
             {
-                s.SetFloat(_transparencyProperty, value);
+                material.SetFloat(_transparencyProperty, value);
             }
         }
     }

@@ -20,13 +20,13 @@ public class Labels : MonoBehaviour
         // Zoom position mapped to 0..1 between min and max zoom.
         float t = Mathf.InverseLerp(_map.MinZoom, _map.MaxZoom, _map.CurrentZoom);
         // Labels are largest at min zoom and smallest at max zoom.
-        float Scale = Mathf.Lerp(_maxScale, _minScale, t);
+        float targetScale = Mathf.Lerp(_maxScale, _minScale, t);
 
         foreach (var label in _labels)
         {
             // A smoothness of 1 jumps straight to the target; smaller values ease toward it each
             // frame.
-            float newScale = Mathf.Lerp(label.localScale.x, Scale, _scaleSmoothness);
+            float newScale = Mathf.Lerp(label.localScale.x, targetScale, _scaleSmoothness);
             label.localScale = new Vector3(newScale, newScale, 1);
         }
         

@@ -52,23 +52,23 @@ public class MobZone : MonoBehaviour
 
         while (notAwakeMobs.Count != 0)
         {
-            var mob = Random.Range(0, notAwakeMobs.Count);
+            var mobIndex = Random.Range(0, notAwakeMobs.Count);
 
             // Destroyed mobs compare equal to null and are pruned from both lists.
-            if (notAwakeMobs[mob] == null)
+            if (notAwakeMobs[mobIndex] == null)
             {
-                WakeUpMobs.Remove(notAwakeMobs[mob]);
-                notAwakeMobs.RemoveAt(mob);
+                WakeUpMobs.Remove(notAwakeMobs[mobIndex]);
+                notAwakeMobs.RemoveAt(mobIndex);
                 continue;
             }
             
-            if (!notAwakeMobs[mob].gameObject.activeSelf)
+            if (!notAwakeMobs[mobIndex].gameObject.activeSelf)
             {
                 // A random delay of up to 0.2 seconds staggers wake-ups.
                 yield return new WaitForSeconds(Random.Range(0f, 0.2f));
-                notAwakeMobs[mob].gameObject.SetActive(true);
+                notAwakeMobs[mobIndex].gameObject.SetActive(true);
             }
-            notAwakeMobs.RemoveAt(mob);
+            notAwakeMobs.RemoveAt(mobIndex);
             
             yield return null;
         }

@@ -305,12 +305,12 @@ public class MushroomZone : MonoBehaviour, ISavable
     private void SaveLogic()
     {
         _mobOrderDatas.Clear();
-        foreach (var mz in _mobZones)
+        foreach (var mobOrder in _mobZones)
         {
             var mobZoneDatas = new List<MobZoneData>();
-            for (int i = 0; i < mz.mobZones.Count; i++)
+            for (int i = 0; i < mobOrder.mobZones.Count; i++)
             {
-                MobZone mobZone = mz.mobZones[i];
+                MobZone mobZone = mobOrder.mobZones[i];
                 if(mobZone.gameObject.activeSelf)
                 {
                     var mobZoneData = new MobZoneData

@@ -32,8 +32,8 @@ public class PullDownObject : MonoBehaviour
 
     public void Sparks()
     {
-        var spawnPosition = Instantiate(_sparksPrefab, _sparksSpawnPosition.parent);
-        spawnPosition.transform.position = _sparksSpawnPosition.position;
+        var sparks = Instantiate(_sparksPrefab, _sparksSpawnPosition.parent);
+        sparks.transform.position = _sparksSpawnPosition.position;
     }
 
 
