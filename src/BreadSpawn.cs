@@ -127,7 +127,7 @@ public class BreadSpawn : MonoBehaviour
     {
         var targets = Resources.FindObjectsOfTypeAll<Bread>().Where(bread => bread.gameObject.scene == SceneManager.GetSceneByName("MainMap")).ToList();
         
-        foreach (var target in new List<Bread>(targets)) {
+        foreach (var target in targets) {
             Destroy(target.gameObject);
         }
     }

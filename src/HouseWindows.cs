@@ -56,9 +56,7 @@ public class HouseWindows : MonoBehaviour
 
         while (time < duration)
         {
-            float t = time;
-            Vector3 p = start + velocity * t + Vector3.down * gravity * t * t * 0.5f;
-            obj.transform.position = p;
+            obj.transform.position = start + velocity * time + Vector3.down * gravity * time * time * 0.5f;
             time += Time.deltaTime;
             yield return null;
         }

@@ -40,8 +40,7 @@ public class StandMap : MonoBehaviour
         // edge, so 4 units gives 9. Nothing restores the max speed here once the player leaves.
         if (distance <= 10 && _sprint.isSprint == false)
         {
-            float maxSpeed = Mathf.Lerp(5f, 15f, distance / 10f);
-            _bikeController.MaxSpeed = maxSpeed;
+            _bikeController.MaxSpeed = Mathf.Lerp(5f, 15f, distance / 10f);
         }
     }
 
