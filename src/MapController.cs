@@ -9,7 +9,6 @@ public class MapController : MonoBehaviour
     [SerializeField] private float _smoothness = 0.1f;
     
     private RectTransform _mapRectTransform;
-    private Vector2 _lastMousePosition;
     private Vector2 _startAnchoredPosition;
 
     public float MinZoom = 1f;
@@ -56,21 +55,19 @@ public class MapController : MonoBehaviour
 
     void Moving()
     {
-        Vector2 mousePosition = PlayerInput.GetValue<Vector2>(PlayerActions.MousePosition);
+        // The MousePosition action reads the pointer's delta.
+        Vector2 mouseDelta = PlayerInput.GetValue<Vector2>(PlayerActions.MousePosition);
         
-        // On the press frame the start point is recorded without moving, avoiding a jump.
+        // On the press frame the map does not move, avoiding a jump.
         if (Input.GetMouseButtonDown(0))
         {
-            _lastMousePosition = mousePosition;
             return;
         }
 
         // Non-keyboard devices pan every frame from the pointer delta without a button.
         if (Input.GetMouseButton(0) || PlayerInput.UseDeviceName != "Keyboard")
         {
-            Vector2 mouseDelta = mousePosition;
             _mapRectTransform.anchoredPosition += mouseDelta * _moveSpeed;
-            _lastMousePosition = mousePosition;
 
             ClampMapPosition();
         }
