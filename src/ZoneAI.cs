@@ -86,11 +86,11 @@ public class ZoneAI : MonoBehaviour
         // MoveTowards would never reach its target.
         if (_isMoveMushroom || _heightMovementDownSpeed != 0 || _heightMovementUpSpeed != 0)
         {
-            StartCoroutine(UpdateMetods());
+            StartCoroutine(UpdateMethods());
         }
     }
 
-    private IEnumerator UpdateMetods()
+    private IEnumerator UpdateMethods()
     {
         while (true)
         {
