@@ -156,11 +156,8 @@ public class FreeCamera : MonoBehaviour
     {
         if (CheckInput() == true)
         {
-            float followRotationSpeed = Mathf.Lerp(_config.followRotationSpeed, _defaultFollowRotationSpeed, _returnSpeed * Time.deltaTime);
-            float wheelingCompensationSpeed = Mathf.Lerp(_config.wheelingCompensationSpeed, _defaultWheelingCompensationSpeed, _returnSpeed * Time.deltaTime);
-
-            _config.followRotationSpeed = followRotationSpeed;
-            _config.wheelingCompensationSpeed = wheelingCompensationSpeed;
+            _config.followRotationSpeed = Mathf.Lerp(_config.followRotationSpeed, _defaultFollowRotationSpeed, _returnSpeed * Time.deltaTime);
+            _config.wheelingCompensationSpeed = Mathf.Lerp(_config.wheelingCompensationSpeed, _defaultWheelingCompensationSpeed, _returnSpeed * Time.deltaTime);
 
             if (_returnTiltAngleRotationCoroutine == null) _returnTiltAngleRotationCoroutine = StartCoroutine(ReturnTiltAngleRotation());
         }

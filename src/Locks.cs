@@ -111,8 +111,7 @@ public class Locks : MonoBehaviour
     private System.Collections.IEnumerator FlyRotate(RaycastHit hit)
     {
         Quaternion startRotation = transform.rotation;
-        Vector3 hieghtNormal = hit.normal;
-        Quaternion targetRotation = Quaternion.FromToRotation(transform.up, hieghtNormal) * transform.rotation;
+        Quaternion targetRotation = Quaternion.FromToRotation(transform.up, hit.normal) * transform.rotation;
         if (CheckTargetRotationX(targetRotation.eulerAngles.x))
         {
             // Clears its own handle so FlyRotation can start a new blend.

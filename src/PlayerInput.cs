@@ -457,9 +457,6 @@ public class PlayerInput : MonoBehaviour
     /// </summary>
     public static T GetValue<T>(PlayerActions playerAction)
     {
-        Type type = AllPlayerActionsType[(int)playerAction];
-        object obj = AllPlayerActions[(int)playerAction];
-
-        return (T)obj;
+        return (T)AllPlayerActions[(int)playerAction];
     }
 }

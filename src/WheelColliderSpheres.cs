@@ -55,12 +55,10 @@ public class WheelColliderSpheres : MonoBehaviour
             }
             else
             {
-                // The hit distance on the current point's ray; with no hit there it is MaxValue.
-                float currentDist = currentHitDistance;
-
+                // currentHitDistance stays MaxValue when the current point's ray hits nothing.
                 // A new contact wins only if it is more than _switchThreshold closer than the
                 // current point, which stops flicker between near-equal hits.
-                if (currentDist - minDistance > _switchThreshold)
+                if (currentHitDistance - minDistance > _switchThreshold)
                 {
                     _currentTargetIndex = bestPointIndex;
                 }

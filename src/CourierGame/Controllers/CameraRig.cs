@@ -73,13 +73,11 @@ namespace CourierGame.Controllers
             // Нарезка позиции
             float positionResult = Mathf.Lerp(-1 * _config.wheelingCompensationOffset, _config.wheelingCompensationOffset, t);
             // Steering 0.5 gives t 0.75, so offset 2 targets x = 1.
-            Vector3 result = Vector3.Lerp(_wheelingCompensationTransform.localPosition, (Vector3.right * positionResult), _config.wheelingCompensationSpeed * Time.deltaTime);
-            _predictedWheelingCompensationLocalPosition = result;
+            _predictedWheelingCompensationLocalPosition = Vector3.Lerp(_wheelingCompensationTransform.localPosition, (Vector3.right * positionResult), _config.wheelingCompensationSpeed * Time.deltaTime);
             
             // Нарезка ротации
             float rotationResult = Mathf.LerpAngle(-1 * _config.wheelingCompensationAngle, _config.wheelingCompensationAngle, t);
-            Quaternion result2 = Quaternion.Slerp(_wheelingCompensationTransform.localRotation, Quaternion.Euler(0f, rotationResult, 0f), _config.wheelingCompensationSpeed * Time.deltaTime);
-            _predictedWheelingCompensationLocalRotation = result2;
+            _predictedWheelingCompensationLocalRotation = Quaternion.Slerp(_wheelingCompensationTransform.localRotation, Quaternion.Euler(0f, rotationResult, 0f), _config.wheelingCompensationSpeed * Time.deltaTime);
         }
         
         void Move()
