@@ -11,11 +11,11 @@ public class BackgroundMusics : MonoBehaviour
     {
         // Random.Range with int bounds excludes the upper bound, so any index is valid; an empty
         // array throws here.
-        int num = Random.Range(0, _musics.Length);
+        int index = Random.Range(0, _musics.Length);
 
-        _musics[num].Play();
+        _musics[index].Play();
 
-        CurrentMusic = _musics[num];
+        CurrentMusic = _musics[index];
     }
 
     public void StopMusic()

@@ -106,15 +106,15 @@ public class BikeAudio : MonoBehaviour
 
         // Volume fades in between _minSpeedOffRatched and _minSpeedRatched; with 1 and 3, speed 2
         // gives 0.5.
-        float num = Mathf.InverseLerp(_minSpeedOffRatched, _minSpeedRatched, Mathf.Abs(_bikeController.CurrentSpeed));
+        float volume = Mathf.InverseLerp(_minSpeedOffRatched, _minSpeedRatched, Mathf.Abs(_bikeController.CurrentSpeed));
 
-        _ratched.setVolume(Mathf.Clamp(num, 0f, 1f));
+        _ratched.setVolume(Mathf.Clamp(volume, 0f, 1f));
 
-        float num2 = Mathf.Clamp(Mathf.InverseLerp(_minSpeedRatched, _maxSpeedRatched, Mathf.Abs(_bikeController.CurrentSpeed)), 0f, 1f);
+        float pitchProgress = Mathf.Clamp(Mathf.InverseLerp(_minSpeedRatched, _maxSpeedRatched, Mathf.Abs(_bikeController.CurrentSpeed)), 0f, 1f);
 
         // Pitch rises from 1 to 2 between _minSpeedRatched and _maxSpeedRatched; halfway gives
         // 1.5.
-        float pitch = Mathf.Lerp(1f, 2f, num2);
+        float pitch = Mathf.Lerp(1f, 2f, pitchProgress);
 
         _ratched.setPitch(pitch);
     }
@@ -127,9 +127,9 @@ public class BikeAudio : MonoBehaviour
         {
             _asphalt.setPaused(false);
 
-            float num = Mathf.InverseLerp(_maxSpeedRatched, _maxSpeedAsphalt, Mathf.Abs(_bikeController.CurrentSpeed));
+            float volume = Mathf.InverseLerp(_maxSpeedRatched, _maxSpeedAsphalt, Mathf.Abs(_bikeController.CurrentSpeed));
 
-            _asphalt.setVolume(Mathf.Clamp(num, 0f, 1f));
+            _asphalt.setVolume(Mathf.Clamp(volume, 0f, 1f));
 
             return;
         }

@@ -106,11 +106,11 @@ public class CameraCollider : MonoBehaviour
         // Skips rewriting every material when the value has not changed.
         if (distance == _lastDistance) return;
 
-        foreach (Renderer mat in _materials)
+        foreach (Renderer renderer in _materials)
         {
-            foreach (Material s in mat.materials)
+            foreach (Material material in renderer.materials)
             {
-                s.SetFloat("Transparency", distance);
+                material.SetFloat("Transparency", distance);
             }
         }
 

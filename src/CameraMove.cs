@@ -27,12 +27,12 @@ public class CameraMove : MonoBehaviour
         transform.rotation = Quaternion.LerpUnclamped(fromQuat, target.rotation, movementCurve.Evaluate(timer * 1/moveTime));
     }
 
-    public void SetTarget(Transform set)
+    public void SetTarget(Transform newTarget)
     {
         // The blend restarts from the current pose, so a retarget mid-move does not jump.
         fromVec3 = transform.position;
         fromQuat = transform.rotation;
-        target = set;
+        target = newTarget;
         timer = 0.001f;
 	}
 }

@@ -151,9 +151,9 @@ public class Locks : MonoBehaviour
     /// <summary>
     /// True means the angle is outside the allowed pitch range.
     /// </summary>
-    private bool CheckTargetRotationX(float X)
+    private bool CheckTargetRotationX(float angle)
     {
-        if (Mathf.Abs(NormalizeAngle(X)) >= _blockXAngle) return true;
+        if (Mathf.Abs(NormalizeAngle(angle)) >= _blockXAngle) return true;
         else return false;
     }
     private void AngularVelocity()
@@ -167,11 +167,11 @@ public class Locks : MonoBehaviour
     }
     private void LockAngularVelocity()
     {
-        Vector3 vector = _rb.angularVelocity;
-        vector.y = Mathf.Clamp(vector.y, -_maxAngularVelocityY, _maxAngularVelocityY);
+        Vector3 angularVelocity = _rb.angularVelocity;
+        angularVelocity.y = Mathf.Clamp(angularVelocity.y, -_maxAngularVelocityY, _maxAngularVelocityY);
         // With no wheel touching, only zero or negative pitch spin is kept.
-        if (!_bikeController.OneWheelIsGround()) vector.x = Mathf.Clamp(vector.x, -Mathf.Infinity, 0);
-        _rb.angularVelocity = vector;
+        if (!_bikeController.OneWheelIsGround()) angularVelocity.x = Mathf.Clamp(angularVelocity.x, -Mathf.Infinity, 0);
+        _rb.angularVelocity = angularVelocity;
     }
     private void CheckStuck()
     {

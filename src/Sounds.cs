@@ -9,12 +9,12 @@ public class Sounds : MonoBehaviour
 
     public AudioClip[] sounds;
 
-    public void PlaySound(AudioClip audioClip, float volume = 1f, bool loop = false, float p1 = 1f, float p2 = 1f)
+    public void PlaySound(AudioClip audioClip, float volume = 1f, bool loop = false, float minPitch = 1f, float maxPitch = 1f)
     {
         _audioSource.clip = audioClip;
         _audioSource.loop = loop;
-        // Pitch is random between p1 and p2; the defaults give exactly 1.
-        _audioSource.pitch = Random.Range(p1, p2);
+        // Pitch is random between minPitch and maxPitch; the defaults give exactly 1.
+        _audioSource.pitch = Random.Range(minPitch, maxPitch);
         // Play uses the clip and loop set above; StopSound cuts it.
         _audioSource.volume = volume;
         _audioSource.Play();

@@ -93,10 +93,10 @@ namespace CourierGame.Controllers
             
             // Local y is kept.
             _wheelingCompensationTransform.localPosition = new Vector3(_predictedWheelingCompensationLocalPosition.x, _wheelingCompensationTransform.localPosition.y, _predictedWheelingCompensationLocalPosition.z);
-            Vector3 c = _predictedWheelingCompensationLocalRotation.eulerAngles;
+            Vector3 eulerAngles = _predictedWheelingCompensationLocalRotation.eulerAngles;
             // Roll is dropped.
-            c.z = 0f;
-            _wheelingCompensationTransform.localEulerAngles = c;
+            eulerAngles.z = 0f;
+            _wheelingCompensationTransform.localEulerAngles = eulerAngles;
             
             // Applied after the collider correction.
             transform.SetPositionAndRotation(_predictedPosition, _predictedRotation);
