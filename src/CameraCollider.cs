@@ -28,7 +28,7 @@ public class CameraCollider : MonoBehaviour
     private float _targetY;
     private float _targetZ;
     private float _distanceToBike;
-    private float _lastDistance;
+    private float _lastTransparency;
     private GhostMode _ghostMode;
 
     private void Awake()
@@ -101,19 +101,19 @@ public class CameraCollider : MonoBehaviour
 
         // Maps camera distance between the fade min and max onto 0..1 transparency, plus the
         // bike's forward lead.
-        float distance = (Mathf.Abs(transform.localPosition.z) - _fadeMinDistance + _distanceToBike) / (_fadeMaxDistance - _fadeMinDistance);
-        distance = Mathf.Clamp01(distance);
+        float transparency = (Mathf.Abs(transform.localPosition.z) - _fadeMinDistance + _distanceToBike) / (_fadeMaxDistance - _fadeMinDistance);
+        transparency = Mathf.Clamp01(transparency);
         // Skips rewriting every material when the value has not changed.
-        if (distance == _lastDistance) return;
+        if (transparency == _lastTransparency) return;
 
         foreach (Renderer renderer in _materials)
         {
             foreach (Material material in renderer.materials)
             {
-                material.SetFloat("Transparency", distance);
+                material.SetFloat("Transparency", transparency);
             }
         }
 
-        _lastDistance = distance;
+        _lastTransparency = transparency;
     }
 }

@@ -28,9 +28,9 @@ public class FreeCamera : MonoBehaviour
     private Quaternion _predictedTiltAngleLocalRotation;
     private Quaternion _defaultTiltAngleLocalRotation;
 
-    private Coroutine _flagRemovalCoroutine;
+    private Coroutine _manualControlEndCoroutine;
     private Coroutine _returnTiltAngleRotationCoroutine;
-    private bool _flag;
+    private bool _manualControl;
 
     private Vector2 _mousePosition;
     private float _lookBack;
@@ -74,10 +74,10 @@ public class FreeCamera : MonoBehaviour
         // yaw targets start from its current pose so the view does not jump.
         if (_mousePosition != Vector2.zero && _lookBack == 0)
         {
-            if (_flagRemovalCoroutine != null)
+            if (_manualControlEndCoroutine != null)
             {
-                StopCoroutine(_flagRemovalCoroutine);
-                _flagRemovalCoroutine = null;
+                StopCoroutine(_manualControlEndCoroutine);
+                _manualControlEndCoroutine = null;
             }
 
             if (_cameraRig.IsCameraRig == true)
@@ -92,17 +92,17 @@ public class FreeCamera : MonoBehaviour
                 _targetYawY = _currentYawY;
             }
 
-            _flag = true;
+            _manualControl = true;
         }
         else if (_lookBack == 0)
         {
             // With no input, a timer clears the manual flag after the return delay; the rig flag
-            // is set here but cleared again below while the flag stays set.
-            if (_flagRemovalCoroutine == null) _flagRemovalCoroutine = StartCoroutine(FlagRemoval());
+            // is set here but cleared again below while _manualControl stays set.
+            if (_manualControlEndCoroutine == null) _manualControlEndCoroutine = StartCoroutine(EndManualControl());
             _cameraRig.IsCameraRig = true;
         }
 
-        if (_flag == true)
+        if (_manualControl == true)
         {
             _cameraRig.IsCameraRig = false;
             // Zeroing the rig's follow and wheeling speeds stops it fighting manual rotation;
@@ -174,9 +174,9 @@ public class FreeCamera : MonoBehaviour
     private bool CheckInput()
     {
         // True when vertical input has the same sign as the bike's forward velocity.
-        bool backwards = _newVertical * _bikeController.ForwardVelocity > 0;
+        bool inputAlongVelocity = _newVertical * _bikeController.ForwardVelocity > 0;
 
-        return _flag == false && _lookBack == 0 && backwards;
+        return _manualControl == false && _lookBack == 0 && inputAlongVelocity;
     }
     /// <summary>
     /// Predicts the camera pose from the child and tilt offsets, lets the collider correct it, then
@@ -196,11 +196,11 @@ public class FreeCamera : MonoBehaviour
         _tiltAngle.localRotation = _predictedTiltAngleLocalRotation;
     }
 
-    private IEnumerator FlagRemoval()
+    private IEnumerator EndManualControl()
     {
         yield return new WaitForSeconds(_timeOfReturnToDefaultMode);
-        _flag = false;
-        _flagRemovalCoroutine = null;
+        _manualControl = false;
+        _manualControlEndCoroutine = null;
     }
     /// <summary>
     /// Ends once pitch is within 0.001 degrees of the default; a zero follow speed keeps it

@@ -18,7 +18,7 @@ public class Locks : MonoBehaviour
     private int _layerPlayerRotate;
     private Coroutine _pushingOut;
     private Coroutine _flyRotate;
-    private float _time;
+    private float _airTime;
     private Vector3 _defaultInertiaTensor;
     private Vector3 _lastHitPoint;
     private void Start()
@@ -134,14 +134,14 @@ public class Locks : MonoBehaviour
         return CalculateLandingPoint() - transform.position;
     }
     /// <summary>
-    /// Projects the position _time seconds ahead with current velocity and gravity on y only: p +
+    /// Projects the position _airTime seconds ahead with current velocity and gravity on y only: p +
     /// v·t + ½·g·t². For example, y 10, vy 0, t 1 and g -9.81 give 5.095.
     /// </summary>
     private Vector3 CalculateLandingPoint()
     {
-        float x = KinematicEquation(transform.position.x, _rb.linearVelocity.x, _time, 0f);
-        float y = KinematicEquation(transform.position.y, _rb.linearVelocity.y, _time, Physics.gravity.y);
-        float z = KinematicEquation(transform.position.z, _rb.linearVelocity.z, _time, 0f);
+        float x = KinematicEquation(transform.position.x, _rb.linearVelocity.x, _airTime, 0f);
+        float y = KinematicEquation(transform.position.y, _rb.linearVelocity.y, _airTime, Physics.gravity.y);
+        float z = KinematicEquation(transform.position.z, _rb.linearVelocity.z, _airTime, 0f);
         return new Vector3(x, y, z);
     }
     private float KinematicEquation(float position, float velocity, float time, float acceleration)
@@ -199,7 +199,7 @@ public class Locks : MonoBehaviour
     {
         // Counts airtime in frame time and resets on landing. It is the horizon used by
         // CalculateLandingPoint.
-        if (!_bikeController.IsGrounded()) _time += Time.deltaTime;
-        else _time = 0f;
+        if (!_bikeController.IsGrounded()) _airTime += Time.deltaTime;
+        else _airTime = 0f;
     }
 }

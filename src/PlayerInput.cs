@@ -51,7 +51,7 @@ public class PlayerInput : MonoBehaviour
     /// </summary>
     public static Type[] AllPlayerActionsType = new Type[]
     {
-        typeof(float), //StartMoveCamera
+        typeof(float), //CameraRigHorizontal
         typeof(float), //MoveHorizontal
         typeof(float), //MoveVertical
 
@@ -163,7 +163,7 @@ public class PlayerInput : MonoBehaviour
         }
 
         // Fills the values once right away so they are valid on the first frame.
-        Axles();
+        Axes();
         Buttons();
         UI();
         AnswerButton();
@@ -218,20 +218,20 @@ public class PlayerInput : MonoBehaviour
     private void OnEnable()
     {
         BikeInput.Enable();
-        SignatureEnable();
+        Subscribe();
     }
 
     private void OnDisable()
     {
         BikeInput.Disable();
-        SignatureDisable();
+        Unsubscribe();
     }
 
-    private void SignatureEnable()
+    private void Subscribe()
     {
         _allButtons.performed += OnMovePerformed;
     }
-    private void SignatureDisable()
+    private void Unsubscribe()
     {
         _allButtons.performed -= OnMovePerformed;
     }
@@ -266,7 +266,7 @@ public class PlayerInput : MonoBehaviour
         // Runs first so CheckActivity on button actions reflects this frame's presses.
         InputActionPressing();
 
-        Axles();
+        Axes();
         Buttons();
         UI();
         AnswerButton();
@@ -285,9 +285,9 @@ public class PlayerInput : MonoBehaviour
     /// units per second. Reversing direction drops straight to 0 first, so going from 1 to -1 never
     /// passes slowly back through the positive side.
     /// </summary>
-    private void Axles()
+    private void Axes()
     {
-        //StartMoveCamera
+        //CameraRigHorizontal
         float targetX = BikeInput.Main.CameraRigHorizontal.ReadValue<float>();
         float valueX = (float)AllPlayerActions[(int)PlayerActions.CameraRigHorizontal];
         if (valueX * targetX < 0f)

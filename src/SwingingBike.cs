@@ -59,8 +59,8 @@ public class SwingingBike : MonoBehaviour
     {
         // Lean grows with speed up to 10, e.g. speed 5 gives 12.5° of 25°. The blend rate also
         // scales with speed up to 1, so a standing bike does not lean.
-        float currentSlopeAngle = Mathf.Clamp01(_bikeController.CurrentSpeed / 10);
-        float newSlopeAngle = _slopeAngle * currentSlopeAngle;
+        float slopeFactor = Mathf.Clamp01(_bikeController.CurrentSpeed / 10);
+        float newSlopeAngle = _slopeAngle * slopeFactor;
         float currentSpeed = Mathf.Clamp01(_bikeController.CurrentSpeed);
         Quaternion targetRotation = Quaternion.Euler(transform.localEulerAngles.x, transform.localEulerAngles.y, -_newHorizontal * newSlopeAngle);
         transform.localRotation = Quaternion.Slerp(transform.localRotation, targetRotation, _tiltSpeed * currentSpeed * Time.deltaTime);
@@ -73,16 +73,16 @@ public class SwingingBike : MonoBehaviour
     private void TiltBike(float direction, float bikeAngle, float characterAngle, float speed)
     {
         float currentSpeed = Mathf.Clamp01(_bikeController.CurrentSpeed);
-        float currentSlopeAngle = Mathf.Clamp01(_bikeController.CurrentSpeed / 10);
+        float slopeFactor = Mathf.Clamp01(_bikeController.CurrentSpeed / 10);
         Quaternion bikeTargetRotation = Quaternion.Euler(
             _bike.localEulerAngles.x,
             _bike.localEulerAngles.y,
-            direction * bikeAngle * currentSlopeAngle);
+            direction * bikeAngle * slopeFactor);
 
         Quaternion characterTargetRotation = Quaternion.Euler(
             _character.localEulerAngles.x,
             _character.localEulerAngles.y,
-            -direction * characterAngle * currentSlopeAngle);
+            -direction * characterAngle * slopeFactor);
         _bike.localRotation = Quaternion.Slerp(_bike.localRotation, bikeTargetRotation, speed * currentSpeed * Time.deltaTime);
         _character.localRotation = Quaternion.Slerp(_character.localRotation, characterTargetRotation, speed * currentSpeed * Time.deltaTime);
         // The handlebar is straightened only from here, so only while pedalling on the ground.
@@ -106,17 +106,17 @@ public class SwingingBike : MonoBehaviour
         {
             // With no steering, the handlebar turns twice the bike's roll the other way, e.g. roll
             // 5° gives -10°.
-            Quaternion rudderPosition = Quaternion.Euler(_rudder.localEulerAngles.x, -_bike.localEulerAngles.z * 2, _rudder.localEulerAngles.z);
+            Quaternion rudderRotation = Quaternion.Euler(_rudder.localEulerAngles.x, -_bike.localEulerAngles.z * 2, _rudder.localEulerAngles.z);
             if (_isHorizontalReleased)
             {
-                _rudder.localRotation = Quaternion.RotateTowards(_rudder.localRotation, rudderPosition, speed * 50 * Time.deltaTime);
+                _rudder.localRotation = Quaternion.RotateTowards(_rudder.localRotation, rudderRotation, speed * 50 * Time.deltaTime);
             }
             // Quaternion != is approximate, so once it reports a match the handlebar is snapped
             // exactly. Motion starts one call after the target moves.
-            _isHorizontalReleased = _rudder.localRotation != rudderPosition;
+            _isHorizontalReleased = _rudder.localRotation != rudderRotation;
             if (!_isHorizontalReleased)
             {
-                _rudder.localRotation = rudderPosition;
+                _rudder.localRotation = rudderRotation;
             }
         }
     }
