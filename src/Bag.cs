@@ -8,7 +8,7 @@ public class Bag : MonoBehaviour
     [SerializeField] private Vector3 _minValues;
     [SerializeField] private Vector3 _factor; 
 
-    private Vector3 _defaultRotaion;
+    private Vector3 _defaultRotation;
 
     private float _targetX;
     private float _targetY;
@@ -17,7 +17,7 @@ public class Bag : MonoBehaviour
     private void Awake()
     {
         // The starting local rotation is the rest pose each axis eases back to.
-        _defaultRotaion = transform.localEulerAngles;
+        _defaultRotation = transform.localEulerAngles;
     }
 
     private void Update()
@@ -40,7 +40,7 @@ public class Bag : MonoBehaviour
         }
         else
         {
-            _targetX = Mathf.Lerp(_targetX, _defaultRotaion.x, _factor.x * Time.deltaTime);
+            _targetX = Mathf.Lerp(_targetX, _defaultRotation.x, _factor.x * Time.deltaTime);
         }
     }
 
@@ -55,7 +55,7 @@ public class Bag : MonoBehaviour
         }
         else
         {
-            _targetY = Mathf.Lerp(_targetY, _defaultRotaion.y, _factor.y * Time.deltaTime);
+            _targetY = Mathf.Lerp(_targetY, _defaultRotation.y, _factor.y * Time.deltaTime);
         }
     }
 
@@ -70,7 +70,7 @@ public class Bag : MonoBehaviour
         }
         else
         {
-            _targetZ = Mathf.Lerp(_targetZ, _defaultRotaion.z, _factor.z * Time.deltaTime);
+            _targetZ = Mathf.Lerp(_targetZ, _defaultRotation.z, _factor.z * Time.deltaTime);
         }
     }
 

@@ -72,7 +72,7 @@ public class CharacterImpact : MonoBehaviour
 
     private IEnumerator Impact()
     {
-        Vector3 targetPosition = CalculationTargerPosition();
+        Vector3 targetPosition = CalculationTargetPosition();
 
         // Rumble fires only when no external speed is set.
         if (ExternalSpeed <= 0)
@@ -96,7 +96,7 @@ public class CharacterImpact : MonoBehaviour
         _coroutine = null;
     }
 
-    private Vector3 CalculationTargerPosition()
+    private Vector3 CalculationTargetPosition()
     {
         // The rider is pushed opposite to the velocity change; the push, in the parent's space, is
         // scaled per axis by _divider, added to the rider's local position and kept within

@@ -187,10 +187,10 @@ public class FreeCamera : MonoBehaviour
         Vector3 position = _predictedRotation * transform.GetChild(0).localPosition + _predictedPosition;
         Quaternion rotation = _predictedRotation * transform.GetChild(0).localRotation;
 
-        Vector3 tiltAnlePosition = rotation * _tiltAngle.localPosition + position;
-        Vector3 cameraPosition = rotation * _predictedTiltAngleLocalRotation * _tiltAngle.GetChild(0).localPosition + tiltAnlePosition;
+        Vector3 tiltAnglePosition = rotation * _tiltAngle.localPosition + position;
+        Vector3 cameraPosition = rotation * _predictedTiltAngleLocalRotation * _tiltAngle.GetChild(0).localPosition + tiltAnglePosition;
 
-        _cameraCollider.CameraCorrection(tiltAnlePosition, cameraPosition);
+        _cameraCollider.CameraCorrection(tiltAnglePosition, cameraPosition);
 
         transform.rotation = _predictedRotation;
         _tiltAngle.localRotation = _predictedTiltAngleLocalRotation;

@@ -14,7 +14,7 @@ public class TunnelCamera : MonoBehaviour
     /// Shared by every tunnel, so the counter keeps overlapping triggers from restoring the full
     /// distance until all player colliders have left.
     /// </summary>
-    private static float _currenTunnelMaxDistance;
+    private static float _currentTunnelMaxDistance;
     private static int _counterPlayerObject;
     private bool _inTrigger;
 
@@ -23,7 +23,7 @@ public class TunnelCamera : MonoBehaviour
         _cameraCollider = FindObjectOfType<CameraCollider>();
         _bike = FindObjectOfType<BikeController>();
         // Each tunnel's Start resets the shared value to the camera's normal distance.
-        _currenTunnelMaxDistance = _cameraCollider.MaxDistance;
+        _currentTunnelMaxDistance = _cameraCollider.MaxDistance;
     }
     private void OnTriggerEnter(Collider other)
     {
@@ -32,7 +32,7 @@ public class TunnelCamera : MonoBehaviour
         if (other.CompareTag("Player") && _counterPlayerObject > 0f)
         {
             _inTrigger = true;
-            _currenTunnelMaxDistance = _tunnelMaxDistance;
+            _currentTunnelMaxDistance = _tunnelMaxDistance;
         }
     }
     private void OnTriggerExit(Collider other)
@@ -42,7 +42,7 @@ public class TunnelCamera : MonoBehaviour
         if (_counterPlayerObject <= 0f)
         {
             _inTrigger = false;
-            _currenTunnelMaxDistance = _cameraCollider.MaxDistance;
+            _currentTunnelMaxDistance = _cameraCollider.MaxDistance;
         }
     }
     private void Update()
@@ -55,6 +55,6 @@ public class TunnelCamera : MonoBehaviour
             projection = Vector3.Dot(_bike.transform.position - _cameraCollider.transform.parent.transform.position, _bike.transform.forward);
         }
         // Every tunnel instance runs this lerp each frame toward the same shared target.
-        CameraCollider.CurrentMaxDistance = Mathf.Lerp(CameraCollider.CurrentMaxDistance, _currenTunnelMaxDistance + projection, _changeSpeed * Time.deltaTime);
+        CameraCollider.CurrentMaxDistance = Mathf.Lerp(CameraCollider.CurrentMaxDistance, _currentTunnelMaxDistance + projection, _changeSpeed * Time.deltaTime);
     }
 }
