@@ -76,20 +76,20 @@ public class CharacterIK : MonoBehaviour
 
     private void SetIK()
     {
-        IKPositon(AvatarIKGoal.LeftFoot, _leftPedal);
+        IKPosition(AvatarIKGoal.LeftFoot, _leftPedal);
         IKRotation(AvatarIKGoal.LeftFoot, _leftPedal);
 
-        IKPositon(AvatarIKGoal.RightFoot, _rightPedal);
+        IKPosition(AvatarIKGoal.RightFoot, _rightPedal);
         IKRotation(AvatarIKGoal.RightFoot, _rightPedal);
 
-        IKPositon(AvatarIKGoal.LeftHand, _leftRudderHandle);
+        IKPosition(AvatarIKGoal.LeftHand, _leftRudderHandle);
         IKRotation(AvatarIKGoal.LeftHand, _leftRudderHandle);
 
-        IKPositon(AvatarIKGoal.RightHand, _rightRudderHandle);
+        IKPosition(AvatarIKGoal.RightHand, _rightRudderHandle);
         IKRotation(AvatarIKGoal.RightHand, _rightRudderHandle);
     }
 
-    private void IKPositon(AvatarIKGoal avatarIK, Transform targetPosition)
+    private void IKPosition(AvatarIKGoal avatarIK, Transform targetPosition)
     {
         _animator.SetIKPositionWeight(avatarIK, _ikWeight);
         _animator.SetIKPosition(avatarIK, targetPosition.position);
