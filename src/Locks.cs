@@ -18,7 +18,7 @@ public class Locks : MonoBehaviour
     private int _layerPlayerRotate;
     private Coroutine _pushingOut;
     private Coroutine _flyRotate;
-    private float _time;
+    private float _airTime;
     private Vector3 _defaultInertiaTensor;
     private Vector3 _lastHitPoint;
     private void Start()
@@ -111,8 +111,7 @@ public class Locks : MonoBehaviour
     private System.Collections.IEnumerator FlyRotate(RaycastHit hit)
     {
         Quaternion startRotation = transform.rotation;
-        Vector3 hieghtNormal = hit.normal;
-        Quaternion targetRotation = Quaternion.FromToRotation(transform.up, hieghtNormal) * transform.rotation;
+        Quaternion targetRotation = Quaternion.FromToRotation(transform.up, hit.normal) * transform.rotation;
         if (CheckTargetRotationX(targetRotation.eulerAngles.x))
         {
             // Clears its own handle so FlyRotation can start a new blend.
@@ -135,14 +134,14 @@ public class Locks : MonoBehaviour
         return CalculateLandingPoint() - transform.position;
     }
     /// <summary>
-    /// Projects the position _time seconds ahead with current velocity and gravity on y only: p +
+    /// Projects the position _airTime seconds ahead with current velocity and gravity on y only: p +
     /// v·t + ½·g·t². For example, y 10, vy 0, t 1 and g -9.81 give 5.095.
     /// </summary>
     private Vector3 CalculateLandingPoint()
     {
-        float x = KinematicEquation(transform.position.x, _rb.linearVelocity.x, _time, 0f);
-        float y = KinematicEquation(transform.position.y, _rb.linearVelocity.y, _time, Physics.gravity.y);
-        float z = KinematicEquation(transform.position.z, _rb.linearVelocity.z, _time, 0f);
+        float x = KinematicEquation(transform.position.x, _rb.linearVelocity.x, _airTime, 0f);
+        float y = KinematicEquation(transform.position.y, _rb.linearVelocity.y, _airTime, Physics.gravity.y);
+        float z = KinematicEquation(transform.position.z, _rb.linearVelocity.z, _airTime, 0f);
         return new Vector3(x, y, z);
     }
     private float KinematicEquation(float position, float velocity, float time, float acceleration)
@@ -152,9 +151,9 @@ public class Locks : MonoBehaviour
     /// <summary>
     /// True means the angle is outside the allowed pitch range.
     /// </summary>
-    private bool CheckTargetRotationX(float X)
+    private bool CheckTargetRotationX(float angle)
     {
-        if (Mathf.Abs(NormalizeAngle(X)) >= _blockXAngle) return true;
+        if (Mathf.Abs(NormalizeAngle(angle)) >= _blockXAngle) return true;
         else return false;
     }
     private void AngularVelocity()
@@ -168,11 +167,11 @@ public class Locks : MonoBehaviour
     }
     private void LockAngularVelocity()
     {
-        Vector3 vector = _rb.angularVelocity;
-        vector.y = Mathf.Clamp(vector.y, -_maxAngularVelocityY, _maxAngularVelocityY);
+        Vector3 angularVelocity = _rb.angularVelocity;
+        angularVelocity.y = Mathf.Clamp(angularVelocity.y, -_maxAngularVelocityY, _maxAngularVelocityY);
         // With no wheel touching, only zero or negative pitch spin is kept.
-        if (!_bikeController.OneWheelIsGround()) vector.x = Mathf.Clamp(vector.x, -Mathf.Infinity, 0);
-        _rb.angularVelocity = vector;
+        if (!_bikeController.OneWheelIsGround()) angularVelocity.x = Mathf.Clamp(angularVelocity.x, -Mathf.Infinity, 0);
+        _rb.angularVelocity = angularVelocity;
     }
     private void CheckStuck()
     {
@@ -200,7 +199,7 @@ public class Locks : MonoBehaviour
     {
         // Counts airtime in frame time and resets on landing. It is the horizon used by
         // CalculateLandingPoint.
-        if (!_bikeController.IsGrounded()) _time += Time.deltaTime;
-        else _time = 0f;
+        if (!_bikeController.IsGrounded()) _airTime += Time.deltaTime;
+        else _airTime = 0f;
     }
 }
