@@ -47,11 +47,11 @@ public class ChangeTransparency : MonoBehaviour
                     CopyBasicProperties(renderer.material, material);
                     renderer.material = material;
 
-                    ShaderObject shaderObject1 = renderer.gameObject.AddComponent<ShaderObject>();
-                    shaderObject1.Camera = this.transform;
-                    shaderObject1.Player = _player;
-                    shaderObject1.IsPlayerNotVisible = true;
-                    shaderObject1.radius = radius;
+                    ShaderObject addedShaderObject = renderer.gameObject.AddComponent<ShaderObject>();
+                    addedShaderObject.Camera = this.transform;
+                    addedShaderObject.Player = _player;
+                    addedShaderObject.IsPlayerNotVisible = true;
+                    addedShaderObject.radius = radius;
                 }
             }
         }

@@ -130,12 +130,12 @@ public class CreateMarks : MonoBehaviour, ISavable
     private void ClearSceneEditor()
     {
         // DestroyImmediate is used because deferred Destroy does not run in edit mode.
-        IEnumerable<Mark> potatoes = Resources.FindObjectsOfTypeAll<Mark>().Where(mark => mark.gameObject.scene == SceneManager.GetSceneByName("MainMap")).ToList();
-        List<Mark> potatoList = new List<Mark>(potatoes);
+        IEnumerable<Mark> marks = Resources.FindObjectsOfTypeAll<Mark>().Where(mark => mark.gameObject.scene == SceneManager.GetSceneByName("MainMap")).ToList();
+        List<Mark> marksList = new List<Mark>(marks);
 
-        foreach (Mark potato in potatoList)
+        foreach (Mark mark in marksList)
         {
-            DestroyImmediate(potato.gameObject);
+            DestroyImmediate(mark.gameObject);
         }
     }
 }

@@ -19,7 +19,7 @@ public class Mark : MonoBehaviour
     private MiniMap _miniMap;
     private Renderer _renderer;
     private Renderer _arrowRenderer;
-    private bool _flag;
+    private bool _isReached;
 
     private void Awake()
     {
@@ -38,11 +38,11 @@ public class Mark : MonoBehaviour
 
     private void CheckPlayer(Collider other)
     {
-        if (other.tag == "Player" && !_flag)
+        if (other.tag == "Player" && !_isReached)
         {
-            // The flag guards against repeat trigger entries before deactivation, so one mark
+            // _isReached guards against repeat trigger entries before deactivation, so one mark
             // never counts twice.
-            _flag = true;
+            _isReached = true;
             _miniMap.RemoveMark(transform.position);
             _arrowRenderer.enabled = true;
             // Arrow removes its current target, not necessarily this mark, so this assumes the

@@ -90,10 +90,10 @@ public class MiniMap : MonoBehaviour
 
     private void RotateMarks()
     {
-        foreach (MiniMapMark markData in _miniMapMarks)
+        foreach (MiniMapMark miniMapMark in _miniMapMarks)
         {
             // Counter-rotates markers so they stay upright while the map turns.
-            markData.mark.localEulerAngles = new Vector3(0, 0, -transform.parent.localEulerAngles.z);
+            miniMapMark.mark.localEulerAngles = new Vector3(0, 0, -transform.parent.localEulerAngles.z);
         }
     }
 

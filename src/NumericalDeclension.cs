@@ -20,13 +20,13 @@ public class NumericalDeclension : MonoBehaviour
             return;
 
         // Throws if the number field holds anything int.Parse rejects, including empty text.
-        var number = int.Parse(_number.text) % 10;
-        if (int.Parse(_number.text) % 100 / 10 == 1) number = 0;
-        if (number == 1)
+        var lastDigit = int.Parse(_number.text) % 10;
+        if (int.Parse(_number.text) % 100 / 10 == 1) lastDigit = 0;
+        if (lastDigit == 1)
         {
             _text.text = _declension1;
         }
-        else if (number >= 2 && number <= 4)
+        else if (lastDigit >= 2 && lastDigit <= 4)
         {
             _text.text = _declension24;
         }
@@ -39,13 +39,13 @@ public class NumericalDeclension : MonoBehaviour
     public string GetDeclension(string number, string declension1, string declension24, string declension0_59)
     {
         // Example: "23" gives 3, so declension24; "11" ends in the teens, so declension0_59.
-        int number2 = int.Parse(number) % 10;
-        if (int.Parse(number) % 100 / 10 == 1) number2 = 0;
-        if (number2 == 1)
+        int lastDigit = int.Parse(number) % 10;
+        if (int.Parse(number) % 100 / 10 == 1) lastDigit = 0;
+        if (lastDigit == 1)
         {
             return declension1;
         }
-        else if (number2 >= 2 && number2 <= 4)
+        else if (lastDigit >= 2 && lastDigit <= 4)
         {
             return declension24;
         }

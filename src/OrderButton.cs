@@ -61,12 +61,12 @@ public class OrderButton : MonoBehaviour
         transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = $"{orderData.patience}";
         _secondsText.text = orderData.timeInSeconds + "s";
         _marks = new List<GameObject>();
-        foreach (var item in orderData.markDatas)
+        foreach (var markData in orderData.markDatas)
         {
             var uiMark = Instantiate(_uiMarkPrefab, uiMarksParent).GetComponent<RectTransform>();
             // The inverse-lerp position is used directly as an anchor, so it is expected in 0..1
             // across the marks parent.
-            var anchorPosition = new Vector2(item.InversLerpPosition.x, item.InversLerpPosition.y);
+            var anchorPosition = new Vector2(markData.InversLerpPosition.x, markData.InversLerpPosition.y);
             uiMark.anchorMin = anchorPosition;
             uiMark.anchorMax = anchorPosition;
             uiMark.gameObject.SetActive(false);

@@ -44,12 +44,12 @@ public class OrderDetails
                 SaveSystem saveSystem = new SaveSystem();
                 PlayerProgress playerProgress = new PlayerProgress();
 
-                var temp = saveSystem.Load<List<MobOrderData>>(Path.Combine(Application.streamingAssetsPath, $"Week {playerProgress.Data.week}", $"Day {playerProgress.Data.day}", "Main Map", "MushroomZones"));
-                if (temp != null)
+                var mobOrderDatas = saveSystem.Load<List<MobOrderData>>(Path.Combine(Application.streamingAssetsPath, $"Week {playerProgress.Data.week}", $"Day {playerProgress.Data.day}", "Main Map", "MushroomZones"));
+                if (mobOrderDatas != null)
                 {
                     // MushroomZones entries are matched by position to Marks orders, so both lists
                     // need the same order.
-                    _globalMobOrderData = temp[OrderIndex];
+                    _globalMobOrderData = mobOrderDatas[OrderIndex];
                 }
             }
         }

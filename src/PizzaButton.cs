@@ -13,7 +13,7 @@ public class PizzaButton : MonoBehaviour
     [SerializeField] private float _speed;
     [SerializeField] private Transform _soundPosition;
     private Vector3 _defaultPosition;
-    private bool _flag;
+    private bool _isPointed;
 
     void Start()
     {
@@ -25,7 +25,7 @@ public class PizzaButton : MonoBehaviour
         // The node sound plays once when the pointer arrives, not every frame.
         if (_button == _uiCursor.CurrentPointedButton)
         {
-            if (!_flag)
+            if (!_isPointed)
             {
                 EventInstance _sound = RuntimeManager.CreateInstance("event:/Cafe/Node");
                 _sound.set3DAttributes(_soundPosition.To3DAttributes());
@@ -35,13 +35,13 @@ public class PizzaButton : MonoBehaviour
                 // Release after start lets FMOD free the instance when it finishes.
                 _sound.release();
             }
-            _flag = true;
+            _isPointed = true;
             transform.localPosition = Vector3.MoveTowards(transform.localPosition, _selectTargetPosition,
             _speed * Time.deltaTime);
         }
         else
         {
-            _flag = false;
+            _isPointed = false;
             transform.localPosition = Vector3.MoveTowards(transform.localPosition, _defaultPosition, _speed * Time.deltaTime);
         }
     }

@@ -8,10 +8,10 @@ public class StarCounterText : MonoBehaviour
     private void Awake()
     {
         var playerProgress = new PlayerProgress();
-        var dayCount = playerProgress.Data.patience;
+        var patience = playerProgress.Data.patience;
         var weekSettings = new WeekSettings();
-        var dayCount2 = weekSettings.Data.PatienceForContinue;
+        var patienceForContinue = weekSettings.Data.PatienceForContinue;
         // Patience gathered against the amount needed to continue.
-        _starCounterText.text = $"{dayCount} / {dayCount2}";
+        _starCounterText.text = $"{patience} / {patienceForContinue}";
     }
 }
