@@ -157,12 +157,12 @@ public class Arrow : MonoBehaviour
     private IEnumerator CalculatingDistance(Vector3 startPosition, Transform markTransform)
     {
         NavMeshPath path = new NavMeshPath();
-        bool startPositionIsValid = NavMesh.SamplePosition(startPosition, out NavMeshHit _startPosition, 10000f, NavMesh.AllAreas);
-        bool movePositionIsValid = NavMesh.SamplePosition(markTransform.position, out NavMeshHit _endPosition, 10000f, NavMesh.AllAreas);
+        bool startPositionIsValid = NavMesh.SamplePosition(startPosition, out NavMeshHit startHit, 10000f, NavMesh.AllAreas);
+        bool movePositionIsValid = NavMesh.SamplePosition(markTransform.position, out NavMeshHit endHit, 10000f, NavMesh.AllAreas);
         // If sampling or path calculation fails, the distance stays 0, which beats every real path
         // and makes this mark preferred.
         float distance = 0f;
-        if (startPositionIsValid && movePositionIsValid && NavMesh.CalculatePath(_startPosition.position, _endPosition.position, NavMesh.AllAreas, path))
+        if (startPositionIsValid && movePositionIsValid && NavMesh.CalculatePath(startHit.position, endHit.position, NavMesh.AllAreas, path))
         {
             for (int i = 1; i < path.corners.Length; i++) // проходимся по всем точкам из NavMeshPath
             {
@@ -213,10 +213,10 @@ public class Arrow : MonoBehaviour
     private void MomentaryCalculatingDistance(Vector3 startPosition, Transform markTransform)
     {
         NavMeshPath path = new NavMeshPath();
-        bool startPositionIsValid = NavMesh.SamplePosition(startPosition, out NavMeshHit _startPosition, 10000f, NavMesh.AllAreas);
-        bool movePositionIsValid = NavMesh.SamplePosition(markTransform.position, out NavMeshHit _endPosition, 10000f, NavMesh.AllAreas);
+        bool startPositionIsValid = NavMesh.SamplePosition(startPosition, out NavMeshHit startHit, 10000f, NavMesh.AllAreas);
+        bool movePositionIsValid = NavMesh.SamplePosition(markTransform.position, out NavMeshHit endHit, 10000f, NavMesh.AllAreas);
         float distance = 0f;
-        if (startPositionIsValid && movePositionIsValid && NavMesh.CalculatePath(_startPosition.position, _endPosition.position, NavMesh.AllAreas, path))
+        if (startPositionIsValid && movePositionIsValid && NavMesh.CalculatePath(startHit.position, endHit.position, NavMesh.AllAreas, path))
         {
             for (int i = 1; i < path.corners.Length; i++) // проходимся по всем точкам из NavMeshPath
             {

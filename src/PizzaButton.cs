@@ -27,13 +27,13 @@ public class PizzaButton : MonoBehaviour
         {
             if (!_isPointed)
             {
-                EventInstance _sound = RuntimeManager.CreateInstance("event:/Cafe/Node");
-                _sound.set3DAttributes(_soundPosition.To3DAttributes());
+                EventInstance sound = RuntimeManager.CreateInstance("event:/Cafe/Node");
+                sound.set3DAttributes(_soundPosition.To3DAttributes());
                 // Random pitch from 1 to 2 varies repeated hovers.
-                _sound.setPitch(Random.Range(1f, 2f));
-                _sound.start();
+                sound.setPitch(Random.Range(1f, 2f));
+                sound.start();
                 // Release after start lets FMOD free the instance when it finishes.
-                _sound.release();
+                sound.release();
             }
             _isPointed = true;
             transform.localPosition = Vector3.MoveTowards(transform.localPosition, _selectTargetPosition,

@@ -5,10 +5,10 @@ public class PlayNode : MonoBehaviour
     [SerializeField] private GameObject _node;
     void Awake()
     {
-        var _playerProgress = new PlayerProgress();
+        var playerProgress = new PlayerProgress();
         var _saveSystem = new SaveSystem();
         // Hidden until a new game has been started once.
-        if (!_playerProgress.Data.newGameIsWas)
+        if (!playerProgress.Data.newGameIsWas)
         {
             _node.SetActive(false);
             gameObject.SetActive(false);
