@@ -6,7 +6,6 @@ public class PlayNode : MonoBehaviour
     void Awake()
     {
         var playerProgress = new PlayerProgress();
-        var _saveSystem = new SaveSystem();
         // Hidden until a new game has been started once.
         if (!playerProgress.Data.newGameIsWas)
         {
