@@ -14,12 +14,12 @@ public class ArrowColorByHeight : MonoBehaviour
     [HideInInspector] public Transform TargetMark;
 
     Renderer _arrowRenderer;
-    Color _defaulColor;
+    Color _defaultColor;
 
     void Start()
     {
         _arrowRenderer = GetComponent<Renderer>();
-        _defaulColor = _arrowRenderer.material.color;
+        _defaultColor = _arrowRenderer.material.color;
     }
 
     void Update()
@@ -30,11 +30,11 @@ public class ArrowColorByHeight : MonoBehaviour
         // = 0.5, a half blend toward _highColor.
         float t = Mathf.Clamp(heightDifference / maxHeightDifference, -1f, 1f);
 
-        Color currentColor = _defaulColor;
+        Color currentColor = _defaultColor;
         if (t > 0)
-            currentColor = Color.Lerp(_defaulColor, _highColor, t);
+            currentColor = Color.Lerp(_defaultColor, _highColor, t);
         else if (t < 0)
-            currentColor = Color.Lerp(_defaulColor, _lowColor, -t);
+            currentColor = Color.Lerp(_defaultColor, _lowColor, -t);
 
         _arrowRenderer.material.color = currentColor;
         _arrowRenderer.material.SetColor("_EmissionColor", currentColor);

@@ -37,17 +37,17 @@ public class CharacterIKForAnimation : MonoBehaviour
     private void SetIK()
     {
         // Feet get only position goals, so the animation keeps their rotation.
-        IKPositon(AvatarIKGoal.LeftFoot, _leftPedal);
-        IKPositon(AvatarIKGoal.RightFoot, _rightPedal);
+        IKPosition(AvatarIKGoal.LeftFoot, _leftPedal);
+        IKPosition(AvatarIKGoal.RightFoot, _rightPedal);
 
-        IKPositon(AvatarIKGoal.LeftHand, _leftRudderHandle);
+        IKPosition(AvatarIKGoal.LeftHand, _leftRudderHandle);
         IKRotation(AvatarIKGoal.LeftHand, _leftRudderHandle);
 
-        IKPositon(AvatarIKGoal.RightHand, _rightRudderHandle);
+        IKPosition(AvatarIKGoal.RightHand, _rightRudderHandle);
         IKRotation(AvatarIKGoal.RightHand, _rightRudderHandle);
     }
 
-    private void IKPositon(AvatarIKGoal avatarIK, Transform targetPosition)
+    private void IKPosition(AvatarIKGoal avatarIK, Transform targetPosition)
     {
         _animator.SetIKPositionWeight(avatarIK, _ikWeight);
         _animator.SetIKPosition(avatarIK, targetPosition.position);

@@ -23,7 +23,7 @@ public class MarkList : MonoBehaviour, ISavable
 
         SaveSystem saveSystem = new();
         PlayerProgress playerProgress = new();
-        WeekSettings weeksSettings = new();
+        WeekSettings weekSettings = new();
         DaySettings daySettings = new();
 
         // On week 2 the method returns with empty lists, so no orders are loaded.
@@ -32,7 +32,7 @@ public class MarkList : MonoBehaviour, ISavable
 
         // The path is built from the week and day settings, for example "Week 1/Day 3/Main
         // Map/Marks" under streaming assets.
-        string path = Path.Combine(Application.streamingAssetsPath, $"Week {weeksSettings.Data.Week}", $"Day {daySettings.Data.day}", "Main Map", "Marks");
+        string path = Path.Combine(Application.streamingAssetsPath, $"Week {weekSettings.Data.Week}", $"Day {daySettings.Data.day}", "Main Map", "Marks");
         AllOrders = saveSystem.Load<List<OrderData>>(path);
     }
     #endregion

@@ -61,9 +61,9 @@ public class MiniMap : MonoBehaviour
     void SetRotation()
     {
         // Rotates the parent with the player's heading, offset by 90 degrees.
-        float target_Angle = _player.eulerAngles.y - 90;
+        float targetAngle = _player.eulerAngles.y - 90;
         // SmoothDampAngle handles wrap-around at 360 so the map turns the short way.
-        _parentRectTransform.localEulerAngles = new Vector3(0, 0, Mathf.SmoothDampAngle(_parentRectTransform.localEulerAngles.z, target_Angle, ref _velocity, _kSmooth));
+        _parentRectTransform.localEulerAngles = new Vector3(0, 0, Mathf.SmoothDampAngle(_parentRectTransform.localEulerAngles.z, targetAngle, ref _velocity, _kSmooth));
     }
 
     private void SetMarkers()

@@ -45,14 +45,14 @@ public class TakeObjects : MonoBehaviour
 
     private void SetIK()
     {
-        IKPositon(AvatarIKGoal.LeftHand, _leftHand);
+        IKPosition(AvatarIKGoal.LeftHand, _leftHand);
         IKRotation(AvatarIKGoal.LeftHand, _leftHand);
 
-        IKPositon(AvatarIKGoal.RightHand, _rightHand);
+        IKPosition(AvatarIKGoal.RightHand, _rightHand);
         IKRotation(AvatarIKGoal.RightHand, _rightHand);
     }
 
-    private void IKPositon(AvatarIKGoal avatarIK, Transform targetPosition)
+    private void IKPosition(AvatarIKGoal avatarIK, Transform targetPosition)
     {
         _animator.SetIKPositionWeight(avatarIK, _ikWeight);
         _animator.SetIKPosition(avatarIK, targetPosition.position);
