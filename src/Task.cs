@@ -51,7 +51,7 @@ public class Task : MonoBehaviour
             if (TaskData.isCoveredTask)
             {
                 tasksProgress.ChangeDayInterval(TaskData.taskOptionIndex, TaskData.minDayInterval, TaskData.maxDayInterval);
-                tasksProgress.СoverTask(TaskData.taskOptionIndex);
+                tasksProgress.CoverTask(TaskData.taskOptionIndex);
             }
             else
             {

@@ -63,7 +63,7 @@ public class TasksProgress
         SaveSystem.Save(Data, FilePath);
     }
 
-    public void СoverTask(int option)
+    public void CoverTask(int option)
     {
         GetOption(option).covered = true;
         SaveSystem.Save(Data, FilePath);
