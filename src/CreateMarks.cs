@@ -120,9 +120,8 @@ public class CreateMarks : MonoBehaviour, ISavable
     private void ClearScene()
     {
         IEnumerable<Mark> marks = Resources.FindObjectsOfTypeAll<Mark>().Where(mark => mark.gameObject.scene == SceneManager.GetSceneByName("MainMap")).ToList();
-        List<Mark> marksList = new List<Mark>(marks);
 
-        foreach (Mark mark in marksList)
+        foreach (Mark mark in marks)
         {
             Destroy(mark.gameObject);
         }
@@ -131,9 +130,8 @@ public class CreateMarks : MonoBehaviour, ISavable
     {
         // DestroyImmediate is used because deferred Destroy does not run in edit mode.
         IEnumerable<Mark> marks = Resources.FindObjectsOfTypeAll<Mark>().Where(mark => mark.gameObject.scene == SceneManager.GetSceneByName("MainMap")).ToList();
-        List<Mark> marksList = new List<Mark>(marks);
 
-        foreach (Mark mark in marksList)
+        foreach (Mark mark in marks)
         {
             DestroyImmediate(mark.gameObject);
         }
