@@ -120,9 +120,8 @@ public class CreateMarks : MonoBehaviour, ISavable
     private void ClearScene()
     {
         IEnumerable<Mark> marks = Resources.FindObjectsOfTypeAll<Mark>().Where(mark => mark.gameObject.scene == SceneManager.GetSceneByName("MainMap")).ToList();
-        List<Mark> marksList = new List<Mark>(marks);
 
-        foreach (Mark mark in marksList)
+        foreach (Mark mark in marks)
         {
             Destroy(mark.gameObject);
         }
@@ -130,12 +129,11 @@ public class CreateMarks : MonoBehaviour, ISavable
     private void ClearSceneEditor()
     {
         // DestroyImmediate is used because deferred Destroy does not run in edit mode.
-        IEnumerable<Mark> potatoes = Resources.FindObjectsOfTypeAll<Mark>().Where(mark => mark.gameObject.scene == SceneManager.GetSceneByName("MainMap")).ToList();
-        List<Mark> potatoList = new List<Mark>(potatoes);
+        IEnumerable<Mark> marks = Resources.FindObjectsOfTypeAll<Mark>().Where(mark => mark.gameObject.scene == SceneManager.GetSceneByName("MainMap")).ToList();
 
-        foreach (Mark potato in potatoList)
+        foreach (Mark mark in marks)
         {
-            DestroyImmediate(potato.gameObject);
+            DestroyImmediate(mark.gameObject);
         }
     }
 }

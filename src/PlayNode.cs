@@ -5,10 +5,9 @@ public class PlayNode : MonoBehaviour
     [SerializeField] private GameObject _node;
     void Awake()
     {
-        var _playerProgress = new PlayerProgress();
-        var _saveSystem = new SaveSystem();
+        var playerProgress = new PlayerProgress();
         // Hidden until a new game has been started once.
-        if (!_playerProgress.Data.newGameIsWas)
+        if (!playerProgress.Data.newGameIsWas)
         {
             _node.SetActive(false);
             gameObject.SetActive(false);
