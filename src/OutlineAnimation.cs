@@ -45,7 +45,7 @@ public class OutlineAnimation : MonoBehaviour
             _owner.StopAllCoroutines();
         _owner = this;
         // Restores every object another instance had put on the outline layer before claiming it.
-        GlobalRetutnToDefault();
+        GlobalReturnToDefault();
         foreach (var item in _outlineObjects)
         {
             _defaultAllLayers.Add(item.layer);
@@ -94,7 +94,7 @@ public class OutlineAnimation : MonoBehaviour
         }
     }
 
-    static void GlobalRetutnToDefault()
+    static void GlobalReturnToDefault()
     {
         for (int i = 0; i < _allLayers.Count; i++)
         {

@@ -333,7 +333,7 @@ public class SortingBoxes : MonoBehaviour
 
                 // добавление в инвентарь
                 foreach (int indexBox in possibleBoxes)
-                    AddToBoxInvetory(indexBox);
+                    AddToBoxInventory(indexBox);
             }
 
             // The space after the rightmost box. Every shelf has at least one box, so Last() has
@@ -356,7 +356,7 @@ public class SortingBoxes : MonoBehaviour
 
                 // добавление в инвентарь
                 foreach (int indexBox in GetPossibleBoxes(lastDistance))
-                    AddToBoxInvetory(indexBox);
+                    AddToBoxInventory(indexBox);
             }
 
             // Empty rows are dropped so that navigation never lands on a row with no gaps.
@@ -389,7 +389,7 @@ public class SortingBoxes : MonoBehaviour
     }
 
     // добавление upBox в BoxInventory
-    private void AddToBoxInvetory(BoxParameters box)
+    private void AddToBoxInventory(BoxParameters box)
     {
         // The size is matched by exact float equality of length, so the three sizes must have
         // distinct lengths.
@@ -403,7 +403,7 @@ public class SortingBoxes : MonoBehaviour
     }
 
     // добавление index в BoxInventory
-    private void AddToBoxInvetory(int index)
+    private void AddToBoxInventory(int index)
     {
         if (index == 0)
             _boxesInventory.miniBoxCount++;
@@ -963,7 +963,7 @@ public class SortingBoxes : MonoBehaviour
 
         // The count goes back according to the destroyed box's length. The field is read before
         // the object is destroyed at the end of the frame.
-        AddToBoxInvetory(_currentDeleteBox);
+        AddToBoxInventory(_currentDeleteBox);
         UpdateInventory();
         RemoveDeleteBox();
 

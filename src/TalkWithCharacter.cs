@@ -118,8 +118,8 @@ public class TalkWithCharacter : MonoBehaviour
     /// True while the yaw difference is more than 0.01 degrees. DeltaAngle handles the wrap, so 359
     /// and 1 count as 2 degrees apart.
     /// </summary>
-    private bool CheckRotation(float y, float targerY)
+    private bool CheckRotation(float y, float targetY)
     {
-        return Mathf.Abs(Mathf.DeltaAngle(y, targerY)) > 0.01f;
+        return Mathf.Abs(Mathf.DeltaAngle(y, targetY)) > 0.01f;
     }
 }
