@@ -5,15 +5,15 @@ public class BoxOption : MonoBehaviour
     public int Index;
     
     [SerializeField] private OutlineAnimation outlineAnimation;
-    private bool _flag;
+    private bool _isChosen;
     
     private void Update()
     {
-        // Outline turns off once another option becomes current; the flag keeps Off from repeating
+        // Outline turns off once another option becomes current; _isChosen keeps Off from repeating
         // every frame.
-        if (SortingBoxes.CurrentBoxOption != this && _flag)
+        if (SortingBoxes.CurrentBoxOption != this && _isChosen)
         {
-            _flag = false;
+            _isChosen = false;
             outlineAnimation.Off();
         }
     }
@@ -22,6 +22,6 @@ public class BoxOption : MonoBehaviour
     {
         // Choice does not set the current option; Update relies on SortingBoxes tracking it.
         outlineAnimation.On();
-        _flag = true;
+        _isChosen = true;
     }
 }

@@ -71,11 +71,11 @@ public class DayDialogCloud : MonoBehaviour, ISavable
         _dismissal.SetActive(true);
         // The button is found by fixed child indices, so reordering the dismissal hierarchy breaks
         // this lookup.
-        var temp = _dismissal.transform.GetChild(1).GetChild(0).GetChild(14).GetChild(0).GetComponent<Button>();
+        var button = _dismissal.transform.GetChild(1).GetChild(0).GetChild(14).GetChild(0).GetComponent<Button>();
         var darkScreen = FindObjectOfType<DarkScreen>();
         // Clearing first keeps repeated calls from stacking duplicate handlers.
-        temp.onClick.RemoveAllListeners();
-        temp.onClick.AddListener(() => darkScreen.ShowDarkScreen(1));
-        temp.onClick.AddListener(()=>darkScreen.DoWhenShow(_firedDarkScreenActions));
+        button.onClick.RemoveAllListeners();
+        button.onClick.AddListener(() => darkScreen.ShowDarkScreen(1));
+        button.onClick.AddListener(()=>darkScreen.DoWhenShow(_firedDarkScreenActions));
     }
 }

@@ -109,9 +109,9 @@ public class InputSprites : MonoBehaviour
     /// <summary>
     /// Picks one of three sprites for the current device using the same rule as the table.
     /// </summary>
-    public static Sprite ActionSelection(Sprite keyboardText, Sprite playstationText, Sprite otherGamepadText)
+    public static Sprite ActionSelection(Sprite keyboardSprite, Sprite playstationSprite, Sprite otherGamepadSprite)
     {
-        return PlatformSelection(keyboardText, playstationText, otherGamepadText);
+        return PlatformSelection(keyboardSprite, playstationSprite, otherGamepadSprite);
     }
 
     /// <summary>

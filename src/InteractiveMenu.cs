@@ -18,8 +18,8 @@ public class InteractiveMenu : MonoBehaviour
         buttonText.GetComponent<TextMeshProUGUI>().text = buttonAction.actionText;
         
         // Expects the prefab's first child to carry the ActionSprite and an Image.
-        ActionSprite action = buttonText.transform.GetChild(0).GetComponent<ActionSprite>();
-        action.TuneActionSprite(action.GetComponent<Image>(),
+        ActionSprite actionSprite = buttonText.transform.GetChild(0).GetComponent<ActionSprite>();
+        actionSprite.TuneActionSprite(actionSprite.GetComponent<Image>(),
             buttonAction.keyboardSprite,
             buttonAction.playstationSprite,
             buttonAction.otherGamepadSprite);
@@ -33,17 +33,17 @@ public class InteractiveMenu : MonoBehaviour
                 case KeyAction.Press:
                     // The animation component is added at runtime to the sprite object, so each
                     // created button gets its own.
-                    action.AddComponent<PressAnimation>().TuneForAnimation(actionOnKey, action.GetComponent<Image>(), buttonAction.actionImageScale);
+                    actionSprite.AddComponent<PressAnimation>().TuneForAnimation(actionOnKey, actionSprite.GetComponent<Image>(), buttonAction.actionImageScale);
                     break;
                 case KeyAction.Hold:
-                    action.AddComponent<HoldAnimation>().TuneForAnimation(actionOnKey, action.GetComponent<Image>(), buttonAction.actionImageScale);
+                    actionSprite.AddComponent<HoldAnimation>().TuneForAnimation(actionOnKey, actionSprite.GetComponent<Image>(), buttonAction.actionImageScale);
                     break;
             }
         }
         
         // Binding runs after any animation is attached, passing the sprite object so it can find
         // it.
-        actionOnKey.TuneActionOnKey(buttonAction._bindingPaths, buttonAction.keyAction, buttonAction.holdSeconds, buttonAction.playButtonSound, action.gameObject, buttonAction.clickActions);
+        actionOnKey.TuneActionOnKey(buttonAction._bindingPaths, buttonAction.keyAction, buttonAction.holdSeconds, buttonAction.playButtonSound, actionSprite.gameObject, buttonAction.clickActions);
     }
     
     public void ClearAllButtons()

@@ -19,7 +19,7 @@ public class OutlineAnimation : MonoBehaviour
     [SerializeField] private float _speed = 25;
     [SerializeField] private GameObject[] _outlineObjects;
     private int[] _defaultLayers;
-    private static List<GameObject> _allLayers = new List<GameObject>();
+    private static List<GameObject> _allOutlineObjects = new List<GameObject>();
     private static List<int> _defaultAllLayers = new List<int>();
     private static FreeOutlineSettings _globalOutline;
     private static OutlineAnimation _owner;
@@ -51,7 +51,7 @@ public class OutlineAnimation : MonoBehaviour
             _defaultAllLayers.Add(item.layer);
             // Requires a layer named "Outline"; NameToLayer returns -1 otherwise.
             item.layer = LayerMask.NameToLayer("Outline");
-            _allLayers.Add(item);
+            _allOutlineObjects.Add(item);
         }
         StartCoroutine(OutlineAnim(_width));
     }
@@ -83,10 +83,10 @@ public class OutlineAnimation : MonoBehaviour
         for (int i = 0; i < _outlineObjects.Length; i++)
         {
             _outlineObjects[i].layer = _defaultLayers[i];
-            int index = _allLayers.IndexOf(_outlineObjects[i]);
+            int index = _allOutlineObjects.IndexOf(_outlineObjects[i]);
             if (index >= 0)
             {
-                _allLayers.RemoveAt(index);
+                _allOutlineObjects.RemoveAt(index);
                 // Both static lists are filled in step, so one index removes the object and its
                 // saved layer together.
                 _defaultAllLayers.RemoveAt(index);
@@ -96,15 +96,15 @@ public class OutlineAnimation : MonoBehaviour
 
     static void GlobalReturnToDefault()
     {
-        for (int i = 0; i < _allLayers.Count; i++)
+        for (int i = 0; i < _allOutlineObjects.Count; i++)
         {
-            if (i > _allLayers.Count-1 || _allLayers[i] ==null)
+            if (i > _allOutlineObjects.Count-1 || _allOutlineObjects[i] ==null)
             {
                 break;
             }
-            _allLayers[i].layer = _defaultAllLayers[i];
+            _allOutlineObjects[i].layer = _defaultAllLayers[i];
         }
-        _allLayers.Clear();
+        _allOutlineObjects.Clear();
         _defaultAllLayers.Clear();
         _globalOutline.Outlines[0].width = 0;
     }
