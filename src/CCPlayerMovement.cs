@@ -13,7 +13,7 @@ public class CCPlayerMovement : MonoBehaviour, ICharacterController
     [SerializeField] private float _returnBlendSpeed;
     
     private Animator _animator;
-    private float _lastValue;
+    private float _lastBlend;
     private Transform _lastTransform;
     private bool _isStartChange;
     private bool _isUseLastTransform;
@@ -46,10 +46,10 @@ public class CCPlayerMovement : MonoBehaviour, ICharacterController
     {
         if(_stopMove) return;
         
-        UpdateVelocityMethod(ref currentRotation, deltaTime);
+        UpdateRotationMethod(ref currentRotation, deltaTime);
     }
 
-    private void UpdateVelocityMethod(ref Quaternion currentRotation, float deltaTime)
+    private void UpdateRotationMethod(ref Quaternion currentRotation, float deltaTime)
     {
         Vector2 input = PlayerInput.GetValue<Vector2>(PlayerActions.Walking);
         Transform cameraTransform = _cafeCameraRig.CameraConfig.InitialTransform;
@@ -60,18 +60,18 @@ public class CCPlayerMovement : MonoBehaviour, ICharacterController
         Vector3 right = new Vector3(cameraTransform.right.x, 0, cameraTransform.right.z).normalized;
         Vector3 direction = forward * input.y + right * input.x;
 
-        float currentValue = direction.magnitude;
+        float currentBlend = direction.magnitude;
 
         // Blend rises at once but eases toward zero when input drops. Example: Blend 1,
         // _returnBlendSpeed 5, deltaTime 0.02 gives 0.9.
-        if (currentValue < _lastValue)
+        if (currentBlend < _lastBlend)
         {
-            currentValue = Mathf.Lerp(_animator.GetFloat("Blend"), 0, _returnBlendSpeed * deltaTime);
+            currentBlend = Mathf.Lerp(_animator.GetFloat("Blend"), 0, _returnBlendSpeed * deltaTime);
         }
 
-        _animator.SetFloat("Blend", currentValue);
+        _animator.SetFloat("Blend", currentBlend);
         // Stores the eased value, so a released stick keeps easing down on later ticks.
-        _lastValue = currentValue;
+        _lastBlend = currentBlend;
         
         if (direction != Vector3.zero)
         {

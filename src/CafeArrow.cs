@@ -77,12 +77,12 @@ public class CafeArrow : MonoBehaviour
             if (FindDoor(next.Room, targetRoom))
             {
                 // Each door is added after the deeper rooms, producing the reversed order.
-                RoadPoint _door = new()
+                RoadPoint doorPoint = new()
                 {
                     point = next.Door,
                     room = next.Room
                 };
-                _road.Add(_door);
+                _road.Add(doorPoint);
                 return true;
             }
         }
@@ -129,8 +129,8 @@ public class CafeArrow : MonoBehaviour
 
                 // Turn progress follows distance covered, from 0 at the start distance to 1 at 0.1
                 // units.
-                var neededDistance = Mathf.InverseLerp(startDistance, 0.1f, Vector3.Distance(transform.position, point.point.position));
-                _rigidbody.rotation = Quaternion.Lerp(startRotation, targetRotation, neededDistance);
+                var turnProgress = Mathf.InverseLerp(startDistance, 0.1f, Vector3.Distance(transform.position, point.point.position));
+                _rigidbody.rotation = Quaternion.Lerp(startRotation, targetRotation, turnProgress);
                 yield return null;
             }
 

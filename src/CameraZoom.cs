@@ -74,9 +74,9 @@ public class CameraZoom : MonoBehaviour
         // If the ray hits nothing, the aim point's own distance stands in for the hit.
         float hitDistance = Physics.Raycast(_defaultPosition, dir, out RaycastHit hit, 1000f, _layerMask) ? hit.distance : dir.magnitude;
         // Stops DistanceToTargetObject short of the first surface hit along the ray.
-        float dt = hitDistance - _distanceToTargetObject;
+        float moveDistance = hitDistance - _distanceToTargetObject;
 
-        Vector3 targetPosition = _defaultPosition + dir.normalized * dt;
+        Vector3 targetPosition = _defaultPosition + dir.normalized * moveDistance;
         // Lerp with a rate gives an ease-out. The loop ends within 0.1 units instead of waiting
         // for an exact match.
         while (Vector3.Distance(this.transform.position, targetPosition) > 0.1f)

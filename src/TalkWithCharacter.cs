@@ -71,7 +71,7 @@ public class TalkWithCharacter : MonoBehaviour
 
         // A kinematic motor owns its transform, so the rotation goes through SetRotation and not
         // directly through the transform.
-        if (FirstCharacter.TryGetComponent(out KinematicCharacterMotor firstCharacterController))
+        if (FirstCharacter.TryGetComponent(out KinematicCharacterMotor firstCharacterMotor))
         {
             while (CheckRotation(FirstCharacter.eulerAngles.y, firstCharacterTargetRotation.eulerAngles.y))
             {
@@ -79,7 +79,7 @@ public class TalkWithCharacter : MonoBehaviour
                 Quaternion targetRotationWithLimitedX = Quaternion.Euler(currentRotation.eulerAngles.x, firstCharacterTargetRotation.eulerAngles.y, currentRotation.eulerAngles.z);
                 // Slerp with 3 * deltaTime closes a share of the remaining gap each frame. At 60
                 // fps that is about 5%.
-                firstCharacterController.SetRotation(Quaternion.Slerp(currentRotation, targetRotationWithLimitedX, 3f * Time.deltaTime), true);
+                firstCharacterMotor.SetRotation(Quaternion.Slerp(currentRotation, targetRotationWithLimitedX, 3f * Time.deltaTime), true);
                 yield return null;
             }
         }
