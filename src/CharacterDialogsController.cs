@@ -54,9 +54,9 @@ public class CharacterDialogsController : MonoBehaviour
                 // Answers and ChildSentenceNodes are parallel lists. Each answer title must be
                 // added together with its sentence node, in the same order.
                 answerNode.Answers.Add(item.title);
-                AsyncOperationHandle<DialogNodeGraph> node = Addressables.LoadAssetAsync<DialogNodeGraph>(item.prefabPath);
-                await node.Task;
-                answerNode.ChildSentenceNodes.Add((SentenceNode)node.Result.NodesList[0]);
+                AsyncOperationHandle<DialogNodeGraph> questionHandle = Addressables.LoadAssetAsync<DialogNodeGraph>(item.prefabPath);
+                await questionHandle.Task;
+                answerNode.ChildSentenceNodes.Add((SentenceNode)questionHandle.Result.NodesList[0]);
             }
         }
 
@@ -65,9 +65,9 @@ public class CharacterDialogsController : MonoBehaviour
         foreach (var item in _characterProgressData.savedQuestions)
         {
             answerNode.Answers.Add(item.title);
-            AsyncOperationHandle<DialogNodeGraph> node = Addressables.LoadAssetAsync<DialogNodeGraph>(item.prefabPath);
-            await node.Task;
-            List<Node> nodeList = node.Result.NodesList;
+            AsyncOperationHandle<DialogNodeGraph> questionHandle = Addressables.LoadAssetAsync<DialogNodeGraph>(item.prefabPath);
+            await questionHandle.Task;
+            List<Node> nodeList = questionHandle.Result.NodesList;
             DialogEvents dialogEvents = gameObject.AddComponent<DialogEvents>();
             dialogEvents._events = new UnityEvent();
             // The lambda captures item and nodeList for this loop pass only, so each button
@@ -82,7 +82,7 @@ public class CharacterDialogsController : MonoBehaviour
             sentenceNode.SetDialogEventIndex(dialogLogic.DialogEventsList.Count - 1);
             sentenceNode.ChildNode = answerNode;
             SentenceNode sentenceNodeNext = (SentenceNode)nodeList[0];
-            answerNode.ChildSentenceNodes.Add((SentenceNode)node.Result.NodesList[0]);
+            answerNode.ChildSentenceNodes.Add((SentenceNode)questionHandle.Result.NodesList[0]);
         }
 
         // A null dayQuestions list is allowed. Static and saved questions are still set up.
@@ -98,9 +98,9 @@ public class CharacterDialogsController : MonoBehaviour
                 await dialogTask.Task;
 
                 answerNode.Answers.Add(item.title);
-                AsyncOperationHandle<DialogNodeGraph> node = Addressables.LoadAssetAsync<DialogNodeGraph>(item.prefabPath);
-                await node.Task;
-                List<Node> nodeList = node.Result.NodesList;
+                AsyncOperationHandle<DialogNodeGraph> questionHandle = Addressables.LoadAssetAsync<DialogNodeGraph>(item.prefabPath);
+                await questionHandle.Task;
+                List<Node> nodeList = questionHandle.Result.NodesList;
                 DialogEvents dialogEvents = gameObject.AddComponent<DialogEvents>();
                 dialogEvents._events = new UnityEvent();
                 dialogEvents._events.AddListener(delegate { DeleteQuestion(item, answerNode, (SentenceNode)nodeList[0]); });

@@ -178,10 +178,10 @@ public class DialogWithСharacter : MonoBehaviour, ISavable
     private async void CreateDialog(DialogWithCharactersData dialog)
     {
         DialogCharacterData characters = dialog.characterDatas;
-        AsyncOperationHandle<DialogNodeGraph> handleDg = Addressables.LoadAssetAsync<DialogNodeGraph>(characters._endDialogPrefabPath);
-        await handleDg.Task;
+        AsyncOperationHandle<DialogNodeGraph> endDialogHandle = Addressables.LoadAssetAsync<DialogNodeGraph>(characters._endDialogPrefabPath);
+        await endDialogHandle.Task;
         // The end graph is shared by every trigger and character of this dialog.
-        characters._endDialogNodeGraph = handleDg.Result;
+        characters._endDialogNodeGraph = endDialogHandle.Result;
         // One end entry for the whole dialog: every character and trigger below adds its actions
         // to it.
         DialogEvents endDialogEvents = gameObject.AddComponent<DialogEvents>();
@@ -206,8 +206,8 @@ public class DialogWithСharacter : MonoBehaviour, ISavable
         characterDialogsController.dialogLogic = _dialogLogic;
         characterDialogsController.characterName = dialog.characterName;
         DialogTriggerData dialogTriggerData = dialog.dialogTriggerDatas;
-        AsyncOperationHandle<SpriteAtlas> handleA = Addressables.LoadAssetAsync<SpriteAtlas>("Assets/Welredor/Input Sprites");
-        await handleA.Task;
+        AsyncOperationHandle<SpriteAtlas> spriteAtlasHandle = Addressables.LoadAssetAsync<SpriteAtlas>("Assets/Welredor/Input Sprites");
+        await spriteAtlasHandle.Task;
         for (int i = 0; i < dialogTriggerData.transformDatas.Length; i++)
         {
             GameObject createdTrigger = new GameObject("Dialog Trigger");
@@ -226,9 +226,9 @@ public class DialogWithСharacter : MonoBehaviour, ISavable
                 buttonActions.interactiveMenu = _interactiveMenu;
                 // спрайты
 
-                buttonActions.keyboardSprite = handleA.Result.GetSprite(buttonActions.keyboardSpriteName);
-                buttonActions.playstationSprite = handleA.Result.GetSprite(buttonActions.playstationSpriteName);
-                buttonActions.otherGamepadSprite = handleA.Result.GetSprite(buttonActions.otherGamepadSpriteName);
+                buttonActions.keyboardSprite = spriteAtlasHandle.Result.GetSprite(buttonActions.keyboardSpriteName);
+                buttonActions.playstationSprite = spriteAtlasHandle.Result.GetSprite(buttonActions.playstationSpriteName);
+                buttonActions.otherGamepadSprite = spriteAtlasHandle.Result.GetSprite(buttonActions.otherGamepadSpriteName);
 
                 // Fresh events, which only this trigger's listeners below fill.
                 buttonActions.actOnEnter = new UnityEvent();
