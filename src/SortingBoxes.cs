@@ -158,9 +158,9 @@ public class SortingBoxes : MonoBehaviour
         foreach (Shelf shelf in _shelves)
         {
             // The upper bound is exclusive for ints, so each shelf gets one or two starting boxes.
-            int randomResult = Random.Range(1, 3);
-            BoxParameters box1 = new BoxParameters();
-            for (int i = 0; i < randomResult; i++)
+            int boxCount = Random.Range(1, 3);
+            BoxParameters firstBox = new BoxParameters();
+            for (int i = 0; i < boxCount; i++)
             {
                 if (i == 0)
                 {
@@ -181,7 +181,7 @@ public class SortingBoxes : MonoBehaviour
                         Vector3.Lerp(shelf.LeftPoint.position + new Vector3(box.Length / 2f, 0, 0),
                         shelf.RightPoint.position - new Vector3(box.Length / 2f, 0, 0), t);
 
-                    box1 = box;
+                    firstBox = box;
                     shelf.BoxesOnShelf.Add(new BoxOnShelf()
                     {
                         box = box,
@@ -191,20 +191,20 @@ public class SortingBoxes : MonoBehaviour
                 else
                 {
                     // The second box goes left of the first (0) or right of it (1). If the left
-                    // side has no space, r is set to 1 and the right side is tried instead.
-                    int r = Random.Range(0, 2);
-                    if (r == 0)
+                    // side has no space, side is set to 1 and the right side is tried instead.
+                    int side = Random.Range(0, 2);
+                    if (side == 0)
                     {
-                        float lengh1 = Vector3.Distance(shelf.LeftPoint.position, box1.LeftPoint.position) - _distanceBetweenBoxes;
+                        float leftSpace = Vector3.Distance(shelf.LeftPoint.position, firstBox.LeftPoint.position) - _distanceBetweenBoxes;
 
-                        List<int> boxesParamereters1 = GetPossibleBoxes(lengh1);
+                        List<int> leftPossibleBoxes = GetPossibleBoxes(leftSpace);
 
                         // проверка на то, что нет доступных boxов
-                        if (boxesParamereters1.Count == 0)
-                            r = 1;
+                        if (leftPossibleBoxes.Count == 0)
+                            side = 1;
                         else
                         {
-                            int index = boxesParamereters1[Random.Range(0, boxesParamereters1.Count)];
+                            int index = leftPossibleBoxes[Random.Range(0, leftPossibleBoxes.Count)];
 
                             BoxParameters box = Instantiate(boxParameters[index]);
                             box.gameObject.SetActive(true);
@@ -214,7 +214,7 @@ public class SortingBoxes : MonoBehaviour
                             float t = Random.Range(0f, 1f);
                             box.transform.position =
                             Vector3.Lerp(shelf.LeftPoint.position + new Vector3(box.Length / 2f, 0, 0),
-                            box1.LeftPoint.position - new Vector3(_distanceBetweenBoxes + box.Length / 2f, 0, 0), t);
+                            firstBox.LeftPoint.position - new Vector3(_distanceBetweenBoxes + box.Length / 2f, 0, 0), t);
 
                             shelf.BoxesOnShelf.Add(new BoxOnShelf()
                             {
@@ -223,23 +223,23 @@ public class SortingBoxes : MonoBehaviour
                             });
                         }
                     }
-                    if (r == 1)
+                    if (side == 1)
                     {
-                        float lengh2 = Vector3.Distance(shelf.RightPoint.position, box1.RightPoint.position) - _distanceBetweenBoxes;
+                        float rightSpace = Vector3.Distance(shelf.RightPoint.position, firstBox.RightPoint.position) - _distanceBetweenBoxes;
 
-                        List<int> boxesParameters2 = GetPossibleBoxes(lengh2);
+                        List<int> rightPossibleBoxes = GetPossibleBoxes(rightSpace);
 
                         // проверка на то, что нет доступных boxов
-                        if (boxesParameters2.Count == 0)
+                        if (rightPossibleBoxes.Count == 0)
                         {
                             // The right side has no space, so the left side is used. If the left
                             // side has no room either, the shelf keeps its one box.
-                            float lengh1 = Vector3.Distance(shelf.LeftPoint.position, box1.LeftPoint.position) - _distanceBetweenBoxes;
+                            float leftSpace = Vector3.Distance(shelf.LeftPoint.position, firstBox.LeftPoint.position) - _distanceBetweenBoxes;
 
-                            List<int> boxesParamereters1 = GetPossibleBoxes(lengh1);
-                            if (boxesParamereters1.Count == 0)
+                            List<int> leftPossibleBoxes = GetPossibleBoxes(leftSpace);
+                            if (leftPossibleBoxes.Count == 0)
                                 break;
-                            int index = boxesParamereters1[Random.Range(0, boxesParamereters1.Count)];
+                            int index = leftPossibleBoxes[Random.Range(0, leftPossibleBoxes.Count)];
 
                             BoxParameters box = Instantiate(boxParameters[index]);
                             box.gameObject.SetActive(true);
@@ -249,7 +249,7 @@ public class SortingBoxes : MonoBehaviour
                             float t = Random.Range(0f, 1f);
                             box.transform.position =
                             Vector3.Lerp(shelf.LeftPoint.position + new Vector3(box.Length / 2f, 0, 0),
-                            box1.LeftPoint.position - new Vector3(_distanceBetweenBoxes + box.Length / 2f, 0, 0), t);
+                            firstBox.LeftPoint.position - new Vector3(_distanceBetweenBoxes + box.Length / 2f, 0, 0), t);
 
                             shelf.BoxesOnShelf.Add(new BoxOnShelf()
                             {
@@ -259,7 +259,7 @@ public class SortingBoxes : MonoBehaviour
                         }
                         else
                         {
-                            int index = boxesParameters2[Random.Range(0, boxesParameters2.Count)];
+                            int index = rightPossibleBoxes[Random.Range(0, rightPossibleBoxes.Count)];
 
                             BoxParameters box = Instantiate(boxParameters[index]);
                             box.gameObject.SetActive(true);
@@ -269,7 +269,7 @@ public class SortingBoxes : MonoBehaviour
                             float t = Random.Range(0f, 1f);
                             box.transform.position =
                             Vector3.Lerp(shelf.RightPoint.position - new Vector3(box.Length / 2f, 0, 0),
-                            box1.RightPoint.position + new Vector3(_distanceBetweenBoxes + box.Length / 2f, 0, 0), t);
+                            firstBox.RightPoint.position + new Vector3(_distanceBetweenBoxes + box.Length / 2f, 0, 0), t);
 
                             shelf.BoxesOnShelf.Add(new BoxOnShelf()
                             {
@@ -521,23 +521,23 @@ public class SortingBoxes : MonoBehaviour
     // определение того, какие боксы можно поставить
     private List<int> GetPossibleBoxes(float distance)
     {
-        List<List<int>> possiblesBoxAmount = new List<List<int>>();
+        List<List<int>> possibleSets = new List<List<int>>();
         for (int i = 0; i < boxParameters.Length; i++)
             if (boxParameters[i].GetLength() <= distance)
-                possiblesBoxAmount.Add(new List<int>() { i });
+                possibleSets.Add(new List<int>() { i });
 
         // The combinations include an empty set, so this list is never empty; the Count == 0 check
         // below cannot be reached after this call.
         List<List<int>> sets = FindCombinations(_boxesLengths, distance);
         foreach (var set in sets)
-            possiblesBoxAmount.Add(set);
+            possibleSets.Add(set);
 
-        if (possiblesBoxAmount.Count == 0) return new List<int>();
+        if (possibleSets.Count == 0) return new List<int>();
 
 
 
         List<DistinctCount> distinctCounts = new List<DistinctCount>();
-        foreach (List<int> list in possiblesBoxAmount)
+        foreach (List<int> list in possibleSets)
         {
             int distinctCount = list.Distinct().Count();
             bool exists = false;
@@ -666,8 +666,8 @@ public class SortingBoxes : MonoBehaviour
             Ray ray = _camera.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
             // Layer 2 is Unity's built-in Ignore Raycast layer.
-            int layer = ~(1 << 2); // все слои, кроме Ignore Raycast
-            if (Physics.Raycast(ray, out hit, Mathf.Infinity, layer))
+            int layerMask = ~(1 << 2); // все слои, кроме Ignore Raycast
+            if (Physics.Raycast(ray, out hit, Mathf.Infinity, layerMask))
             {
                 if (hit.transform.TryGetComponent(out CursrorBoxesPoint point))
                 {
