@@ -81,7 +81,6 @@ public class CharacterDialogsController : MonoBehaviour
             sentenceNode.SetExternalFunc(true);
             sentenceNode.SetDialogEventIndex(dialogLogic.DialogEventsList.Count - 1);
             sentenceNode.ChildNode = answerNode;
-            SentenceNode sentenceNodeNext = (SentenceNode)nodeList[0];
             answerNode.ChildSentenceNodes.Add((SentenceNode)questionHandle.Result.NodesList[0]);
         }
 
@@ -109,8 +108,7 @@ public class CharacterDialogsController : MonoBehaviour
                 sentenceNode.SetExternalFunc(true);
                 sentenceNode.SetDialogEventIndex(dialogLogic.DialogEventsList.Count - 1);
                 sentenceNode.ChildNode = answerNode;
-                SentenceNode sentenceNodeNext = (SentenceNode)nodeList[0];
-                answerNode.ChildSentenceNodes.Add(sentenceNodeNext);
+                answerNode.ChildSentenceNodes.Add((SentenceNode)nodeList[0]);
             }
         }
     }

@@ -216,7 +216,7 @@ public class DialogWithСharacter : MonoBehaviour, ISavable
             InteractiveMenuActions interactiveMenuActions = createdTrigger.AddComponent<InteractiveMenuActions>();
             // Each trigger gets its own copies of the button actions, so the events set below stay its own.
             interactiveMenuActions.ButtonActions = System.Array.ConvertAll(dialogTriggerData.buttonActions, b => JsonUtility.FromJson<ButtonActions>(JsonUtility.ToJson(b)));
-            ZoomConfig zoomConfig = createdTrigger.AddComponent<ZoomConfig>() as ZoomConfig;
+            ZoomConfig zoomConfig = createdTrigger.AddComponent<ZoomConfig>();
             // The shared zoom config is retargeted at the player before it is copied onto each
             // trigger.
             dialogTriggerData._zoomConfig.TargetObject = _player;

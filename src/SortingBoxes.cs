@@ -1041,8 +1041,7 @@ public class SortingBoxes : MonoBehaviour
     private void DefaultBox()
     {
         _boxModeInteraction = 1;
-        Material[] materials = new Material[] { _cursorBoxRenderer.materials[0] };
-        _cursorBoxRenderer.materials = materials;
+        _cursorBoxRenderer.materials = new Material[] { _cursorBoxRenderer.materials[0] };
     }
 
     private void RedBox()
@@ -1050,7 +1049,6 @@ public class SortingBoxes : MonoBehaviour
         _boxModeInteraction = 0;
         // The red material is added as a second slot, and DefaultBox checks for that slot when
         // reverting.
-        Material[] materials = new Material[] { _cursorBoxRenderer.materials[0], _redCursorMaterial };
-        _cursorBoxRenderer.materials = materials;
+        _cursorBoxRenderer.materials = new Material[] { _cursorBoxRenderer.materials[0], _redCursorMaterial };
     }
 }
