@@ -19,7 +19,7 @@ public class OutlineAnimation : MonoBehaviour
     [SerializeField] private float _speed = 25;
     [SerializeField] private GameObject[] _outlineObjects;
     private int[] _defaultLayers;
-    private static List<GameObject> _allLayers = new List<GameObject>();
+    private static List<GameObject> _allOutlineObjects = new List<GameObject>();
     private static List<int> _defaultAllLayers = new List<int>();
     private static FreeOutlineSettings _globalOutline;
     private static OutlineAnimation _owner;
@@ -45,13 +45,13 @@ public class OutlineAnimation : MonoBehaviour
             _owner.StopAllCoroutines();
         _owner = this;
         // Restores every object another instance had put on the outline layer before claiming it.
-        GlobalRetutnToDefault();
+        GlobalReturnToDefault();
         foreach (var item in _outlineObjects)
         {
             _defaultAllLayers.Add(item.layer);
             // Requires a layer named "Outline"; NameToLayer returns -1 otherwise.
             item.layer = LayerMask.NameToLayer("Outline");
-            _allLayers.Add(item);
+            _allOutlineObjects.Add(item);
         }
         StartCoroutine(OutlineAnim(_width));
     }
@@ -83,10 +83,10 @@ public class OutlineAnimation : MonoBehaviour
         for (int i = 0; i < _outlineObjects.Length; i++)
         {
             _outlineObjects[i].layer = _defaultLayers[i];
-            int index = _allLayers.IndexOf(_outlineObjects[i]);
+            int index = _allOutlineObjects.IndexOf(_outlineObjects[i]);
             if (index >= 0)
             {
-                _allLayers.RemoveAt(index);
+                _allOutlineObjects.RemoveAt(index);
                 // Both static lists are filled in step, so one index removes the object and its
                 // saved layer together.
                 _defaultAllLayers.RemoveAt(index);
@@ -94,17 +94,17 @@ public class OutlineAnimation : MonoBehaviour
         }
     }
 
-    static void GlobalRetutnToDefault()
+    static void GlobalReturnToDefault()
     {
-        for (int i = 0; i < _allLayers.Count; i++)
+        for (int i = 0; i < _allOutlineObjects.Count; i++)
         {
-            if (i > _allLayers.Count-1 || _allLayers[i] ==null)
+            if (i > _allOutlineObjects.Count-1 || _allOutlineObjects[i] ==null)
             {
                 break;
             }
-            _allLayers[i].layer = _defaultAllLayers[i];
+            _allOutlineObjects[i].layer = _defaultAllLayers[i];
         }
-        _allLayers.Clear();
+        _allOutlineObjects.Clear();
         _defaultAllLayers.Clear();
         _globalOutline.Outlines[0].width = 0;
     }
