@@ -34,15 +34,16 @@ public class Door : MonoBehaviour
         {
             _rigidbody.isKinematic = false;
             // Outside a countdown, the door snaps shut once it crosses the closed angle. That
-            // shows as the normalized yaw changing sign since last frame.
+            // shows as the normalized yaw changing sign since the last frame it was free here, more
+            // than a degree from closed, so a frame within that degree past closed does not hide it.
             if (Mathf.Abs(Mathf.DeltaAngle(transform.eulerAngles.y, _closedAngle)) < 1 || NormalizeAngle(transform.eulerAngles.y) * _lastAngle < 0)
             {
                 _rigidbody.isKinematic = true;
                 transform.eulerAngles = new Vector3(transform.eulerAngles.x, NormalizeAngle(_closedAngle), transform.eulerAngles.z);
             }
-        }
 
-        _lastAngle = NormalizeAngle(transform.eulerAngles.y);
+            _lastAngle = NormalizeAngle(transform.eulerAngles.y);
+        }
     }
 
     private void OnCollisionEnter(Collision other)
@@ -86,9 +87,11 @@ public class Door : MonoBehaviour
             yield return null;
         }
 
-        // After _countSwinging passes, the door is frozen and its yaw is set to the closed angle.
+        // After _countSwinging passes, the door is frozen, its yaw is set to the closed angle and it
+        // keeps no side, so once freed again it opens either way without snapping at once.
         _rigidbody.isKinematic = true;
         transform.eulerAngles = new Vector3(transform.eulerAngles.x, NormalizeAngle(_closedAngle), transform.eulerAngles.z);
+        _lastAngle = 0;
 
         _isActiveCountdownCoroutine = false;
     }

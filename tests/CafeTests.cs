@@ -178,6 +178,21 @@ public class CafeTests : SceneTest
         Frames(40);
         Assert.True(body.isKinematic);
         Assert.Equal(0f, Mathf.DeltaAngle(0f, door.transform.eulerAngles.y), 2);
+
+        // Shut, it is freed again and opens to either side, then swings back slowly: frames land within
+        // a degree on both sides of closed.
+        foreach (float side in new[] { -1f, 1f })
+        {
+            door.SetKinematic(false);
+            body.angularVelocity = new Vector3(0f, 2f * side, 0f);
+            Frames(20);
+            Assert.False(body.isKinematic);
+            Assert.InRange(Mathf.DeltaAngle(0f, door.transform.eulerAngles.y) * side, 30f, 40f);
+            body.angularVelocity = new Vector3(0f, -0.45f * side, 0f);
+            Frames(100);
+            Assert.True(body.isKinematic);
+            Assert.Equal(0f, Mathf.DeltaAngle(0f, door.transform.eulerAngles.y), 2);
+        }
     }
 
     [Fact]
